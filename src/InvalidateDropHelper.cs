@@ -1,0 +1,13 @@
+namespace Connect
+{
+    /// <summary>
+    /// Rejects every payload regardless of SupportedTypes.
+    /// </summary>
+    public class InvalidateDropHelper : BasedDropHelper
+    {
+        public override bool IsValidDataObject(object data)
+        {
+            return false;
+        }
+    }
+}
