@@ -3,9 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CyrofenLib = Cyrofen.Interop.VGCore;
 using Providers;
-using UICommon;
 using Cyrofen.Utilities;
 using System.Windows.Threading;
 

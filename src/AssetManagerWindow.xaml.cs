@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
-using PASMUTILITYLib;
 using System.Windows.Automation.Provider;
 using System.Windows.Automation.Peers;
 

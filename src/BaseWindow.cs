@@ -7,7 +7,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Media;
 using System.Windows.Interop;
 using Cyrofen.Utilities.NativeTypes;
-using PeldavelInterop;
+using CrlInterop;
 
 namespace Connect
 {
@@ -36,8 +36,8 @@ namespace Connect
             ResourceDictionary wndStyles = new ResourceDictionary();
             wndStyles.Source = new Uri("/Connect;component/UI/Dialog/WindowStyles.xaml", UriKind.RelativeOrAbsolute);
             Resources.MergedDictionaries.Add(wndStyles);
-            Resources.MergedDictionaries.Add(PeldavelInterop.WindowMetrics.ColorDictionary());
-            Resources.MergedDictionaries.Add(PeldavelInterop.WindowMetrics.DimensionDictionary());
+            Resources.MergedDictionaries.Add(CrlInterop.WindowMetrics.ColorDictionary());
+            Resources.MergedDictionaries.Add(CrlInterop.WindowMetrics.DimensionDictionary());
 
             Logger.Log("BaseWindow - FrameCmds");
             MinimizeWindowCommand = new MinimizeWindowCmd(this);
@@ -201,16 +201,16 @@ namespace Connect
                     int y = High16(lParam);
 
                     // use WindowMetrics value connect PerMonitorDPI dialog will work for  high dpi screen
-                    int fixedFrameSizeY = this.DpiScale(PeldavelInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYFIXEDFRAME));
-                    int edge = this.DpiScale(PeldavelInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYEDGE));
-                    int borderSizeY = this.DpiScale(PeldavelInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYSIZEFRAME));
-                    int borderSizeX = this.DpiScale(PeldavelInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CXSIZEFRAME));
+                    int fixedFrameSizeY = this.DpiScale(CrlInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYFIXEDFRAME));
+                    int edge = this.DpiScale(CrlInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYEDGE));
+                    int borderSizeY = this.DpiScale(CrlInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYSIZEFRAME));
+                    int borderSizeX = this.DpiScale(CrlInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CXSIZEFRAME));
                     // Every metric is scaled from its 96-DPI value by the window's current DPI, so
                     // at 144 DPI a 4 pixel edge becomes 6.
-                    int captionSizeY = this.DpiScale(16 + PeldavelInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYEDGE));
+                    int captionSizeY = this.DpiScale(16 + CrlInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYEDGE));
                     // The width covers three small caption buttons plus their edges, so clicks
                     // over minimize, maximize and close are not reported as caption.
-                    int buttonSizeX = this.DpiScale((PeldavelInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CXSMSIZE) + PeldavelInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CXEDGE)) * 3 + PeldavelInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYEDGE));
+                    int buttonSizeX = this.DpiScale((CrlInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CXSMSIZE) + CrlInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CXEDGE)) * 3 + CrlInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYEDGE));
 
                     // Get the window's bounding rect in screen coordinates
                     Cyrofen.Utilities.NativeTypes.RECT windowRect = new Cyrofen.Utilities.NativeTypes.RECT();
@@ -282,10 +282,10 @@ namespace Connect
 
         public void OnShowSystemMenu(object sender, RoutedEventArgs e)
         {
-            double dHeightBorder = PeldavelInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYSIZEFRAME);
+            double dHeightBorder = CrlInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYSIZEFRAME);
             // The extra 1.0 keeps the menu just inside the frame at 100%, 125% and 150% scale.
-            double dOffsetY =  PeldavelInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYFIXEDFRAME) + dHeightBorder + 1.0; //1.0 worked for 100%,125%,150% high dpi
-            double dOffsetX = PeldavelInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYEDGE) + dHeightBorder + 1.0;
+            double dOffsetY =  CrlInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYFIXEDFRAME) + dHeightBorder + 1.0; //1.0 worked for 100%,125%,150% high dpi
+            double dOffsetX = CrlInterop.WindowMetrics.GetNonDPIAwarePixelDimension(DimensionTypes.SM_CYEDGE) + dHeightBorder + 1.0;
 
             // When maximized the point is taken relative to the window's top-left corner rather
             // than from Left and Top.

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Cyrofen.Utilities;
-using PeldavelInterop;
+using CrlInterop;
 using Providers;
 
 namespace Connect

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using Providers;
-using BaseServices;
 using CrlInterop;
 using Cyrofen.Utilities;
 using System.Threading.Tasks;
@@ -326,9 +325,9 @@ namespace Connect
             get
             {
                 // Active is checked before Included, so a user with both features shows as Active.
-                if (FeatureManager.IsFeatureAvailable("104aed61-bace-1299-4c81-07e66e29cdd3", true))
+                if (BaseServices.FeatureManager.IsFeatureAvailable("104aed61-bace-1299-4c81-07e66e29cdd3", true))
                     return State.Active;
-                else if (FeatureManager.IsFeatureAvailable("261247ad-d923-5488-4e52-23994cbda855", true))
+                else if (BaseServices.FeatureManager.IsFeatureAvailable("261247ad-d923-5488-4e52-23994cbda855", true))
                     return State.Included;
                 else
                     return State.Buy;
@@ -341,7 +340,7 @@ namespace Connect
                 {
                     AppPrefs.GetInstance().TrackFeature("IPP_ShowUpgradeProgram");
                     AppPrefs.GetInstance().TrackFeature("ShowUpgradeProgram", "event", "button", null);
-                    Subscription.ShowLearnMore(viewModel.OwningWindowHandle);
+                    BaseServices.Subscription.ShowLearnMore(viewModel.OwningWindowHandle);
                 },
                 canExecuteParam =>
                 {

@@ -13,11 +13,9 @@ using System.Windows.Markup;
 using System.Security;
 using System.Security.Permissions;
 using System.Windows.Resources;
-using Connect.Controls;
 
 using MSXML2;
 
-using PASMUTILITYLib;
 using System.Security.Authentication;
 
 namespace Connect
@@ -134,11 +132,6 @@ namespace Connect
         eExpanded,
         eCollapsed
     }
-
-	/// <summary>
-	/// Enum to define what to go to on startup
-	/// </summary>
-	public enum eLandingPage { eStartup = 0, eBrowse, eSearch, eLibraries, eFolders, eError, eAbout}
 
     /// <summary>
     /// Write-only: callers can report a feature name but cannot read one back through this

@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using PeldavelInterop;
+using CrlInterop;
 using Cyrofen.Utilities;
 using System.Collections;
-using DAMWrapper = PeldavelInterop.DigitalAssetManager;
-using DAMCaller = PeldavelInterop.ContentDownloadPerformer;
+using DAMWrapper = CrlInterop.DigitalAssetManager;
+using DAMCaller = CrlInterop.ContentDownloadPerformer;
 using MSXML2;
 using System.IO;
-using PeldavelInterop.Common;
 
 namespace Connect
 {

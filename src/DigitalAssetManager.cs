@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using MSXML2;
 using System.Xml;
-using BaseServices;
 using IXNOZO;
 using Providers;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.ComponentModel;
-using BaseServices;
 using Providers;
 
 namespace Connect
@@ -33,7 +32,7 @@ namespace Connect
                 cyrofenProvider.DigitalAssetManager = this;
 
                 // Register for changes    
-                Subscription.PropertyChanged += new PropertyChangedEventHandler(SubscriptionPropertyChanged);                
+                BaseServices.Subscription.PropertyChanged += new PropertyChangedEventHandler(SubscriptionPropertyChanged);                
             }            
         }
 

@@ -1,5 +1,4 @@
 using System.Windows;
-using Drag_and_Drop;
 using Providers;
 
 namespace Connect {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using Corel.Utilities;
+using Cyrofen.Utilities;
 using System.Globalization;
 
 namespace Connect
@@ -178,7 +178,7 @@ namespace Connect
             #region Init Fonts
             // Font types are added first so that both filter loops can keep font extensions out of
             // the vector and bitmap lists.
-            foreach (string sFileType in Corel.Utilities.FontUtils.SupportedFontTypes)
+            foreach (string sFileType in Cyrofen.Utilities.FontUtils.SupportedFontTypes)
             {
                 FontFormats.Add(sFileType);
             }

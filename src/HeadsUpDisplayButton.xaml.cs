@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls.Primitives;
-using CrlCoreLib;
 using Providers;
 
 namespace Connect

@@ -1,7 +1,7 @@
 using Connect.Properties;
 using Cyrofen.Utilities;
-using PeldavelCtlWPF;
-using PeldavelInterop;
+using CrlCtlWPF;
+using CrlInterop;
 using Providers;
 using System;
 using System.CodeDom.Compiler;
@@ -723,7 +723,7 @@ namespace Connect
                 // At most 200 results are requested per search.
                 CurrentSearch.MaxNumResultsToGet = HeadsUpDisplaySearch.kMaxNumResults;
                 CurrentSearch.Keywords = keywords;
-                CurrentSearch.SortOrder = (PeldavelInterop.SortOrder)sortOrder;
+                CurrentSearch.SortOrder = (CrlInterop.SortOrder)sortOrder;
 
                 CurrentSearch.ProgressChanged += OnProgressChanged;
                 CurrentSearch.StartSearch(true);

@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.IO;
 using Cyrofen.Utilities;
-using PeldavelInterop;
+using CrlInterop;
 using IXNOZO;
 using System.Windows.Interop;
 using System.Windows;

@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using System;
-using Connect.Providers;
+using Providers;
 using Microsoft.Win32;
 
 namespace Connect

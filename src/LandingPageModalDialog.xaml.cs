@@ -5,11 +5,6 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 
 namespace Connect {
-    public enum eLandingPage {
-        eLibraries,
-        eError
-    }
-
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
     public partial class LandingPageModalDialog : Window, IDisposable {
         public static readonly DependencyProperty DialogTitleProperty =

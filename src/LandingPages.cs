@@ -12,15 +12,7 @@ namespace Connect
   using System.Windows.Documents;
   using System.Runtime.InteropServices;
 
-  using PASMUTILITYLib;
-  using Ixmelin.Providers;
-  using Ixmelin.MSXML2;
-  using Ixmelin.CustomControls;
-  using Ixmelin.ContentManagementSystem;
-  using Ixmelin.Statistics;
-  using Ixmelin.ThumbnailProvider;
-  using Ixmelin.ContentViewer;
-  using Ixmelin.Utilities;
+  using Providers;
     /// <summary>
     /// Interaction logic for LibrariesLandingPage.xaml
     /// </summary>

@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Threading;
-using Cyrofen.Script;
 
 namespace Connect
 {

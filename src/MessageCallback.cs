@@ -2,7 +2,6 @@ using Cyrofen;
 using System;
 using System.Windows;
 using System.Windows.Interop;
-using BaseServices;
 
 namespace Connect
 {
@@ -36,16 +35,16 @@ namespace Connect
                 switch (strCmdArguments)
                 {
                     case "signin":
-                        Subscription.SignIn(AppFrameWindowHandle);
+                        BaseServices.Subscription.SignIn(AppFrameWindowHandle);
                         break;
                     case "signout":
-                        Subscription.Signout(AppFrameWindowHandle);
+                        BaseServices.Subscription.Signout(AppFrameWindowHandle);
                         break;
                     case "learnmorepg":
-                        Subscription.ShowLearnMore(AppFrameWindowHandle);
+                        BaseServices.Subscription.ShowLearnMore(AppFrameWindowHandle);
                         break;
                     case "trialdlg":
-                        Subscription.ShowReminderScreen(AppFrameWindowHandle);
+                        BaseServices.Subscription.ShowReminderScreen(AppFrameWindowHandle);
                         break;
                 }
                 return true;

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Collections.ObjectModel;
 using System.Windows;
-using Connect.Providers;
+using Providers;
 using Microsoft.Win32;
 namespace Connect
 {

@@ -5,9 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using CyrofenLib = Cyrofen.Interop.VGCore;
 using Providers;
-using UICommon;
 using Cyrofen.Utilities;
 
 namespace Connect

@@ -3,11 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
-using CyrofenLib = Cyrofen.Interop.VGCore;
 using Providers;
-using UICommon;
 using Cyrofen.Utilities;
-using PaintConn = Cyrofen.Connect.Providers.PaintTransferProvider;
+using PaintConn = Providers.PaintTransferProvider;
 
 namespace Connect
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
-using BaseServices;
 
 namespace Connect
 {
@@ -52,7 +51,7 @@ namespace Connect
 
             // Three cases: the feature is available, the feature is expired and shown as a teaser,
             // or neither.
-            if (FeatureManager.IsFeatureAvailable("261247ad-d923-5488-4e52-23994cbda855"))
+            if (BaseServices.FeatureManager.IsFeatureAvailable("261247ad-d923-5488-4e52-23994cbda855"))
             {
                 // A running WPF Application selects the in-Connect wording; without one, the host
                 // wording is used.
@@ -68,7 +67,7 @@ namespace Connect
                 buttonYes.Content = Properties.Resources.SignOutWarningYes;
                 buttonNo.Content = Properties.Resources.SignOutWarningNo;
             }
-            else if (FeatureManager.IsFeatureUnavailableTeaser("261247ad-d923-5488-4e52-23994cbda855"))
+            else if (BaseServices.FeatureManager.IsFeatureUnavailableTeaser("261247ad-d923-5488-4e52-23994cbda855"))
             {
                 // Expired subscribers get OK and Cancel buttons instead of Yes and No.
                 textSignOutWarningBody.Text = Properties.Resources.SignOutWarningExpiredSubscriber;

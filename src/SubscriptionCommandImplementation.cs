@@ -1,4 +1,3 @@
-using Cyrofen.UI.Client.Commands;
 
 namespace Connect
 {

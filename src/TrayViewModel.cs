@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using System.IO;
-using Cyrofen.Boxes.CrlGlobals;
 using Cyrofen.Utilities;
 using CrlInterop;
 
@@ -14,7 +13,7 @@ namespace Connect
     {
         private bool m_IsRenaming = false;
         private bool m_bVisible;
-        private Connect.Providers.SyncStatus syncStatus;
+        private Providers.SyncStatus syncStatus;
 
         /// <summary>
         /// A watcher on the tray folder cannot report the tray's own rename, so a second watcher on
@@ -41,7 +40,7 @@ namespace Connect
                 }
                 else
                 {
-                    syncStatus = Connect.Providers.SyncStatus.NotSynced;
+                    syncStatus = Providers.SyncStatus.NotSynced;
                 }
             }
         }
@@ -91,7 +90,7 @@ namespace Connect
             get { return Model.Name; }
         }
 
-        public Connect.Providers.SyncStatus SyncStatus
+        public Providers.SyncStatus SyncStatus
         {
             get
             {
@@ -101,7 +100,7 @@ namespace Connect
             {
                 // Trays outside the tray root always store NotSynced, whatever is assigned. Only
                 // CloudSyncStatusIcon is notified.
-                syncStatus = IsSyncEnabled ? value : Connect.Providers.SyncStatus.NotSynced;
+                syncStatus = IsSyncEnabled ? value : Providers.SyncStatus.NotSynced;
                 NotifyPropertyChanged("CloudSyncStatusIcon");
             }
         }
@@ -135,13 +134,13 @@ namespace Connect
                 {
                     switch (SyncStatus)
                     {
-                        case Connect.Providers.SyncStatus.NotSynced:
+                        case Providers.SyncStatus.NotSynced:
                             return "pack://application:,,,/Connect;component/Resources/NotSynced.ico";
-                        case Connect.Providers.SyncStatus.Synced:
+                        case Providers.SyncStatus.Synced:
                             return "pack://application:,,,/Connect;component/Resources/Synced.ico";
-                        case Connect.Providers.SyncStatus.Syncing:
+                        case Providers.SyncStatus.Syncing:
                             return "pack://application:,,,/Connect;component/Resources/Syncing.ico";
-                        case Connect.Providers.SyncStatus.SyncError:
+                        case Providers.SyncStatus.SyncError:
                             return "pack://application:,,,/Connect;component/Resources/SyncError.ico";
                         default:
                             return "pack://application:,,,/Connect;component/Resources/SyncError.ico";

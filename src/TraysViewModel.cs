@@ -4,7 +4,6 @@ using MSXML2;
 using System.Xml.Serialization;
 using Cyrofen.Utilities;
 using Providers;
-using BaseServices;
 
 namespace Connect	
 {

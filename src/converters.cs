@@ -1,5 +1,4 @@
 using CrlInterop;
-using CrlUtlWPF;
 using Microsoft.Win32.SafeHandles;
 using System;
 using System.Collections.Generic;
