@@ -11,7 +11,7 @@ namespace Connect
 	/// <summary>
 	/// Holds trays of objects the user has chosen to display
 	/// </summary>
-	public class Trays : ObservableCollection<ObservableCollection<Favorite>>
+	public class Trays : ObservableCollection<ObservableCollection<SearchResultItem>>
 	{
 		/// <summary>
 		/// Create an instance of Trays

@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using Providers;
+
+namespace Connect
+{
+    /// <summary>
+    /// The user's preferences, read from and written to an XML file in the user's settings folder.
+    /// Libraries and folders are written through LibraryIO/FolderIO.
+    /// </summary>
+    [XmlRoot("AppPrefs")]
+    public class AppPrefs : INotifyPropertyChanged
+    {
+        private static AppPrefs s_instance;
+
+        private LibraryCollection m_libraries = new LibraryCollection();
+        private SearchableCollection m_folders;
+        private SearchableCollection m_favorites = new SearchableCollection();
+        private SearchableCollection m_addressMRU = new SearchableCollection();
+
+        public static string FileName
+        {
+            get
+            {
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Connect", "AppPrefs.xml");
+            }
+        }
+
+        /// <summary>
+        /// The preferences, read from the file on first use (defaults when there is none yet).
+        /// </summary>
+        public static AppPrefs GetInstance()
+        {
+            if (s_instance == null)
+                s_instance = Load(FileName);
+            return s_instance;
+        }
+
+        /// <summary>
+        /// Reads the preferences from file; a missing or unreadable file gives the defaults.
+        /// </summary>
+        public static AppPrefs Load(string file)
+        {
+            if (File.Exists(file))
+            {
+                try
+                {
+                    XmlSerializer serializer = MultiThreadedInitializer.AppPrefsSerializer ?? new XmlSerializer(typeof(AppPrefs));
+                    using (FileStream stream = File.OpenRead(file))
+                    {
+                        return (AppPrefs)serializer.Deserialize(stream);
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                }
+            }
+            return new AppPrefs();
+        }
+
+        public void Save()
+        {
+            Save(FileName);
+        }
+
+        public void Save(string file)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            XmlSerializer serializer = MultiThreadedInitializer.AppPrefsSerializer ?? new XmlSerializer(typeof(AppPrefs));
+            using (FileStream stream = File.Create(file))
+            {
+                serializer.Serialize(stream, this);
+            }
+        }
+
+        #region Libraries and folders
+
+        [XmlIgnore]
+        public LibraryCollection Libraries
+        {
+            get { return m_libraries; }
+        }
+
+        /// <summary>
+        /// The folders tree; at first the local provider's root (the computer).
+        /// </summary>
+        [XmlIgnore]
+        public SearchableCollection Folders
+        {
+            get
+            {
+                if (m_folders == null)
+                {
+                    m_folders = new SearchableCollection();
+                    IProvider local = SearchProviders.Instance.LocalSearchProvider;
+                    m_folders.Add(new Folder(local, local.RootFolder));
+                }
+                return m_folders;
+            }
+        }
+
+        [XmlIgnore]
+        public SearchableCollection Favorites
+        {
+            get { return m_favorites; }
+        }
+
+        /// <summary>
+        /// The installed content folders, as the library tree lists them.
+        /// </summary>
+        [XmlIgnore]
+        public IEnumerable<Folder> ContentFolders
+        {
+            get
+            {
+                IProvider local = SearchProviders.Instance.LocalSearchProvider;
+                return ContentInstalledLocations.Where(location => location.Path != null)
+                    .Select(location => new Folder(local, local.GetFolder(location.Path))).ToList();
+            }
+        }
+
+        public InstalledLocationCollection ContentInstalledLocations { get; set; } = new InstalledLocationCollection();
+
+        [XmlIgnore]
+        public SearchableCollection AddressMRU
+        {
+            get { return m_addressMRU; }
+        }
+
+        public ObservableCollection<string> SearchMRU { get; set; } = new ObservableCollection<string>();
+
+        [XmlArray("Libraries")]
+        public LibraryIO[] LibrariesIO
+        {
+            get { return m_libraries.Select(library => new LibraryIO(library)).ToArray(); }
+            set
+            {
+                m_libraries.Clear();
+                foreach (LibraryIO library in value)
+                    m_libraries.Add(library.ToLibrary());
+            }
+        }
+
+        [XmlArray("Folders")]
+        public FolderIO[] FoldersIO
+        {
+            get { return ToFolderIO(Folders); }
+            set { m_folders = ToFolders(value); }
+        }
+
+        [XmlArray("Favorites")]
+        public FolderIO[] FavoritesIO
+        {
+            get { return ToFolderIO(m_favorites); }
+            set { m_favorites = ToFolders(value); }
+        }
+
+        [XmlArray("AddressMRU")]
+        public FolderIO[] AddressMRUIO
+        {
+            get { return ToFolderIO(m_addressMRU); }
+            set { m_addressMRU = ToFolders(value); }
+        }
+
+        private static FolderIO[] ToFolderIO(SearchableCollection folders)
+        {
+            return folders.OfType<Folder>().Select(folder => new FolderIO(folder)).ToArray();
+        }
+
+        private static SearchableCollection ToFolders(FolderIO[] folders)
+        {
+            SearchableCollection list = new SearchableCollection();
+            foreach (FolderIO folder in folders)
+                list.Add(folder.ToFolder());
+            return list;
+        }
+
+        /// <summary>
+        /// The folder of provider providerGuid at searchFolder's path, looked for in folders and,
+        /// where a folder holds that path, among its sub-folders; null when there is none.
+        /// </summary>
+        public Folder FindFolder(SearchableCollection folders, Guid providerGuid, ISearchFolder searchFolder)
+        {
+            if (searchFolder == null || folders == null)
+                return null;
+            foreach (Folder folder in folders.OfType<Folder>())
+            {
+                if (folder.Guid != providerGuid || folder is PlaceHolderFolder || !folder.IsEqualOrChildPath(searchFolder.Path))
+                    continue;
+                if (string.Compare(folder.Path, searchFolder.Path, StringComparison.OrdinalIgnoreCase) == 0)
+                    return folder;
+                folder.LoadChildren();
+                Folder found = FindFolder(folder.Children, providerGuid, searchFolder);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        #endregion
+
+        #region Settings groups
+
+        public SearchWindowPrefs SearchWindow { get; set; } = new SearchWindowPrefs();
+
+        public AppFramePrefs AppFramePrefs { get; set; } = new AppFramePrefs();
+
+        public GeneralSettings GeneralSettings { get; set; } = new GeneralSettings();
+
+        public GenericResultsPrefs GenericResultsPrefs { get; set; } = new GenericResultsPrefs();
+
+        #endregion
+
+        #region INotifyPropertyChanged Members
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public void NotifyPropertyChanged(string strProperty)
+        {
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(strProperty));
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// The browser window: flip grip and the provider panel's sections.
+    /// </summary>
+    public class SearchWindowPrefs
+    {
+        public FlipStates FlipGripState { get; set; }
+
+        public PanelPrefs Panel { get; set; } = new PanelPrefs();
+    }
+
+    /// <summary>
+    /// Heights and collapsed flags of the provider panel's three sections (0 = not yet sized).
+    /// </summary>
+    public class PanelPrefs
+    {
+        public double LibrarySize { get; set; }
+        public double FavoritesSize { get; set; }
+        public double FoldersSize { get; set; }
+        public bool LibraryCollapsed { get; set; }
+        public bool FavoritesCollapsed { get; set; }
+        public bool FoldersCollapsed { get; set; }
+    }
+
+    /// <summary>
+    /// The application frame: tray grip, colour scheme and window border colour.
+    /// </summary>
+    public class AppFramePrefs
+    {
+        public FlipStates FlipGripState { get; set; }
+        public string ColorScheme { get; set; }
+        public string WindowBorderColor { get; set; }
+    }
+
+    public class GeneralSettings
+    {
+        /// <summary>
+        /// Set once the user has added or removed a favourite.
+        /// </summary>
+        public bool FavoritesCustomized { get; set; }
+    }
+
+    /// <summary>
+    /// The hosted results dialog: its last search text ("*.*" is all).
+    /// </summary>
+    public class GenericResultsPrefs
+    {
+        public string SearchText { get; set; } = "*.*";
+    }
+}

@@ -1,0 +1,34 @@
+// Stands in for the search-provider library (Providers): the registry of providers.
+using System;
+
+namespace Providers
+{
+    /// <summary>
+    /// The providers the program searches, built once on first use.
+    /// </summary>
+    public class SearchProviders
+    {
+        private static readonly Lazy<SearchProviders> s_instance = new Lazy<SearchProviders>(() => new SearchProviders());
+
+        private readonly LocalSearchProvider m_localSearchProvider = new LocalSearchProvider();
+
+        public static SearchProviders Instance
+        {
+            get { return s_instance.Value; }
+        }
+
+        /// <summary>The file system of this computer.</summary>
+        public IProvider LocalSearchProvider
+        {
+            get { return m_localSearchProvider; }
+        }
+
+        /// <summary>The provider with this Guid, or null.</summary>
+        public IProvider FindProviderById(Guid guid)
+        {
+            if (guid == m_localSearchProvider.Guid)
+                return m_localSearchProvider;
+            return null;
+        }
+    }
+}
