@@ -1,6 +1,10 @@
 // Stand-in for the utility library's AppBoxInfo: what the program knows about its own
-// installation (name, language). Values come from the running process and its culture.
+// installation (name, language, folders). Values come from the running process and its culture;
+// the help address from the CONNECT_HELP_URL environment variable.
+using System;
 using System.Globalization;
+using System.IO;
+using System.Reflection;
 
 namespace Cyrofen.Utilities
 {
@@ -14,11 +18,51 @@ namespace Cyrofen.Utilities
         }
 
         /// <summary>
+        /// The language folder, "Languages\<AppLangDir>" beside the program; "" while it does not exist.
+        /// </summary>
+        public string AppCurrentLangFolder
+        {
+            get
+            {
+                string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages", AppLangDir);
+                return Directory.Exists(folder) ? folder : "";
+            }
+        }
+
+        /// <summary>
+        /// Format of the online help address ({0} the application name, {1} the language folder's name).
+        /// </summary>
+        public string AppHelpURL
+        {
+            get { return Environment.GetEnvironmentVariable("CONNECT_HELP_URL") ?? ""; }
+        }
+
+        /// <summary>
         /// The language folder's name, e.g. "EN", from the user interface culture.
         /// </summary>
         public string AppLangDir
         {
             get { return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToUpperInvariant(); }
+        }
+
+        /// <summary>
+        /// The running program's name.
+        /// </summary>
+        public string AppName
+        {
+            get
+            {
+                Assembly entry = Assembly.GetEntryAssembly();
+                return entry != null ? entry.GetName().Name : "";
+            }
+        }
+
+        /// <summary>
+        /// No policy forbids internet use here.
+        /// </summary>
+        public bool CanUseInternet
+        {
+            get { return true; }
         }
     }
 }
