@@ -38,6 +38,7 @@ namespace Connect
             Resources.MergedDictionaries.Add(wndStyles);
             Resources.MergedDictionaries.Add(CrlInterop.WindowMetrics.ColorDictionary());
             Resources.MergedDictionaries.Add(CrlInterop.WindowMetrics.DimensionDictionary());
+            SetResourceReference(StyleProperty, typeof(BaseWindow));
 
             Logger.Log("BaseWindow - FrameCmds");
             MinimizeWindowCommand = new MinimizeWindowCmd(this);

@@ -13,5 +13,9 @@ namespace Connect
         /// </summary>
         [DllImport("shell32.dll")]
         internal static extern int SHGetKnownFolderPath([MarshalAs(UnmanagedType.LPStruct)] Guid rfid, uint dwFlags, IntPtr hToken, out IntPtr pszPath);
+
+        [DllImport("user32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        internal static extern bool GetWindowRect(IntPtr hWnd, out Cyrofen.Utilities.NativeTypes.RECT lpRect);
     }
 }

@@ -97,24 +97,24 @@ namespace Connect
       Summary = m_conflictData.Summary;
       
       if (m_conflictData.DestinationIsFolder)
-        Warning = String.Format(Resources.TransferConflictContainsFolder, m_conflictData.DestinationTitle);
+        Warning = String.Format(Properties.Resources.TransferConflictContainsFolder, m_conflictData.DestinationTitle);
       else
-        Warning = String.Format(Resources.TransferConflictContainsFile, m_conflictData.DestinationTitle);
+        Warning = String.Format(Properties.Resources.TransferConflictContainsFile, m_conflictData.DestinationTitle);
         
       // The label follows the destination first: a file destination always reads as replacing a
       // file, whatever the source is. Only a folder over a folder reads as a merge.
       if (!m_conflictData.DestinationIsFolder)
-        ButtonReplaceText = Resources.TransferConflictReplaceFile;
+        ButtonReplaceText = Properties.Resources.TransferConflictReplaceFile;
       else if (m_conflictData.SourceIsFolder)
-        ButtonReplaceText = Resources.TransferConflictMergeFolders;
+        ButtonReplaceText = Properties.Resources.TransferConflictMergeFolders;
       else
-        ButtonReplaceText = Resources.TransferConflictReplaceFolder;
+        ButtonReplaceText = Properties.Resources.TransferConflictReplaceFolder;
         
       // Both rename formats take the source title as {0} and the proposed unique title as {1}.
       if (m_conflictData.SourceIsFolder)
-        ButtonRenameText = String.Format(Resources.TransferConflictRenameFolder, m_conflictData.SourceTitle, m_conflictData.UniqueTitle);
+        ButtonRenameText = String.Format(Properties.Resources.TransferConflictRenameFolder, m_conflictData.SourceTitle, m_conflictData.UniqueTitle);
       else
-        ButtonRenameText = String.Format(Resources.TransferConflictRenameFile, m_conflictData.SourceTitle, m_conflictData.UniqueTitle);
+        ButtonRenameText = String.Format(Properties.Resources.TransferConflictRenameFile, m_conflictData.SourceTitle, m_conflictData.UniqueTitle);
     }
   }
 }
