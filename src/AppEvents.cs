@@ -26,6 +26,13 @@ namespace Connect {
 
 		public delegate void NavigateEventHandler(object sender, NavigateEventArgs e);
 
+		/// <summary>	Handler, called when the browse web event. </summary>
+		///
+		/// <param name="sender">	Source of the event. </param>
+		/// <param name="e">	 	Browse web event information. </param>
+
+		public delegate void BrowseWebEventHandler(object sender, BrowseWebEventArgs e);
+
 		#region -------------------- Registration -------------------- 
 
 		/// <summary>	The search event. </summary>
@@ -74,6 +81,19 @@ namespace Connect {
 			// type when it invokes them, so a handler of a different delegate type fails.
 			add { AddHandler(NavigateEvent, value); }
 			remove { RemoveHandler(NavigateEvent, value); }
+		}
+
+		/// <summary>	The browse web event. </summary>
+
+		public static readonly RoutedEvent BrowseWebEvent = EventManager.RegisterRoutedEvent("BrowseWeb",
+		                     RoutingStrategy.Bubble, typeof(BrowseWebEventHandler), typeof(AppEvents));
+
+		/// <summary>	Occurs when the browse web event. </summary>
+
+		public event BrowseWebEventHandler BrowseWeb
+		{
+			add { AddHandler(BrowseWebEvent, value); }
+			remove { RemoveHandler(BrowseWebEvent, value); }
 		}
 
 		#endregion

@@ -65,8 +65,11 @@ namespace Connect
             {
             }
 
-            // Added in code so the handler can be removed again in Dispose.
+            // Added in code so the handlers can be removed again in Dispose.
             this.AddHandler(Keyboard.KeyDownEvent, new KeyEventHandler(HandleKeyDownEvent));
+            flipGrip.FlipStateChanged += new EventHandler<EventArgs>(OnFlipStateChanged);
+            addressBar.Refresh += new EventHandler<EventArgs>(OnRefresh);
+            addressBar.Cancel += new EventHandler<EventArgs>(OnCancel);
             // The fast animation is the default; the field already starts false, and OnLoaded sets
             // it false again.
             IsSlowAnimation = false;
@@ -216,8 +219,9 @@ namespace Connect
             // Runs when the navigation arguments change, which can be before the control is
             // loaded, so it only picks the page and does no layout.
             AssetManagerWindow control = (AssetManagerWindow)obj;
-            // eAppStart has no case here; its page is set in OnLoaded. Any unlisted value leaves
-            // the current page as it is.
+            // A landing page is shown under the results, so the results are hidden for it.
+            control.searchResultsPage.Visibility = Visibility.Collapsed;
+            // eAppStart has no case here; its page is set in OnLoaded.
             switch (control.InitialNavArgs.LandingPage)
             {
                 case eLandingPage.eSearch:

@@ -46,11 +46,29 @@ namespace Connect
 
 		}
 
+		/// <summary>	Constructor. </summary>
+		///
+		/// <param name="src">		  	Source for the. </param>
+		/// <param name="selectedItem">	The selected item. </param>
+		/// <param name="selectedTree">	The provider tree the item is browsed in. </param>
+
+		public BrowseEventArgs(object src, Searchable selectedItem, eProviderTree selectedTree)
+			: this(src, selectedItem)
+		{
+			SelectedTree = selectedTree;
+		}
+
 		/// <summary>	Gets or sets the selected item. </summary>
 		///
 		/// <value>	The selected item. </value>
 
 		public Searchable SelectedItem { get; set; }
+
+		/// <summary>	Gets or sets the provider tree the item is browsed in. </summary>
+		///
+		/// <value>	The selected tree. </value>
+
+		public eProviderTree SelectedTree { get; set; }
 
 		/// <summary>	Gets or sets the library scroll offset. </summary>
 		///

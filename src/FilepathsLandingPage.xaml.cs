@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Cyrofen.Utilities;
 using Providers;
 
 namespace Connect {

@@ -33,6 +33,8 @@ namespace Connect
         private double? m_libraryScrollOffset;
         private double? m_favoritesScrollOffset;
         private double? m_foldersScrollOffset;
+        private eProviderTree m_selectedTree;
+        private Uri m_browsedUrl;
 
         /// <summary>
         /// Default constructor
@@ -93,6 +95,24 @@ namespace Connect
         {
             get { return m_foldersScrollOffset; }
             set { m_foldersScrollOffset = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the provider tree the selected item is browsed in
+        /// </summary>
+        public eProviderTree SelectedTree
+        {
+            get { return m_selectedTree; }
+            set { m_selectedTree = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the web address being browsed
+        /// </summary>
+        public Uri BrowsedUrl
+        {
+            get { return m_browsedUrl; }
+            set { m_browsedUrl = value; }
         }
 
 

@@ -11,13 +11,10 @@ namespace Connect {
             DependencyProperty.Register("DialogTitle", typeof (string), typeof (LandingPageModalDialog));
 
         /// <summary>
-        /// Inherits down the tree, so content reads it unless set closer. The default object is one
-        /// instance shared by all dialogs.
+        /// The navigation page's arguments property, inherited by the hosted page.
         /// </summary>
         public static readonly DependencyProperty InitialNavigationArgsProperty =
-            DependencyProperty.RegisterAttached("InitialNavigationArgs", typeof(InitialNavigationArguments),
-                                                               typeof(LandingPageModalDialog),
-                new FrameworkPropertyMetadata(new InitialNavigationArguments(), FrameworkPropertyMetadataOptions.Inherits));
+            NavigationPage.InitialNavigationArgsProperty.AddOwner(typeof(LandingPageModalDialog));
 
         public LandingPageModalDialog(eLandingPage landingPage) {
             // Merged before InitializeComponent so StaticResource lookups in the XAML resolve

@@ -10,6 +10,16 @@ namespace Connect
 		///
 		/// <param name="src">		  	Source for the. </param>
 		/// <param name="page">		  	The page. </param>
+
+		public NavigateEventArgs(object src, eLandingPage page)
+			: this(src, page, null)
+		{
+		}
+
+		/// <summary>	Constructor. </summary>
+		///
+		/// <param name="src">		  	Source for the. </param>
+		/// <param name="page">		  	The page. </param>
 		/// <param name="selectedItem">	The selected item. </param>
 
 		public NavigateEventArgs(object src, eLandingPage page, Searchable selectedItem)

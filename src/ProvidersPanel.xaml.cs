@@ -463,7 +463,9 @@ namespace Connect
                 if (selected == null)
                     return;
 
-                if (selected is Library)
+                // A Folder is also a Library, so only a library that is no folder opens the
+                // libraries page.
+                if (selected is Library && !(selected is Folder))
                 {
                     this.RaiseEvent(new NavigateEventArgs(this, eLandingPage.eLibraries, selected));
                 }
@@ -685,10 +687,10 @@ namespace Connect
                 TreeViewItem libraryContainer = TreeViewExtensions.ContainerFromItem(libraryTree, selectedLibraryItem);
                 bool isFileSystemItem = true;
                 // A Library entry in the library tree has no file-system location, so Open file
-                // location and Properties are disabled for it.
+                // location and Properties are disabled for it; a Folder (also a Library) keeps them.
                 if (libraryContainer != null && libraryContainer == rightClickItem)
                 {
-                    isFileSystemItem = !(selectedLibraryItem is Library);
+                    isFileSystemItem = !(selectedLibraryItem is Library) || selectedLibraryItem is Folder;
                 }
 
                 IsOpenFileLocationEnabled = isFileSystemItem;

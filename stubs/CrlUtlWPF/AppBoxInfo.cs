@@ -45,16 +45,25 @@ namespace Cyrofen.Utilities
             get { return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToUpperInvariant(); }
         }
 
+        private string m_appName;
+
         /// <summary>
-        /// The running program's name.
+        /// The running program's name: the one set by SetAppName, else the entry assembly's.
         /// </summary>
         public string AppName
         {
             get
             {
+                if (m_appName != null)
+                    return m_appName;
                 Assembly entry = Assembly.GetEntryAssembly();
                 return entry != null ? entry.GetName().Name : "";
             }
+        }
+
+        public void SetAppName(string appName)
+        {
+            m_appName = appName;
         }
 
         /// <summary>

@@ -1,0 +1,58 @@
+using System.Windows;
+using System.Windows.Controls;
+using Cyrofen.Utilities;
+
+namespace Connect
+{
+    /// <summary>
+    /// The hosted start: the host program places this in its docker. It holds the same navigation
+    /// page and browser view as the standalone window.
+    /// </summary>
+    public class AssetManagerDocker : UserControl, System.IDisposable
+    {
+        /// <summary>
+        /// Whether the host's tray is shown; inherited, so the address bar's toggle follows it.
+        /// </summary>
+        public static readonly DependencyProperty IsTrayActiveProperty =
+            DependencyProperty.RegisterAttached("IsTrayActive", typeof(bool), typeof(AssetManagerDocker),
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.Inherits));
+
+        private NavigationPage m_navigationPage;
+
+        public AssetManagerDocker(object args)
+            : this()
+        {
+        }
+
+        public AssetManagerDocker()
+        {
+            Logger.InitializeLogging("Connect");
+            AppBoxInfo.GetInstance().SetAppName("Connect");
+            // Created on the host's UI thread, whose dispatcher becomes the program's UI dispatcher.
+            Dispatchers.SetUIThreadDispatcher(System.Windows.Threading.Dispatcher.CurrentDispatcher);
+            AppPrefs.GetInstance();
+
+            // The first navigation in a docker opens the provider panel whatever the saved state.
+            FirstNavigation = true;
+            m_navigationPage = new NavigationPage();
+            Content = m_navigationPage;
+        }
+
+        public bool IsTrayActive
+        {
+            get { return (bool)GetValue(IsTrayActiveProperty); }
+            set { SetValue(IsTrayActiveProperty, value); }
+        }
+
+        /// <summary>
+        /// True until the browser view has been shown once in this docker.
+        /// </summary>
+        public bool FirstNavigation { get; set; }
+
+        public void Dispose()
+        {
+            m_navigationPage.Dispose();
+            Content = null;
+        }
+    }
+}
