@@ -1,3 +1,5 @@
+using Providers;
+
 namespace Connect
 {
     /// <summary>

@@ -48,6 +48,9 @@ namespace IXNOZO
 		ePCUTrialEnd,
 	
 		/// Invalid license 
-		eInvalidType
+		eInvalidType,
+
+		/// Subscription (membership) license
+		ePCUSubscription
 	}
 }

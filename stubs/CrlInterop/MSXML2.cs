@@ -16,3 +16,24 @@ namespace MSXML2
     {
     }
 }
+
+namespace MSXML2
+{
+    /// <summary>
+    /// A document over System.Xml, as the content service hands its answers out.
+    /// </summary>
+    internal class DOMDocument : IXMLDOMDocument2
+    {
+        private readonly System.Xml.XmlDocument m_Document = new System.Xml.XmlDocument();
+
+        public DOMDocument(string text)
+        {
+            m_Document.LoadXml(text);
+        }
+
+        public string xml
+        {
+            get { return m_Document.OuterXml; }
+        }
+    }
+}
