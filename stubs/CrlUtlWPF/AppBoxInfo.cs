@@ -1,8 +1,7 @@
 // Stand-in for the utility library's AppBoxInfo: what the program knows about its own
 // installation (name, language, folders, registry keys). Values come from the running process,
-// its culture and the user's folders.
+// its culture and the user's folders; the help address from the CONNECT_HELP_URL environment variable.
 using System;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -19,11 +18,15 @@ namespace Cyrofen.Utilities
         }
 
         /// <summary>
-        /// The folder of the current language beside the program, e.g. "...\EN".
+        /// The language folder, "Languages\<AppLangDir>" beside the program; "" while it does not exist.
         /// </summary>
         public string AppCurrentLangFolder
         {
-            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AppLangDir); }
+            get
+            {
+                string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages", AppLangDir);
+                return Directory.Exists(folder) ? folder : "";
+            }
         }
 
         /// <summary>
@@ -31,7 +34,15 @@ namespace Cyrofen.Utilities
         /// </summary>
         public string AppDTAFileName
         {
-            get { return ProductName + ".dta"; }
+            get { return AppName + ".dta"; }
+        }
+
+        /// <summary>
+        /// Format of the online help address ({0} the application name, {1} the language folder's name).
+        /// </summary>
+        public string AppHelpURL
+        {
+            get { return Environment.GetEnvironmentVariable("CONNECT_HELP_URL") ?? ""; }
         }
 
         /// <summary>
@@ -51,16 +62,28 @@ namespace Cyrofen.Utilities
         }
 
         /// <summary>
+        /// The running program's name.
+        /// </summary>
+        public string AppName
+        {
+            get
+            {
+                Assembly entry = Assembly.GetEntryAssembly();
+                return entry != null ? entry.GetName().Name : "";
+            }
+        }
+
+        /// <summary>
         /// The program's registry key under HKEY_CURRENT_USER.
         /// </summary>
         public string AppRegKey
         {
-            get { return @"Software\" + ProductName; }
+            get { return @"Software\" + AppName; }
         }
 
         public string AppUISuiteTitle
         {
-            get { return ProductName; }
+            get { return AppName; }
         }
 
         /// <summary>
@@ -68,24 +91,15 @@ namespace Cyrofen.Utilities
         /// </summary>
         public string AppUserProductDir
         {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ProductName); }
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), AppName); }
         }
 
         /// <summary>
-        /// False only where internet use is banned; no ban is set here.
+        /// No policy forbids internet use here.
         /// </summary>
         public bool CanUseInternet
         {
             get { return true; }
-        }
-
-        private static string ProductName
-        {
-            get
-            {
-                Assembly entry = Assembly.GetEntryAssembly();
-                return entry != null ? entry.GetName().Name : Process.GetCurrentProcess().ProcessName;
-            }
         }
     }
 }
