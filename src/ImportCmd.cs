@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using Cyrofen.Utilities;
 using Providers;
-using Cyrofen.Utilities.GrayBoxAPI;
 
 namespace Connect
 {
@@ -12,7 +11,13 @@ namespace Connect
     /// </summary>
     public class ImportCmd : RelayCommand
     {
-        public ImportCmd(IItemListViewModel viewModel) 
+        public ImportCmd(IItemListViewModel viewModel)
+            : this(viewModel, (vm, strFiles) => vm.Import(strFiles))
+        {
+        }
+
+        /// <param name="import">Hands the files to the docker: placed, at their original position, or linked.</param>
+        protected ImportCmd(IItemListViewModel viewModel, Action<IDockerViewModel, string> import)
             : base(
             // execute
             executeParam =>
@@ -64,7 +69,7 @@ namespace Connect
                 }
 
                 AppPrefs.GetInstance().TrackFeature("Import");
-                vm.Import(strImportToDraw);
+                import(vm, strImportToDraw);
             },
             // can execute
             canExecuteParam =>

@@ -62,6 +62,11 @@ namespace Connect.Properties
             get { return ResourceManager.GetString("AddToFavorites", resourceCulture); }
         }
 
+        public static string ApplyFill
+        {
+            get { return ResourceManager.GetString("ApplyFill", resourceCulture); }
+        }
+
         public static string AppName
         {
             get { return ResourceManager.GetString("AppName", resourceCulture); }
@@ -217,6 +222,11 @@ namespace Connect.Properties
             get { return ResourceManager.GetString("CutCommandLabel", resourceCulture); }
         }
 
+        public static string Delete
+        {
+            get { return ResourceManager.GetString("Delete", resourceCulture); }
+        }
+
         public static string Download
         {
             get { return ResourceManager.GetString("Download", resourceCulture); }
@@ -272,6 +282,16 @@ namespace Connect.Properties
             get { return ResourceManager.GetString("Import", resourceCulture); }
         }
 
+        public static string ImportAndLink
+        {
+            get { return ResourceManager.GetString("ImportAndLink", resourceCulture); }
+        }
+
+        public static string ImportAtOriginalPosition
+        {
+            get { return ResourceManager.GetString("ImportAtOriginalPosition", resourceCulture); }
+        }
+
         public static string ImportInDesigner
         {
             get { return ResourceManager.GetString("ImportInDesigner", resourceCulture); }
@@ -285,6 +305,16 @@ namespace Connect.Properties
         public static string Included
         {
             get { return ResourceManager.GetString("Included", resourceCulture); }
+        }
+
+        public static string InstallFont
+        {
+            get { return ResourceManager.GetString("InstallFont", resourceCulture); }
+        }
+
+        public static string ItemProperties
+        {
+            get { return ResourceManager.GetString("ItemProperties", resourceCulture); }
         }
 
         public static string LibraryDialogTitle
@@ -325,6 +355,11 @@ namespace Connect.Properties
         public static string Open
         {
             get { return ResourceManager.GetString("Open", resourceCulture); }
+        }
+
+        public static string OpenFileLocation
+        {
+            get { return ResourceManager.GetString("OpenFileLocation", resourceCulture); }
         }
 
         public static string OpenInAfterShot

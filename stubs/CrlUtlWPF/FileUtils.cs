@@ -1,7 +1,10 @@
 // Stand-in for the utility library's FileUtils: file helpers and the paths of the installed
 // graphics applications (named by environment variables; empty when not installed).
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Net;
+using System.Text;
 
 namespace Cyrofen.Utilities
 {
@@ -43,6 +46,33 @@ namespace Cyrofen.Utilities
             {
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Starts the application with the files: the additional parameters first, then for each
+        /// file its path, quoted, followed by its other entries as -key "value".
+        /// </summary>
+        public static void LaunchApp(string strAppPath, List<Dictionary<string, string>> listItemInfo, string strAdditionalParams)
+        {
+            StringBuilder args = new StringBuilder(strAdditionalParams ?? "");
+            foreach (Dictionary<string, string> itemInfo in listItemInfo)
+            {
+                args.Append(" \"").Append(itemInfo["fileName"]).Append("\"");
+                foreach (KeyValuePair<string, string> entry in itemInfo)
+                {
+                    if (entry.Key != "fileName")
+                        args.Append(" -").Append(entry.Key).Append(" \"").Append(entry.Value).Append("\"");
+                }
+            }
+            Process.Start(new ProcessStartInfo(strAppPath, args.ToString().Trim()) { UseShellExecute = false });
+        }
+
+        /// <summary>
+        /// Opens the file with the program the system has for it.
+        /// </summary>
+        public static void Open(string strPath)
+        {
+            Process.Start(new ProcessStartInfo(strPath) { UseShellExecute = true });
         }
     }
 }

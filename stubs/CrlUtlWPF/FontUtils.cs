@@ -1,10 +1,36 @@
-// Stand-in for the utility library's FontUtils: the font file types the program handles.
+// Stand-in for the utility library's FontUtils: the font file types the program handles and
+// the name a font file gives itself.
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Windows.Media;
 
 namespace Cyrofen.Utilities
 {
     public static class FontUtils
     {
+        /// <summary>
+        /// The full name of the font in the file (e.g. "Arial Bold"), or null when the file is no
+        /// readable font.
+        /// </summary>
+        public static string GetFontName(string strFontPath)
+        {
+            try
+            {
+                GlyphTypeface typeface = new GlyphTypeface(new Uri(strFontPath));
+                string name;
+                if (typeface.FullFaceNames.TryGetValue(CultureInfo.GetCultureInfo("en-us"), out name))
+                    return name;
+                foreach (string anyName in typeface.FullFaceNames.Values)
+                    return anyName;
+                return null;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
         /// <summary>
         /// Font file extensions, upper case with the leading dot.
         /// </summary>
