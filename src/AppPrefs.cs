@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
+using Cyrofen.Utilities;
 using Providers;
 
 namespace Connect
@@ -19,8 +20,8 @@ namespace Connect
         private static AppPrefs s_instance;
 
         private LibraryCollection m_libraries = new LibraryCollection();
-        private SearchableCollection m_folders;
-        private SearchableCollection m_favorites = new SearchableCollection();
+        private LibraryCollection m_folders;
+        private LibraryCollection m_favorites = new LibraryCollection();
         private SearchableCollection m_addressMRU = new SearchableCollection();
 
         public static string FileName
@@ -90,13 +91,13 @@ namespace Connect
         /// The folders tree; at first the local provider's root (the computer).
         /// </summary>
         [XmlIgnore]
-        public SearchableCollection Folders
+        public LibraryCollection Folders
         {
             get
             {
                 if (m_folders == null)
                 {
-                    m_folders = new SearchableCollection();
+                    m_folders = new LibraryCollection();
                     IProvider local = SearchProviders.Instance.LocalSearchProvider;
                     m_folders.Add(new Folder(local, local.RootFolder));
                 }
@@ -105,7 +106,7 @@ namespace Connect
         }
 
         [XmlIgnore]
-        public SearchableCollection Favorites
+        public LibraryCollection Favorites
         {
             get { return m_favorites; }
         }
@@ -137,7 +138,7 @@ namespace Connect
         [XmlArray("Libraries")]
         public LibraryIO[] LibrariesIO
         {
-            get { return m_libraries.Select(library => new LibraryIO(library)).ToArray(); }
+            get { return m_libraries.OfType<Library>().Select(library => new LibraryIO(library)).ToArray(); }
             set
             {
                 m_libraries.Clear();
@@ -150,21 +151,21 @@ namespace Connect
         public FolderIO[] FoldersIO
         {
             get { return ToFolderIO(Folders); }
-            set { m_folders = ToFolders(value); }
+            set { m_folders = (LibraryCollection)ToFolders(value, new LibraryCollection()); }
         }
 
         [XmlArray("Favorites")]
         public FolderIO[] FavoritesIO
         {
             get { return ToFolderIO(m_favorites); }
-            set { m_favorites = ToFolders(value); }
+            set { m_favorites = (LibraryCollection)ToFolders(value, new LibraryCollection()); }
         }
 
         [XmlArray("AddressMRU")]
         public FolderIO[] AddressMRUIO
         {
             get { return ToFolderIO(m_addressMRU); }
-            set { m_addressMRU = ToFolders(value); }
+            set { m_addressMRU = ToFolders(value, new SearchableCollection()); }
         }
 
         private static FolderIO[] ToFolderIO(SearchableCollection folders)
@@ -172,35 +173,60 @@ namespace Connect
             return folders.OfType<Folder>().Select(folder => new FolderIO(folder)).ToArray();
         }
 
-        private static SearchableCollection ToFolders(FolderIO[] folders)
+        private static SearchableCollection ToFolders(FolderIO[] folders, SearchableCollection list)
         {
-            SearchableCollection list = new SearchableCollection();
             foreach (FolderIO folder in folders)
                 list.Add(folder.ToFolder());
             return list;
         }
 
         /// <summary>
-        /// The folder of provider providerGuid at searchFolder's path, looked for in folders and,
-        /// where a folder holds that path, among its sub-folders; null when there is none.
+        /// The folder of provider providerGuid at searchFolder's path in folders or below them;
+        /// null when there is none.
         /// </summary>
         public Folder FindFolder(SearchableCollection folders, Guid providerGuid, ISearchFolder searchFolder)
         {
-            if (searchFolder == null || folders == null)
-                return null;
-            foreach (Folder folder in folders.OfType<Folder>())
-            {
-                if (folder.Guid != providerGuid || folder is PlaceHolderFolder || !folder.IsEqualOrChildPath(searchFolder.Path))
-                    continue;
-                if (string.Compare(folder.Path, searchFolder.Path, StringComparison.OrdinalIgnoreCase) == 0)
-                    return folder;
-                folder.LoadChildren();
-                Folder found = FindFolder(folder.Children, providerGuid, searchFolder);
-                if (found != null)
-                    return found;
-            }
-            return null;
+            return (searchFolder == null) ? null : AppPrefsVM.FindFolderViewModelHelper(folders, providerGuid, searchFolder.Path);
         }
+
+        #endregion
+
+        #region Application
+
+        /// <summary>
+        /// Whether online content is offered; set from the feature manager at start.
+        /// </summary>
+        [XmlIgnore]
+        public bool ContentOnlineAvail { get; set; }
+
+        [XmlIgnore]
+        public bool IsDrawAvailable
+        {
+            get { return File.Exists(FileUtils.DrawAppPath); }
+        }
+
+        [XmlIgnore]
+        public bool IsDesignerAvailable
+        {
+            get { return File.Exists(FileUtils.DesignerAppPath); }
+        }
+
+        [XmlIgnore]
+        public bool IsPaintAvailable
+        {
+            get { return File.Exists(FileUtils.PaintAppPath); }
+        }
+
+        [XmlIgnore]
+        public bool IsAfterShotAvailable
+        {
+            get { return File.Exists(FileUtils.AfterShotAppPath); }
+        }
+
+        /// <summary>
+        /// The folder that holds the trays.
+        /// </summary>
+        public string TrayRootDirectory { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Trays");
 
         #endregion
 
@@ -268,6 +294,10 @@ namespace Connect
         /// Set once the user has added or removed a favourite.
         /// </summary>
         public bool FavoritesCustomized { get; set; }
+
+        public bool HighlightPremiumFeatures { get; set; }
+
+        public bool ShowTeaserFeatures { get; set; }
     }
 
     /// <summary>

@@ -193,7 +193,7 @@ namespace Connect
         {
             List<ISearchFolder> found = new List<ISearchFolder>();
             if (SearchFolder != null)
-                found.AddRange(SearchFolder.GetChildren());
+                found.AddRange(SearchFolder.Subfolders);
             return found;
         }
 

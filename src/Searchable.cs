@@ -167,9 +167,14 @@ namespace Connect
     }
 
     /// <summary>
-    /// Observable list of libraries and folders.
+    /// Observable list of libraries and folders. It is a SearchableCollection, so the trees that
+    /// bind searchables show the same list.
     /// </summary>
-    public class LibraryCollection : ObservableCollection<Library>
+    public class LibraryCollection : SearchableCollection
     {
+        public new Library this[int index]
+        {
+            get { return (Library)base[index]; }
+        }
     }
 }

@@ -24,6 +24,22 @@ namespace Cyrofen.Utilities
         }
 
         /// <summary>
+        /// Path of the Paint executable, from CONNECT_PAINT_APP; "" when it is not installed.
+        /// </summary>
+        public static string PaintAppPath
+        {
+            get { return Environment.GetEnvironmentVariable("CONNECT_PAINT_APP") ?? ""; }
+        }
+
+        /// <summary>
+        /// Path of the AfterShot executable, from CONNECT_AFTERSHOT_APP; "" when it is not installed.
+        /// </summary>
+        public static string AfterShotAppPath
+        {
+            get { return Environment.GetEnvironmentVariable("CONNECT_AFTERSHOT_APP") ?? ""; }
+        }
+
+        /// <summary>
         /// True when the URL answers within the timeout (milliseconds).
         /// </summary>
         public static bool IsOnlineFileAvailable(string strUrl, int timeout)

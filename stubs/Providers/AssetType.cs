@@ -1,4 +1,4 @@
-// Stands in for the search-provider library (Providers): the asset kinds.
+// Stands in for the search-provider library (Providers): the asset kinds and the sync state.
 namespace Providers
 {
     public enum AssetType
@@ -14,5 +14,14 @@ namespace Providers
     {
         None, Generic, BitmapFill, VectorFill, FountainFill, VSTA, VBA, CPG, Addon, Plugin, Other,
         ST_BITMAP_PATTERN = BitmapFill, ST_VECTOR_PATTERN = VectorFill, ST_PRESETS_FOUNTAIN_FILL = FountainFill
+    }
+}
+
+namespace Providers
+{
+    /// <summary>The cloud-sync state of a tray folder.</summary>
+    public enum SyncStatus
+    {
+        NotSynced, Synced, Syncing, SyncError
     }
 }

@@ -15,6 +15,16 @@ namespace Providers
         bool IsCheckingAvailability { get; }
         ISearchFolder GetFolder(string path);
         ISearch NewSearch(ISearchFolder folder, bool bKeywordSearch);
+        /// <summary>The title of the landing page group the provider's content shows under.</summary>
+        string LandingPageTitle { get; }
+        /// <summary>Moves the provider's root to path (installed content found elsewhere).</summary>
+        void InitializeRootPath(string path);
+        string FeatureID { get; }
+        bool AllowItemsModification { get; }
+        /// <summary>True when fetching items is slow enough to show a progress dialog.</summary>
+        bool ShowProgressDialog { get; }
+        /// <summary>The signed-in user's nickname, or null.</summary>
+        string UserNickname { get; }
         string GetLocalPath(ISearchResultViewModel item, bool bDownload);
         string GetLocalPath(ISearchResultViewModel item, bool bDownload, Func<long, long, bool> progress);
         bool GetLocalPaths(SearchList<ISearchResultViewModel> items);
@@ -28,7 +38,9 @@ namespace Providers
         string FullDisplayName { get; }
         bool HasChildren { get; }
         /// <summary>The folders directly under this one.</summary>
-        IEnumerable<ISearchFolder> GetChildren();
+        IEnumerable<ISearchFolder> Subfolders { get; }
+        /// <summary>The folder at relativePath below this one, or null.</summary>
+        ISearchFolder FindSubfolder(string relativePath);
     }
 
     /// <summary>One search over a folder, run in the background.</summary>
@@ -40,12 +52,16 @@ namespace Providers
         bool IncludeNonBrowsable { get; set; }
         int MaxNumResultsToGet { get; set; }
         List<AssetType> AssetFilterList { get; set; }
+        List<AssetSubType> SubTypeFilterList { get; set; }
+        bool Running { get; }
         double Progress { get; }
         SearchList<ISearchResultViewModel> Results { get; }
         event EventHandler<EventArgs> ProgressChanged;
         event EventHandler<EventArgs> SearchCompleted;
         void StartSearch(bool bClearResults);
         void StopSearch();
+        /// <summary>While on, changes in the searched folder run the search again.</summary>
+        void ListenForChanges(bool bListen);
     }
 
     /// <summary>The data of one found item.</summary>
@@ -53,7 +69,14 @@ namespace Providers
     {
         string Title { get; }
         string URI { get; }
+        string FileName { get; }
         long FileSize { get; }
+        Guid ProviderID { get; }
+        /// <summary>True for a watermarked preview (comp) of content not bought.</summary>
+        bool IsComp { get; }
+        int Badge { get; }
+        string WebsiteUrl { get; }
+        IDictionary<string, object> Metadata { get; }
         bool IsFolder { get; }
         AssetType AssetType { get; }
         AssetSubType AssetSubType { get; }
@@ -65,6 +88,16 @@ namespace Providers
         IProvider Provider { get; }
         ISearchResult Model { get; }
         string Title { get; }
+        string URI { get; }
+        /// <summary>The item's local file, or null when it has none yet.</summary>
+        string TargetPath { get; }
+        /// <summary>For a shortcut, the path it points at; otherwise null.</summary>
+        string ShortCutTargetPath { get; }
+        bool CanNavigateTo { get; }
+        bool CanAddToFavorites { get; }
+        bool AllowModification { get; }
+        bool SupportsActionPopup { get; }
+        bool IsBeingCut { get; set; }
     }
 
     /// <summary>The list a search fills.</summary>

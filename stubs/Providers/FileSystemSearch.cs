@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Providers.Helpers;
 
 namespace Providers
@@ -16,11 +17,35 @@ namespace Providers
     {
         private readonly IProvider m_provider;
         private readonly ISearchFolder m_folder;
+        private FileSystemWatcher m_watcher;
 
         public FileSystemSearch(IProvider provider, ISearchFolder folder)
         {
             m_provider = provider;
             m_folder = folder;
+        }
+
+        /// <summary>
+        /// While on, a file or folder added, removed or renamed in the searched folder runs the
+        /// search again, on the thread that turned listening on.
+        /// </summary>
+        public override void ListenForChanges(bool bListen)
+        {
+            if (m_watcher != null)
+            {
+                m_watcher.Dispose();
+                m_watcher = null;
+            }
+            if (!bListen || m_folder == null || !Directory.Exists(m_folder.Path))
+                return;
+            SynchronizationContext context = SynchronizationContext.Current ?? new SynchronizationContext();
+            m_watcher = new FileSystemWatcher(m_folder.Path);
+            m_watcher.IncludeSubdirectories = Recursive;
+            FileSystemEventHandler changed = (sender, e) => context.Post(state => StartSearch(true), null);
+            m_watcher.Created += changed;
+            m_watcher.Deleted += changed;
+            m_watcher.Renamed += (sender, e) => changed(sender, e);
+            m_watcher.EnableRaisingEvents = true;
         }
 
         public override void OnSearch(object sender, DoWorkEventArgs e)
@@ -54,7 +79,7 @@ namespace Providers
                     string name = Path.GetFileName(item);
                     if (!words.All(word => name.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0))
                         continue;
-                    AddResult(new SearchResultViewModel(m_provider, new FileSystemResult(item)), 0);
+                    AddResult(new SearchResultViewModel(m_provider, new FileSystemResult(item, m_provider.Guid)), 0);
                     if (++found == MaxNumResultsToGet || IsCancelled)
                         return;
                 }

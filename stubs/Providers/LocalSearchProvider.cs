@@ -19,6 +19,16 @@ namespace Providers
         public ISearchFolder RootFolder { get { return m_rootFolder; } }
         public bool IsAvailable { get { return true; } }
         public bool IsCheckingAvailability { get { return false; } }
+        public string LandingPageTitle { get { return Title; } }
+        public string FeatureID { get { return null; } }
+        public bool AllowItemsModification { get { return true; } }
+        public bool ShowProgressDialog { get { return false; } }
+        public string UserNickname { get { return null; } }
+
+        /// <summary>The computer is the root; it does not move.</summary>
+        public void InitializeRootPath(string path)
+        {
+        }
 
         /// <summary>The folder at path (which need not exist), or null for no path.</summary>
         public ISearchFolder GetFolder(string path)
@@ -99,23 +109,32 @@ namespace Providers
 
         public virtual bool HasChildren
         {
-            get { return GetChildren().Any(); }
+            get { return Subfolders.Any(); }
         }
 
-        public virtual IEnumerable<ISearchFolder> GetChildren()
+        public ISearchFolder FindSubfolder(string relativePath)
         {
-            string[] dirs;
-            try
+            string path = System.IO.Path.Combine(Path, relativePath);
+            return Directory.Exists(path) ? new FileSystemFolder(path, false) : null;
+        }
+
+        public virtual IEnumerable<ISearchFolder> Subfolders
+        {
+            get
             {
-                dirs = Directory.GetDirectories(m_path);
+                string[] dirs;
+                try
+                {
+                    dirs = Directory.GetDirectories(m_path);
+                }
+                catch (Exception)
+                {
+                    // unreadable or missing: no sub-folders
+                    return Enumerable.Empty<ISearchFolder>();
+                }
+                Array.Sort(dirs, StringComparer.OrdinalIgnoreCase);
+                return dirs.Select(dir => (ISearchFolder)new FileSystemFolder(dir, false));
             }
-            catch (Exception)
-            {
-                // unreadable or missing: no sub-folders
-                return Enumerable.Empty<ISearchFolder>();
-            }
-            Array.Sort(dirs, StringComparer.OrdinalIgnoreCase);
-            return dirs.Select(dir => (ISearchFolder)new FileSystemFolder(dir, false));
         }
     }
 
@@ -130,10 +149,13 @@ namespace Providers
         public override string Title { get { return "Computer"; } }
         public override string FullDisplayName { get { return Title; } }
 
-        public override IEnumerable<ISearchFolder> GetChildren()
+        public override IEnumerable<ISearchFolder> Subfolders
         {
-            return DriveInfo.GetDrives().Where(d => d.IsReady)
-                .Select(d => (ISearchFolder)new FileSystemFolder(d.RootDirectory.FullName, false)).ToList();
+            get
+            {
+                return DriveInfo.GetDrives().Where(d => d.IsReady)
+                    .Select(d => (ISearchFolder)new FileSystemFolder(d.RootDirectory.FullName, false)).ToList();
+            }
         }
     }
 
@@ -147,9 +169,9 @@ namespace Providers
 
         public override string Title { get { return "Network"; } }
 
-        public override IEnumerable<ISearchFolder> GetChildren()
+        public override IEnumerable<ISearchFolder> Subfolders
         {
-            return Enumerable.Empty<ISearchFolder>();
+            get { return Enumerable.Empty<ISearchFolder>(); }
         }
     }
 }

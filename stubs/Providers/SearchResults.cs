@@ -1,4 +1,6 @@
 // Stands in for the search-provider library (Providers): the found items.
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 
@@ -7,15 +9,24 @@ namespace Providers
     /// <summary>A file or folder found on disk.</summary>
     public class FileSystemResult : ISearchResult
     {
+        private static readonly Dictionary<string, object> s_noMetadata = new Dictionary<string, object>();
         private readonly string m_path;
+        private readonly Guid m_providerID;
 
-        public FileSystemResult(string path)
+        public FileSystemResult(string path, Guid providerID)
         {
             m_path = path;
+            m_providerID = providerID;
         }
 
         public string Title { get { return Path.GetFileName(m_path); } }
         public string URI { get { return m_path; } }
+        public string FileName { get { return Path.GetFileName(m_path); } }
+        public Guid ProviderID { get { return m_providerID; } }
+        public bool IsComp { get { return false; } }
+        public int Badge { get { return 0; } }
+        public string WebsiteUrl { get { return null; } }
+        public IDictionary<string, object> Metadata { get { return s_noMetadata; } }
         public bool IsFolder { get { return Directory.Exists(m_path); } }
         public AssetType AssetType { get { return AssetType.Unknown; } }
         public AssetSubType AssetSubType { get { return AssetSubType.None; } }
@@ -40,7 +51,28 @@ namespace Providers
 
         public IProvider Provider { get { return m_provider; } }
         public ISearchResult Model { get { return m_model; } }
+        private bool m_bIsBeingCut;
+
         public string Title { get { return m_model.Title; } }
+        public string URI { get { return m_model.URI; } }
+        public string TargetPath { get { return m_provider.GetLocalPath(this, false); } }
+        /// <summary>Shortcuts are not resolved here.</summary>
+        public string ShortCutTargetPath { get { return null; } }
+        public bool CanNavigateTo { get { return m_model.IsFolder; } }
+        public bool CanAddToFavorites { get { return m_model.IsFolder; } }
+        public bool AllowModification { get { return m_provider.AllowItemsModification; } }
+        public bool SupportsActionPopup { get { return true; } }
+
+        public bool IsBeingCut
+        {
+            get { return m_bIsBeingCut; }
+            set
+            {
+                m_bIsBeingCut = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("IsBeingCut"));
+            }
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
     }

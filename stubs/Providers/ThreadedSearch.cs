@@ -25,6 +25,12 @@ namespace Providers.Helpers
         public bool IncludeNonBrowsable { get; set; }
         public int MaxNumResultsToGet { get; set; }
         public List<AssetType> AssetFilterList { get; set; }
+        public List<AssetSubType> SubTypeFilterList { get; set; }
+
+        public bool Running
+        {
+            get { return m_worker != null; }
+        }
 
         public double Progress { get { return m_progress; } }
         public SearchList<ISearchResultViewModel> Results { get { return m_results; } }
@@ -67,6 +73,11 @@ namespace Providers.Helpers
         }
 
         public abstract void OnSearch(object sender, DoWorkEventArgs e);
+
+        /// <summary>A search over nothing that changes has nothing to follow.</summary>
+        public virtual void ListenForChanges(bool bListen)
+        {
+        }
 
         /// <summary>Called from OnSearch for each found item.</summary>
         protected void AddResult(ISearchResultViewModel item, int percent)

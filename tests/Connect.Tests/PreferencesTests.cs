@@ -34,7 +34,8 @@ namespace Connect.Tests
             AppPrefs loaded = AppPrefs.Load(file);
             Directory.Delete(dir, true);
 
-            Library lib = loaded.Libraries.Single();
+            Assert.Single(loaded.Libraries);
+            Library lib = loaded.Libraries[0];
             Assert.Same(local, lib.Provider);
             Assert.Equal(false, lib.IsActivated);
             Assert.Null(lib.IsSearched);

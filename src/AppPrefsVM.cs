@@ -1,0 +1,86 @@
+using System;
+using System.Linq;
+
+namespace Connect
+{
+    /// <summary>
+    /// The view-model the newer views use over the preferences: the same AppPrefs data under the
+    /// names those views bind.
+    /// </summary>
+    public class AppPrefsVM
+    {
+        private static readonly AppPrefsVM s_instance = new AppPrefsVM();
+
+        public static AppPrefsVM GetInstance()
+        {
+            return s_instance;
+        }
+
+        public LibraryCollection LibraryListViewModel
+        {
+            get { return AppPrefs.GetInstance().Libraries; }
+        }
+
+        public LibraryCollection Folders
+        {
+            get { return AppPrefs.GetInstance().Folders; }
+        }
+
+        public LibraryCollection FavoriteFolders
+        {
+            get { return AppPrefs.GetInstance().Favorites; }
+        }
+
+        public Folder FindFolderViewModel(SearchableCollection folders, Guid providerGuid, string path)
+        {
+            return FindFolderViewModelHelper(folders, providerGuid, path);
+        }
+
+        /// <summary>
+        /// The folder named path (its path or full display name) of provider providerGuid (any
+        /// provider for Guid.Empty) in folders or, through the folders that hold it, below them;
+        /// null when there is none.
+        /// </summary>
+        public static Folder FindFolderViewModelHelper(SearchableCollection folders, Guid providerGuid, string path)
+        {
+            if (folders == null || path == null)
+                return null;
+            foreach (Folder folder in folders.OfType<Folder>())
+            {
+                if (folder is PlaceHolderFolder || (providerGuid != Guid.Empty && folder.Guid != providerGuid))
+                    continue;
+                string name = folder.FullDisplayName;
+                if (string.Compare(folder.Path, path, StringComparison.OrdinalIgnoreCase) == 0 ||
+                    string.Compare(name, path, StringComparison.OrdinalIgnoreCase) == 0)
+                    return folder;
+                if (folder.IsEqualOrChildPath(path) || (name != null && path.StartsWith(name + @"\", StringComparison.OrdinalIgnoreCase)))
+                {
+                    folder.LoadChildren();
+                    Folder found = FindFolderViewModelHelper(folder.Children, providerGuid, path);
+                    if (found != null)
+                        return found;
+                }
+            }
+            return null;
+        }
+
+        public void SavePrefs(bool bAsync)
+        {
+            AppPrefs.GetInstance().Save();
+        }
+
+        public void NotifyPropertyChanged(string strProperty)
+        {
+            AppPrefs.GetInstance().NotifyPropertyChanged(strProperty);
+        }
+
+        /// <summary>
+        /// A library's tray sync was switched: it is saved, and the views that list libraries told.
+        /// </summary>
+        public void NotifyLibraryTraySyncChanged(Library library)
+        {
+            AppPrefs.GetInstance().Save();
+            AppPrefs.GetInstance().NotifyPropertyChanged("Libraries");
+        }
+    }
+}
