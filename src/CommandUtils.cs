@@ -7,8 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Providers;
 using Cyrofen.Utilities;
-using Cyrofen.Utilities.GrayBoxAPI;
-using Cyrofen.Utilities.Win32;
 
 namespace Connect
 {

@@ -20,6 +20,11 @@ namespace Connect
         /// This is all selected items, this INCLUDES any folders.
         /// </summary>
         Providers.SearchList<Providers.ISearchResultViewModel> SelectedFolderItems { get; }
+
+        /// <summary>
+        /// Every item the list shows.
+        /// </summary>
+        Providers.SearchList<Providers.ISearchResultViewModel> Items { get; }
         
         Folder          SelectedFolder      { get; }
         bool            IsBrowsingReadOnly  { get; }

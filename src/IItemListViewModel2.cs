@@ -10,7 +10,7 @@ namespace Connect
     public interface IItemListViewModel2
     {
         /// <summary>
-        /// The Selected items, this EXCLUDES any selected folders.
+        /// The selected items the commands act on.
         /// </summary>
         SearchList<ISearchResultViewModel> SelectedItems { get; }
 

@@ -52,17 +52,6 @@ namespace Connect
             Resources.MergedDictionaries.Add(SharedResourceDictionary.ColorDictionary);
             Resources.MergedDictionaries.Add(SharedResourceDictionary.SharedDictionary);
             InitializeComponent();
-
-            OpenCommand = new OpenCmd(this);
-            OpenInDrawCommand = new OpenInDrawCmd(this);
-            OpenInDesignerCommand = new OpenInDesignerCmd(this);
-            OpenInPaintCommand = new OpenInPaintCmd(this);
-            ImportCommand = new ImportCmd(this);
-            ImportAtOriginalPositionCommand = new ImportAtOriginalPositionCmd(this);
-            ImportAndLinkCommand = new ImportAndLinkCmd(this);
-            OpenFileLocationCommand = new OpenFileLocationCmd(this);
-            CopyCommand = new CopyCmd(this);
-            CutCommand = new CutCmd(this);
         }
 
         #endregion
@@ -110,6 +99,10 @@ namespace Connect
 
         #region IItemListViewModel
 
+        /// <summary>
+        /// Folders stay in: Open browses into a selected folder and Add to favourites takes
+        /// selected folders, both through SelectedItems.
+        /// </summary>
         public SearchList<ISearchResultViewModel> SelectedItems
         {
             get { return SelectedFolderItems; }

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Media;
 
 namespace Cyrofen.Utilities
@@ -10,25 +11,26 @@ namespace Cyrofen.Utilities
     public static class FontUtils
     {
         /// <summary>
-        /// The full name of the font in the file (e.g. "Arial Bold"), or null when the file is no
-        /// readable font.
+        /// The full name of the font in the file, family then face (e.g. "Arial Bold"), or null
+        /// when the file is no readable font.
         /// </summary>
         public static string GetFontName(string strFontPath)
         {
             try
             {
                 GlyphTypeface typeface = new GlyphTypeface(new Uri(strFontPath));
-                string name;
-                if (typeface.FullFaceNames.TryGetValue(CultureInfo.GetCultureInfo("en-us"), out name))
-                    return name;
-                foreach (string anyName in typeface.FullFaceNames.Values)
-                    return anyName;
-                return null;
+                return EnglishOrFirst(typeface.FamilyNames) + " " + EnglishOrFirst(typeface.FaceNames);
             }
             catch (Exception)
             {
                 return null;
             }
+        }
+
+        private static string EnglishOrFirst(IDictionary<CultureInfo, string> names)
+        {
+            string name;
+            return names.TryGetValue(CultureInfo.GetCultureInfo("en-us"), out name) ? name : names.Values.FirstOrDefault();
         }
 
         /// <summary>

@@ -25,7 +25,8 @@ namespace Providers
         bool ShowProgressDialog { get; }
         /// <summary>The signed-in user's nickname, or null.</summary>
         string UserNickname { get; }
-        string GetLocalPath(ISearchResultViewModel item, bool bDownload);
+        /// <summary>The item's local file, fetched first when bDownload; null when there is none.</summary>
+        string GetLocalPath(ISearchResultViewModel item, bool bDownload = false);
         string GetLocalPath(ISearchResultViewModel item, bool bDownload, Func<long, long, bool> progress);
         bool GetLocalPaths(SearchList<ISearchResultViewModel> items);
     }
@@ -41,6 +42,24 @@ namespace Providers
         IEnumerable<ISearchFolder> Subfolders { get; }
         /// <summary>The folder at relativePath below this one, or null.</summary>
         ISearchFolder FindSubfolder(string relativePath);
+        ISearchFolderManipulator Manipulator { get; }
+        /// <summary>The folder itself as an item (for its properties).</summary>
+        ISearchResultItem SearchResultItem { get; }
+    }
+
+    /// <summary>What changes the content of a folder.</summary>
+    public interface ISearchFolderManipulator
+    {
+    }
+
+    /// <summary>The model of a folder of online content listed among found items.</summary>
+    public interface WebItemFolder : ISearchResult, ISearchFolder
+    {
+    }
+
+    /// <summary>A folder seen as an item of its parent.</summary>
+    public interface ISearchResultItem
+    {
     }
 
     /// <summary>One search over a folder, run in the background.</summary>
@@ -103,5 +122,10 @@ namespace Providers
     /// <summary>The list a search fills.</summary>
     public class SearchList<T> : System.Collections.ObjectModel.ObservableCollection<T>
     {
+        public void AddRange(IEnumerable<T> items)
+        {
+            foreach (T item in items)
+                Add(item);
+        }
     }
 }

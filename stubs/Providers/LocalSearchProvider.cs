@@ -85,7 +85,7 @@ namespace Providers
     }
 
     /// <summary>A folder of the file system.</summary>
-    public class FileSystemFolder : ISearchFolder
+    public class FileSystemFolder : ISearchFolder, ISearchFolderManipulator, ISearchResultItem
     {
         private readonly string m_path;
 
@@ -106,6 +106,9 @@ namespace Providers
         }
 
         public virtual string FullDisplayName { get { return m_path; } }
+
+        public ISearchFolderManipulator Manipulator { get { return this; } }
+        public ISearchResultItem SearchResultItem { get { return this; } }
 
         public virtual bool HasChildren
         {

@@ -37,6 +37,30 @@ namespace Providers
         }
     }
 
+    /// <summary>A folder found on disk: also the folder itself, so that opening it browses it.</summary>
+    public class FileSystemFolderResult : FileSystemResult, ISearchFolder
+    {
+        private readonly FileSystemFolder m_folder;
+
+        public FileSystemFolderResult(string path, Guid providerID)
+            : base(path, providerID)
+        {
+            m_folder = new FileSystemFolder(path, false);
+        }
+
+        public string Path { get { return m_folder.Path; } }
+        public string FullDisplayName { get { return m_folder.FullDisplayName; } }
+        public bool HasChildren { get { return m_folder.HasChildren; } }
+        public IEnumerable<ISearchFolder> Subfolders { get { return m_folder.Subfolders; } }
+        public ISearchFolderManipulator Manipulator { get { return m_folder; } }
+        public ISearchResultItem SearchResultItem { get { return m_folder; } }
+
+        public ISearchFolder FindSubfolder(string relativePath)
+        {
+            return m_folder.FindSubfolder(relativePath);
+        }
+    }
+
     /// <summary>A found item with the provider that found it.</summary>
     public class SearchResultViewModel : ISearchResultViewModel
     {
@@ -75,5 +99,23 @@ namespace Providers
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
+    }
+
+    /// <summary>A found file or folder of the local file system.</summary>
+    public class FileSystemItemViewModel : SearchResultViewModel
+    {
+        public FileSystemItemViewModel(IProvider provider, ISearchResult model)
+            : base(provider, model)
+        {
+        }
+    }
+
+    /// <summary>A found item of an online content provider.</summary>
+    public class WebItemViewModel : SearchResultViewModel
+    {
+        public WebItemViewModel(IProvider provider, ISearchResult model)
+            : base(provider, model)
+        {
+        }
     }
 }
