@@ -204,6 +204,108 @@ namespace Connect
 
         #endregion
 
+        #region Trays
+
+        private TraysViewModel m_trays;
+
+        /// <summary>
+        /// The folder the trays live in; "*" stands for it in a saved tray path.
+        /// </summary>
+        public string TrayRootDirectory { get; set; } =
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Trays");
+
+        /// <summary>
+        /// The tray list in its order, saved apart from the preferences because a tray's saved path
+        /// is read through the loaded preferences' TrayRootDirectory.
+        /// </summary>
+        public static string TrayOrderFileName
+        {
+            get { return Path.Combine(Path.GetDirectoryName(FileName), "Trays.xml"); }
+        }
+
+        [XmlIgnore]
+        public TraysViewModel TrayOrder
+        {
+            get
+            {
+                LoadTrays(false);
+                return m_trays;
+            }
+        }
+
+        [XmlIgnore]
+        public Tray ActiveTray { get; set; }
+
+        /// <summary>
+        /// Reads the saved tray list (once, or again when bReload), drops the trays whose file is gone
+        /// and adds the .Tray files of the tray root that are not listed yet.
+        /// </summary>
+        public void LoadTrays(bool bReload)
+        {
+            if (m_trays == null)
+            {
+                m_trays = new TraysViewModel();
+                if (File.Exists(TrayOrderFileName))
+                {
+                    try
+                    {
+                        using (FileStream stream = File.OpenRead(TrayOrderFileName))
+                        {
+                            m_trays = (TraysViewModel)new XmlSerializer(typeof(TraysViewModel)).Deserialize(stream);
+                        }
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                }
+            }
+            else if (!bReload)
+                return;
+
+            foreach (Tray tray in m_trays.Where(tray => !File.Exists(tray.FullPath)).ToList())
+            {
+                m_trays.Remove(tray);
+                tray.Dispose();
+            }
+            if (Directory.Exists(TrayRootDirectory))
+            {
+                foreach (string file in Directory.GetFiles(TrayRootDirectory, "*.Tray"))
+                {
+                    if (LocateTray(file) == -1)
+                        m_trays.Add(new Tray(file, true));
+                }
+            }
+            if (ActiveTray != null && !m_trays.Contains(ActiveTray))
+            {
+                ActiveTray = m_trays.FirstOrDefault();
+                NotifyPropertyChanged("SelectedTray");
+            }
+        }
+
+        public void SaveTrayOrder()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(TrayOrderFileName));
+            using (FileStream stream = File.Create(TrayOrderFileName))
+            {
+                new XmlSerializer(typeof(TraysViewModel)).Serialize(stream, TrayOrder);
+            }
+        }
+
+        /// <summary>
+        /// The index of the tray at path in TrayOrder, -1 when it is not listed.
+        /// </summary>
+        public int LocateTray(string path)
+        {
+            for (int i = 0; i < TrayOrder.Count; i++)
+            {
+                if (string.Compare(TrayOrder[i].FullPath, path, StringComparison.OrdinalIgnoreCase) == 0)
+                    return i;
+            }
+            return -1;
+        }
+
+        #endregion
+
         #region Settings groups
 
         public SearchWindowPrefs SearchWindow { get; set; } = new SearchWindowPrefs();

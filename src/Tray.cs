@@ -43,6 +43,8 @@ namespace Connect
         /// </summary>
         public Tray()
         {
+            m_TrayReloadTimer.Tick += new EventHandler(OnTrayReloadTimer);
+            m_TrayReloadTimer.Interval = TimeSpan.FromMilliseconds(1000.0);
         }
 
         /// <summary>
@@ -50,13 +52,11 @@ namespace Connect
         /// </summary>
         /// <param name="path">The absolute path of the Tray.</param>
         /// <param name="bVisible">True will add the Tray to the UI list of trays.</param>
-        public Tray(string path, bool bVisible)
+        public Tray(string path, bool bVisible) : this()
         {
             FullPath = path;
             Visible = bVisible;
 
-            m_TrayReloadTimer.Tick += new EventHandler(OnTrayReloadTimer);
-            m_TrayReloadTimer.Interval = TimeSpan.FromMilliseconds(1000.0);
             // Starts watching only if the file already exists; otherwise no events are raised.
             ListenForChanges(true);
         }

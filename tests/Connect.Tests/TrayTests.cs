@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Windows.Threading;
+using System.Xml.Serialization;
+using Xunit;
+
+namespace Connect.Tests
+{
+    public class TrayTests : IDisposable
+    {
+        private readonly string m_root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+        public TrayTests()
+        {
+            Directory.CreateDirectory(m_root);
+            AppPrefs.GetInstance().TrayRootDirectory = m_root;
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_root, true);
+        }
+
+        [Fact]
+        public void TrayPathStoresTheRootAsStar()
+        {
+            string file = Path.Combine(m_root, "a.Tray");
+            Tray tray = new Tray(file, true);
+            Assert.Equal("*" + Path.DirectorySeparatorChar + "a.Tray", tray.Path);
+
+            tray.Path = "*" + Path.DirectorySeparatorChar + "b.Tray";
+            Assert.Equal(Path.Combine(m_root, "b.Tray"), tray.FullPath);
+            Assert.Equal("b", tray.Name);
+
+            string outside = Path.Combine(Path.GetTempPath(), "c.Tray");
+            tray.Path = outside;
+            Assert.Equal(outside, tray.Path);
+        }
+
+        [Fact]
+        public void EndingRenameMovesTheTrayFile()
+        {
+            string file = Path.Combine(m_root, "a.Tray");
+            File.WriteAllText(file, "");
+            Tray tray = new Tray(file, true);
+
+            tray.IsRenaming = true;
+            Assert.Equal("a", tray.RenamingName);
+            tray.RenamingName = "b";
+            tray.IsRenaming = false;
+
+            Assert.False(File.Exists(file));
+            Assert.True(File.Exists(Path.Combine(m_root, "b.Tray")));
+            Assert.Equal("b", tray.Name);
+            Assert.True(File.Exists(AppPrefs.TrayOrderFileName));
+            tray.Dispose();
+        }
+
+        [Fact]
+        public void LoadedTrayWhoseFileIsDeletedIsDroppedOnReload()
+        {
+            AppPrefs prefs = AppPrefs.GetInstance();
+            prefs.LoadTrays(true);
+            string file = Path.Combine(m_root, "a.Tray");
+            File.WriteAllText(file, "");
+            Tray tray = (Tray)new XmlSerializer(typeof(Tray)).Deserialize(
+                new StringReader("<Tray Path=\"*" + Path.DirectorySeparatorChar + "a.Tray\" Visible=\"true\" />"));
+            prefs.TrayOrder.Add(tray);
+
+            File.Delete(file);
+            DispatcherFrame frame = new DispatcherFrame();
+            DispatcherTimer deadline = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5) };
+            deadline.Tick += (sender, e) => frame.Continue = false;
+            deadline.Start();
+            prefs.TrayOrder.CollectionChanged += (sender, e) => frame.Continue = false;
+            Dispatcher.PushFrame(frame);
+
+            Assert.Equal(-1, prefs.LocateTray(file));
+        }
+    }
+}
