@@ -1,6 +1,6 @@
 // Stand-in for the utility library's AppBoxInfo: what the program knows about its own
-// installation (name, language, folders). Values come from the running process and its culture;
-// the help address from the CONNECT_HELP_URL environment variable.
+// installation (name, language, folders, registry keys). Values come from the running process,
+// its culture and the user's folders; the help address from the CONNECT_HELP_URL environment variable.
 using System;
 using System.Globalization;
 using System.IO;
@@ -30,11 +30,27 @@ namespace Cyrofen.Utilities
         }
 
         /// <summary>
+        /// The licence data file's name.
+        /// </summary>
+        public string AppDTAFileName
+        {
+            get { return AppName + ".dta"; }
+        }
+
+        /// <summary>
         /// Format of the online help address ({0} the application name, {1} the language folder's name).
         /// </summary>
         public string AppHelpURL
         {
             get { return Environment.GetEnvironmentVariable("CONNECT_HELP_URL") ?? ""; }
+        }
+
+        /// <summary>
+        /// The licensing system's registry key (under the program's key).
+        /// </summary>
+        public string AppIPMRegKey
+        {
+            get { return AppRegKey + @"\IPM"; }
         }
 
         /// <summary>
@@ -64,6 +80,27 @@ namespace Cyrofen.Utilities
         public void SetAppName(string appName)
         {
             m_appName = appName;
+        }
+
+        /// <summary>
+        /// The program's registry key under HKEY_CURRENT_USER.
+        /// </summary>
+        public string AppRegKey
+        {
+            get { return @"Software\" + AppName; }
+        }
+
+        public string AppUISuiteTitle
+        {
+            get { return AppName; }
+        }
+
+        /// <summary>
+        /// The user's folder for the product, the same for every process of it.
+        /// </summary>
+        public string AppUserProductDir
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), AppName); }
         }
 
         /// <summary>
