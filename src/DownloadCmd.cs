@@ -7,9 +7,55 @@ using Cyrofen.Utilities;
 
 namespace Connect
 {
+    /// <summary>
+    /// Fetches the selected result into the local folder of its kind, records it in the file map
+    /// and reports the local path.
+    /// </summary>
     public class DownloadCmd : RelayCommand
     {
         private IItemListViewModel1 m_viewModel = null;
+        private NotifyDownloadComplete m_notifyDownloadComplete;
+
+        public DownloadCmd(IItemListViewModel1 viewModel, NotifyDownloadComplete notifyDownloadComplete)
+            : base(null, null, true)
+        {
+            m_viewModel = viewModel;
+            m_notifyDownloadComplete = notifyDownloadComplete;
+        }
+
+        public override bool CanExecute(object parameter)
+        {
+            return m_viewModel.IsLoaded && m_viewModel.SelectedItems.Count > 0;
+        }
+
+        /// <summary>
+        /// Downloads the first selected item. Nothing happens when its kind has no local folder, the
+        /// provider cannot fetch it or the user keeps an existing file.
+        /// </summary>
+        public override void Execute(object parameter)
+        {
+            SearchList<ISearchResultViewModel> selectedItems = m_viewModel.SelectedItems;
+            if (selectedItems.Count == 0)
+                return;
+
+            ISearchResultViewModel item = selectedItems[0];
+            AssetType assetType = item.Model.AssetType;
+            string strDownloadDir = GetDownloadDir(assetType);
+            string strSourcePath = strDownloadDir == null ? null : item.Provider.GetLocalPath(item, true);
+            if (string.IsNullOrEmpty(strSourcePath) || !File.Exists(strSourcePath))
+                return;
+
+            string strLocalPath = Path.Combine(strDownloadDir, Path.GetFileName(strSourcePath));
+            if (!string.Equals(Path.GetFullPath(strSourcePath), Path.GetFullPath(strLocalPath), StringComparison.OrdinalIgnoreCase))
+            {
+                if (!DeleteIfAlreadyExists(assetType, strLocalPath))
+                    return;
+                File.Copy(strSourcePath, strLocalPath, true);
+            }
+
+            UpdateMap(assetType, item, strLocalPath);
+            NotifyComplete(assetType, strLocalPath, m_notifyDownloadComplete);
+        }
 
         /// <summary>
         /// Maps an asset type to its local folder, creating it on first use. Every fill and pattern
@@ -35,6 +81,7 @@ namespace Connect
                     break;
 
                 case AssetType.PhotoFrame:
+                case AssetType.PictureFrameCPT:
                     strDownloadDir = AppBoxInfo.GetInstance().GetPhotoFramesDir();
                     break;
 
@@ -104,6 +151,7 @@ namespace Connect
 
 
                 case AssetType.PhotoFrame:
+                case AssetType.PictureFrameCPT:
                     title = Properties.Resources.ReplaceExistingPhotoFrame;
                     body = Properties.Resources.ReplaceExistingPhotoFrame;
                     break;

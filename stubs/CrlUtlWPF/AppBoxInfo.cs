@@ -67,6 +67,43 @@ namespace Cyrofen.Utilities
         }
 
         /// <summary>
+        /// The user's content folders, under the user's application data folder for this program;
+        /// the caller creates them.
+        /// </summary>
+        public string GetFillsDir()
+        {
+            return UserContentFolder("Fills");
+        }
+
+        public string GetImageListsDir()
+        {
+            return UserContentFolder("Image Lists");
+        }
+
+        public string GetPhotoFramesDir()
+        {
+            return UserContentFolder("Photo Frames");
+        }
+
+        public string GetTemplatesDir()
+        {
+            return UserContentFolder("Templates");
+        }
+
+        /// <summary>
+        /// The XML file that maps downloaded content's addresses to its local paths.
+        /// </summary>
+        public string MapFile
+        {
+            get { return UserContentFolder("ContentMap.xml"); }
+        }
+
+        private string UserContentFolder(string name)
+        {
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), AppName, name);
+        }
+
+        /// <summary>
         /// No policy forbids internet use here.
         /// </summary>
         public bool CanUseInternet

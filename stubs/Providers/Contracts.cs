@@ -18,6 +18,13 @@ namespace Providers
         string GetLocalPath(ISearchResultViewModel item, bool bDownload);
         string GetLocalPath(ISearchResultViewModel item, bool bDownload, Func<long, long, bool> progress);
         bool GetLocalPaths(SearchList<ISearchResultViewModel> items);
+        /// <summary>Fetches the item again into its local path; true when it is there.</summary>
+        bool Download(ISearchResultViewModel item);
+        bool SupportsFlag { get; }
+        bool SupportsSharing { get; }
+        bool SupportsRating { get; }
+        bool SupportsHide { get; }
+        bool SupportsFavorites { get; }
     }
 
     /// <summary>A folder of a provider.</summary>
@@ -57,6 +64,25 @@ namespace Providers
         bool IsFolder { get; }
         AssetType AssetType { get; }
         AssetSubType AssetSubType { get; }
+        /// <summary>The item's id with the service that provides it.</summary>
+        string ProviderItemID { get; }
+        string AssetClass { get; }
+        string Description { get; }
+        string List_Price_Formatted { get; }
+        IDictionary<string, object> Metadata { get; }
+        /// <summary>A trial (comp) item carries a badge; -1 when it has none.</summary>
+        bool IsComp { get; }
+        int Badge { get; }
+        /// <summary>The user's vote: 1 up, -1 down, 0 none.</summary>
+        int UserVote { get; set; }
+        int TotalNumberVotes { get; set; }
+        /// <summary>Sets TotalNumberVotes back to the total the provider reported.</summary>
+        void ResetTotalNumberVotes();
+        bool IsUserFavorite { get; set; }
+        int TotalNumberFavorites { get; set; }
+        bool IsDownloaded { get; set; }
+        bool ShowNewIcon { get; set; }
+        bool IsPurchased { get; set; }
     }
 
     /// <summary>A found item as the result lists show it.</summary>
@@ -65,6 +91,10 @@ namespace Providers
         IProvider Provider { get; }
         ISearchResult Model { get; }
         string Title { get; }
+        /// <summary>The item that the commands act on (the item itself, or the one it stands for).</summary>
+        ISearchResultViewModel ItemForSCI { get; }
+        /// <summary>Where the item is: its file path or address.</summary>
+        string TargetPath { get; }
     }
 
     /// <summary>The list a search fills.</summary>

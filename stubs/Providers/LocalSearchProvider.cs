@@ -52,6 +52,19 @@ namespace Providers
             return items.All(item => GetLocalPath(item, true) != null);
         }
 
+        /// <summary>A local item is its own file: there when it still exists.</summary>
+        public bool Download(ISearchResultViewModel item)
+        {
+            return GetLocalPath(item, true) != null;
+        }
+
+        // Local files are not shared, rated or flagged.
+        public bool SupportsFlag { get { return false; } }
+        public bool SupportsSharing { get { return false; } }
+        public bool SupportsRating { get { return false; } }
+        public bool SupportsHide { get { return false; } }
+        public bool SupportsFavorites { get { return false; } }
+
         #region IWindowsDesktopSearch
 
         /// <summary>The desktop search service is not here: nothing to configure.</summary>

@@ -1,4 +1,5 @@
 // Stands in for the search-provider library (Providers): the found items.
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 
@@ -19,6 +20,26 @@ namespace Providers
         public bool IsFolder { get { return Directory.Exists(m_path); } }
         public AssetType AssetType { get { return AssetType.Unknown; } }
         public AssetSubType AssetSubType { get { return AssetSubType.None; } }
+        public string ProviderItemID { get { return m_path; } }
+        public string AssetClass { get { return ""; } }
+        public string Description { get { return ""; } }
+        public string List_Price_Formatted { get { return ""; } }
+        public IDictionary<string, object> Metadata { get; } = new Dictionary<string, object>();
+        public bool IsComp { get { return false; } }
+        public int Badge { get { return -1; } }
+
+        // A file has no votes or favourites but the user's own.
+        public int UserVote { get; set; }
+        public int TotalNumberVotes { get; set; }
+        public void ResetTotalNumberVotes()
+        {
+            TotalNumberVotes = 0;
+        }
+        public bool IsUserFavorite { get; set; }
+        public int TotalNumberFavorites { get; set; }
+        public bool IsDownloaded { get; set; } = true;
+        public bool ShowNewIcon { get; set; }
+        public bool IsPurchased { get; set; }
 
         public long FileSize
         {
@@ -41,6 +62,8 @@ namespace Providers
         public IProvider Provider { get { return m_provider; } }
         public ISearchResult Model { get { return m_model; } }
         public string Title { get { return m_model.Title; } }
+        public ISearchResultViewModel ItemForSCI { get { return this; } }
+        public string TargetPath { get { return m_model.URI; } }
 
         public event PropertyChangedEventHandler PropertyChanged;
     }
