@@ -63,6 +63,24 @@ namespace Connect
             return new AppPrefs();
         }
 
+        /// <summary>
+        /// Reports the use of a feature to the licensing system's usage statistics, once it runs.
+        /// </summary>
+        public void TrackFeature(string feature)
+        {
+            if (BaseServices.FeatureManager != null)
+                BaseServices.FeatureManager.TrackFeature = feature;
+        }
+
+        /// <summary>
+        /// The event form (category, action, label) of a use: the feature is reported as by
+        /// TrackFeature(feature).
+        /// </summary>
+        public void TrackFeature(string feature, string category, string action, string label)
+        {
+            TrackFeature(feature);
+        }
+
         public void Save()
         {
             Save(FileName);
@@ -268,6 +286,10 @@ namespace Connect
         /// Set once the user has added or removed a favourite.
         /// </summary>
         public bool FavoritesCustomized { get; set; }
+
+        public bool HighlightPremiumFeatures { get; set; }
+
+        public bool ShowTeaserFeatures { get; set; }
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace Connect
                 CommandHelper.TrackUserAction((UIElement)assetCommandData.BuyAndInstallAssetView, vm);
 
                 // Buy it
-                DigitalAssetManager dam = new DigitalAssetManager();
+                CrlInterop.DigitalAssetManager dam = new CrlInterop.DigitalAssetManager();
                 // The purchase result replaces IsPurchased on the model. Tracking runs before this
                 // call, so the action is recorded whatever the purchase returns.
                 vm.Model.IsPurchased = (bool)dam.BuyAsset(
@@ -40,7 +40,7 @@ namespace Connect
             },
                 canExecuteParam =>
                 {
-                    DigitalAssetManager dam = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager dam = new CrlInterop.DigitalAssetManager();
                     // An uninitialized purchase service, an unloaded view or no internet
                     // connection each disables the button on its own.
                     if (!(dam.IsInitialized && assetCommandData.BuyAndInstallAssetView.IsLoaded) ||

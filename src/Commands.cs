@@ -42,7 +42,7 @@ namespace Connect
                             // means no reason was picked, so nothing is sent.
                             if ((bool)(ret ?? false) && (dialog.FlagTypeNum > -1))
                             {
-                                DigitalAssetManager DigitalAssetManager = new DigitalAssetManager();
+                                CrlInterop.DigitalAssetManager DigitalAssetManager = new CrlInterop.DigitalAssetManager();
                                 // ProviderItemID must parse as an Int32; any other value throws a
                                 // FormatException partway through the loop, after earlier assets
                                 // were already flagged.
@@ -54,7 +54,7 @@ namespace Connect
                 },
                 canExecuteParam =>
                 {
-                    DigitalAssetManager dam = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager dam = new CrlInterop.DigitalAssetManager();
                     // Flagging is disabled in multi-seat mode as well as when the view is not
                     // loaded or there is no connection.
                     if (!viewModel.IsLoaded || dam.IsMultiSeat || !InternetMonitor.GetInstance().IsInternetConnected)
@@ -108,7 +108,7 @@ namespace Connect
                     {
                         foreach(var asset in viewModel.SelectedItems)
                         {
-                            DigitalAssetManager DigitalAssetManager = new DigitalAssetManager();
+                            CrlInterop.DigitalAssetManager DigitalAssetManager = new CrlInterop.DigitalAssetManager();
                             // As with flagging, a non-integer ProviderItemID throws here, leaving
                             // earlier assets unshared and the selection not removed.
                             DigitalAssetManager.UnshareAsset(System.Convert.ToInt32(asset.ItemForSCI.Model.ProviderItemID));
@@ -166,7 +166,7 @@ namespace Connect
                         // purchase fails or is cancelled.
                         CommandHelper.TrackUserAction((UIElement)viewModel, searchResultViewModel);
 
-                        DigitalAssetManager DigitalAssetManager = new DigitalAssetManager();
+                        CrlInterop.DigitalAssetManager DigitalAssetManager = new CrlInterop.DigitalAssetManager();
                         var description = searchResultViewModel.ItemForSCI.Model.Description;
                         // The title stands in when the description is null or empty, so the
                         // purchase dialog always gets some text.
@@ -179,7 +179,7 @@ namespace Connect
                 },
                 canExecuteParam =>
                 {
-                    DigitalAssetManager DigitalAssetManager = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager DigitalAssetManager = new CrlInterop.DigitalAssetManager();
                     if (!viewModel.IsLoaded || !InternetMonitor.GetInstance().IsInternetConnected)
                         return false;
 
@@ -217,7 +217,7 @@ namespace Connect
                     // Both the feature counter and the button event are recorded before the
                     // restore runs.
                     AppPrefs.GetInstance().TrackFeature("RestorePurchases", "event", "button", null);
-                    DigitalAssetManager DigitalAssetManager = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager DigitalAssetManager = new CrlInterop.DigitalAssetManager();
                     // A zero handle is passed as the second argument.
                     IntPtr ptr = new IntPtr(0);
                     // The RestoredPurchases event is raised only when the restore call returns
@@ -251,7 +251,7 @@ namespace Connect
             : base(
                 executeParam =>
                 {
-                    DigitalAssetManager DigitalAssetManager = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager DigitalAssetManager = new CrlInterop.DigitalAssetManager();
 
                     ISearchResultViewModel item = viewModel.CurrentItem;
                     if (item != null)
@@ -269,7 +269,7 @@ namespace Connect
                 },
                 canExecuteParam =>
                 {
-                    DigitalAssetManager DigitalAssetManager = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager DigitalAssetManager = new CrlInterop.DigitalAssetManager();
                     if (!viewModel.IsLoaded || !InternetMonitor.GetInstance().IsInternetConnected)
                         return false;
 
@@ -402,7 +402,7 @@ namespace Connect
 
                     CommandHelper.TrackUserAction((UIElement)assetCommandData.BuyAndInstallAssetView, item);
 
-                    DigitalAssetManager DigitalAssetManager = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager DigitalAssetManager = new CrlInterop.DigitalAssetManager();
                     // IsPurchased takes the buy result directly, so a failed or cancelled purchase
                     // sets it to false. Unlike BuyAssetCmd, this uses no title fallback when the
                     // description is empty.
@@ -444,7 +444,7 @@ namespace Connect
                     AppPrefs.GetInstance().TrackFeature("IPP_DownloadExtension_" + (string)item.Model.Metadata["ipp_internal_name"]);
                     AppPrefs.GetInstance().TrackFeature("DownloadExtension", "event", "button", (string)item.Model.Metadata["ipp_internal_name"]);
 
-                    DigitalAssetManager DigitalAssetManager = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager DigitalAssetManager = new CrlInterop.DigitalAssetManager();
                     // The install path is computed on the UI thread before the background task
                     // starts; only the download itself runs off the UI thread.
                     string strInstallPath = Path.GetDirectoryName(item.Provider.GetLocalPath(item, true));
@@ -680,7 +680,7 @@ namespace Connect
                     AppPrefs.GetInstance().TrackFeature("IPP_DownloadApplication_" + (string)item.Model.Metadata["ipp_internal_name"]);
                     AppPrefs.GetInstance().TrackFeature("DownloadApplication", "event", "button", (string)item.Model.Metadata["ipp_internal_name"]);
 
-                    DigitalAssetManager DigitalAssetManager = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager DigitalAssetManager = new CrlInterop.DigitalAssetManager();
                     string strInstallPath = Path.GetDirectoryName(item.Provider.GetLocalPath(item, true));
                     Task.Factory.StartNew(
                         () =>

@@ -43,7 +43,7 @@ namespace Connect
                         ISearchResultViewModel current = item;
                         Task.Factory.StartNew(() =>
                         {
-                            DigitalAssetManager manager = new DigitalAssetManager();
+                            CrlInterop.DigitalAssetManager manager = new CrlInterop.DigitalAssetManager();
                             // Sends -1 for a new down-vote and 0 when clearing, read after the
                             // local change above.
                             manager.RateAsset(Convert.ToInt32(current.ItemForSCI.Model.ProviderItemID), current.ItemForSCI.Model.UserVote);
@@ -52,7 +52,7 @@ namespace Connect
                 },
                 canExecuteParam =>
                 {
-                    DigitalAssetManager manager = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager manager = new CrlInterop.DigitalAssetManager();
                     if (!viewModel.IsLoaded || manager.IsMultiSeat || !Cyrofen.Utilities.InternetMonitor.GetInstance().IsInternetConnected)
                         return false;
 

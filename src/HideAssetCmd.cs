@@ -7,7 +7,8 @@ using Providers;
 namespace Connect
 {
     /// <summary>
-    /// Hides the selected items on the service, then removes them from the list.
+    /// Hides the selected items on the service, then removes them from the list; without access
+    /// nothing is hidden and the list stays as it is.
     /// </summary>
     public class HideAssetCmd : Cyrofen.Utilities.RelayCommand
     {
@@ -20,19 +21,17 @@ namespace Connect
                     {
                         foreach (ISearchResultViewModel item in selectedItems)
                         {
-                            DigitalAssetManager manager = new DigitalAssetManager();
+                            CrlInterop.DigitalAssetManager manager = new CrlInterop.DigitalAssetManager();
                             // Runs synchronously on the calling thread, one request per item,
                             // unlike the vote and favourite commands.
                             manager.SetAssetVisibility(Convert.ToInt32(item.ItemForSCI.Model.ProviderItemID), false);
                         }
+                        viewModel.RemoveSelectedItems();
                     }
-                    // Runs whether or not the access check passed, so items leave the list even
-                    // when nothing was sent.
-                    viewModel.RemoveSelectedItems();
                 },
                 canExecuteParam =>
                 {
-                    DigitalAssetManager manager = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager manager = new CrlInterop.DigitalAssetManager();
                     if (!viewModel.IsLoaded || manager.IsMultiSeat || !Cyrofen.Utilities.InternetMonitor.GetInstance().IsInternetConnected)
                         return false;
 

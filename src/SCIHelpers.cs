@@ -36,7 +36,7 @@ namespace Connect
     {
         public static void TrackUserAction(UIElement window, Providers.ISearchResultViewModel item)
         {
-            DigitalAssetManager DigitalAssetManager = new DigitalAssetManager();
+            CrlInterop.DigitalAssetManager DigitalAssetManager = new CrlInterop.DigitalAssetManager();
             string strTrackString;
             // This check will always prioritize the modal if open (the modal has only 1 asset)
             const string strBuyString = "buy:";

@@ -43,7 +43,7 @@ namespace Connect
                         ISearchResultViewModel current = item;
                         Task.Factory.StartNew(() =>
                         {
-                            DigitalAssetManager manager = new DigitalAssetManager();
+                            CrlInterop.DigitalAssetManager manager = new CrlInterop.DigitalAssetManager();
                             // Reads the flag after it was flipped above, so the service receives
                             // the new state, not the old one.
                             manager.SetAssetFavorite(Convert.ToInt32(current.ItemForSCI.Model.ProviderItemID), current.ItemForSCI.Model.IsUserFavorite);
@@ -52,7 +52,7 @@ namespace Connect
                 },
                 canExecuteParam =>
                 {
-                    DigitalAssetManager manager = new DigitalAssetManager();
+                    CrlInterop.DigitalAssetManager manager = new CrlInterop.DigitalAssetManager();
                     if (!viewModel.IsLoaded || manager.IsMultiSeat || !Cyrofen.Utilities.InternetMonitor.GetInstance().IsInternetConnected)
                         return false;
 

@@ -2,7 +2,7 @@
 // licensing system hands over: the service root (the local content folder) and the signed-in user.
 namespace CrlInterop
 {
-    public class DigitalAssetManager
+    public partial class DigitalAssetManager
     {
         private static string s_ServiceRoot;
         private static string s_UserId;

@@ -10,6 +10,9 @@ namespace Providers
     {
         private static readonly Lazy<SearchProviders> s_instance = new Lazy<SearchProviders>(() => new SearchProviders());
 
+        /// <summary>The Guid of the online content provider.</summary>
+        public static readonly Guid kCyrofenContentGuid = new Guid("6f0d2c1e-8a43-4b5e-b1a7-3d9c5e2f7a60");
+
         private readonly LocalSearchProvider m_localSearchProvider = new LocalSearchProvider();
 
         public static SearchProviders Instance
