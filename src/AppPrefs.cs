@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
+using Cyrofen.Utilities;
 using Providers;
 
 namespace Connect
@@ -19,8 +20,8 @@ namespace Connect
         private static AppPrefs s_instance;
 
         private LibraryCollection m_libraries = new LibraryCollection();
-        private SearchableCollection m_folders;
-        private SearchableCollection m_favorites = new SearchableCollection();
+        private LibraryCollection m_folders;
+        private LibraryCollection m_favorites = new LibraryCollection();
         private SearchableCollection m_addressMRU = new SearchableCollection();
 
         public static string FileName
@@ -108,13 +109,13 @@ namespace Connect
         /// The folders tree; at first the local provider's root (the computer).
         /// </summary>
         [XmlIgnore]
-        public SearchableCollection Folders
+        public LibraryCollection Folders
         {
             get
             {
                 if (m_folders == null)
                 {
-                    m_folders = new SearchableCollection();
+                    m_folders = new LibraryCollection();
                     IProvider local = SearchProviders.Instance.LocalSearchProvider;
                     m_folders.Add(new Folder(local, local.RootFolder));
                 }
@@ -123,7 +124,7 @@ namespace Connect
         }
 
         [XmlIgnore]
-        public SearchableCollection Favorites
+        public LibraryCollection Favorites
         {
             get { return m_favorites; }
         }
@@ -155,7 +156,7 @@ namespace Connect
         [XmlArray("Libraries")]
         public LibraryIO[] LibrariesIO
         {
-            get { return m_libraries.Select(library => new LibraryIO(library)).ToArray(); }
+            get { return m_libraries.OfType<Library>().Select(library => new LibraryIO(library)).ToArray(); }
             set
             {
                 m_libraries.Clear();
@@ -168,21 +169,21 @@ namespace Connect
         public FolderIO[] FoldersIO
         {
             get { return ToFolderIO(Folders); }
-            set { m_folders = ToFolders(value); }
+            set { m_folders = (LibraryCollection)ToFolders(value, new LibraryCollection()); }
         }
 
         [XmlArray("Favorites")]
         public FolderIO[] FavoritesIO
         {
             get { return ToFolderIO(m_favorites); }
-            set { m_favorites = ToFolders(value); }
+            set { m_favorites = (LibraryCollection)ToFolders(value, new LibraryCollection()); }
         }
 
         [XmlArray("AddressMRU")]
         public FolderIO[] AddressMRUIO
         {
             get { return ToFolderIO(m_addressMRU); }
-            set { m_addressMRU = ToFolders(value); }
+            set { m_addressMRU = ToFolders(value, new SearchableCollection()); }
         }
 
         private static FolderIO[] ToFolderIO(SearchableCollection folders)
@@ -190,35 +191,156 @@ namespace Connect
             return folders.OfType<Folder>().Select(folder => new FolderIO(folder)).ToArray();
         }
 
-        private static SearchableCollection ToFolders(FolderIO[] folders)
+        private static SearchableCollection ToFolders(FolderIO[] folders, SearchableCollection list)
         {
-            SearchableCollection list = new SearchableCollection();
             foreach (FolderIO folder in folders)
                 list.Add(folder.ToFolder());
             return list;
         }
 
         /// <summary>
-        /// The folder of provider providerGuid at searchFolder's path, looked for in folders and,
-        /// where a folder holds that path, among its sub-folders; null when there is none.
+        /// The folder of provider providerGuid at searchFolder's path in folders or below them;
+        /// null when there is none.
         /// </summary>
         public Folder FindFolder(SearchableCollection folders, Guid providerGuid, ISearchFolder searchFolder)
         {
-            if (searchFolder == null || folders == null)
-                return null;
-            foreach (Folder folder in folders.OfType<Folder>())
-            {
-                if (folder.Guid != providerGuid || folder is PlaceHolderFolder || !folder.IsEqualOrChildPath(searchFolder.Path))
-                    continue;
-                if (string.Compare(folder.Path, searchFolder.Path, StringComparison.OrdinalIgnoreCase) == 0)
-                    return folder;
-                folder.LoadChildren();
-                Folder found = FindFolder(folder.Children, providerGuid, searchFolder);
-                if (found != null)
-                    return found;
-            }
-            return null;
+            return (searchFolder == null) ? null : AppPrefsVM.FindFolderViewModelHelper(folders, providerGuid, searchFolder.Path);
         }
+
+        #endregion
+
+        #region Trays
+
+        private TraysViewModel m_trays;
+
+        /// <summary>
+        /// The tray list in its order, saved apart from the preferences because a tray's saved path
+        /// is read through the loaded preferences' TrayRootDirectory.
+        /// </summary>
+        public static string TrayOrderFileName
+        {
+            get { return Path.Combine(Path.GetDirectoryName(FileName), "Trays.xml"); }
+        }
+
+        [XmlIgnore]
+        public TraysViewModel TrayOrder
+        {
+            get
+            {
+                LoadTrays(false);
+                return m_trays;
+            }
+        }
+
+        [XmlIgnore]
+        public Tray ActiveTray { get; set; }
+
+        /// <summary>
+        /// Reads the saved tray list (once, or again when bReload), drops the trays whose file is gone
+        /// and adds the .Tray files of the tray root that are not listed yet.
+        /// </summary>
+        public void LoadTrays(bool bReload)
+        {
+            if (m_trays == null)
+            {
+                m_trays = new TraysViewModel();
+                if (File.Exists(TrayOrderFileName))
+                {
+                    try
+                    {
+                        using (FileStream stream = File.OpenRead(TrayOrderFileName))
+                        {
+                            m_trays = (TraysViewModel)new XmlSerializer(typeof(TraysViewModel)).Deserialize(stream);
+                        }
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                }
+            }
+            else if (!bReload)
+                return;
+
+            foreach (Tray tray in m_trays.Where(tray => !File.Exists(tray.FullPath)).ToList())
+            {
+                m_trays.Remove(tray);
+                tray.Dispose();
+            }
+            if (Directory.Exists(TrayRootDirectory))
+            {
+                foreach (string file in Directory.GetFiles(TrayRootDirectory, "*.Tray"))
+                {
+                    if (LocateTray(file) == -1)
+                        m_trays.Add(new Tray(file, true));
+                }
+            }
+            if (ActiveTray != null && !m_trays.Contains(ActiveTray))
+            {
+                ActiveTray = m_trays.FirstOrDefault();
+                NotifyPropertyChanged("SelectedTray");
+            }
+        }
+
+        public void SaveTrayOrder()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(TrayOrderFileName));
+            using (FileStream stream = File.Create(TrayOrderFileName))
+            {
+                new XmlSerializer(typeof(TraysViewModel)).Serialize(stream, TrayOrder);
+            }
+        }
+
+        /// <summary>
+        /// The index of the tray at path in TrayOrder, -1 when it is not listed.
+        /// </summary>
+        public int LocateTray(string path)
+        {
+            for (int i = 0; i < TrayOrder.Count; i++)
+            {
+                if (string.Compare(TrayOrder[i].FullPath, path, StringComparison.OrdinalIgnoreCase) == 0)
+                    return i;
+            }
+            return -1;
+        }
+
+        #endregion
+
+        #region Application
+
+        /// <summary>
+        /// Whether online content is offered; set from the feature manager at start.
+        /// </summary>
+        [XmlIgnore]
+        public bool ContentOnlineAvail { get; set; }
+
+        [XmlIgnore]
+        public bool IsDrawAvailable
+        {
+            get { return File.Exists(FileUtils.DrawAppPath); }
+        }
+
+        [XmlIgnore]
+        public bool IsDesignerAvailable
+        {
+            get { return File.Exists(FileUtils.DesignerAppPath); }
+        }
+
+        [XmlIgnore]
+        public bool IsPaintAvailable
+        {
+            get { return File.Exists(FileUtils.PaintAppPath); }
+        }
+
+        [XmlIgnore]
+        public bool IsAfterShotAvailable
+        {
+            get { return File.Exists(FileUtils.AfterShotAppPath); }
+        }
+
+        /// <summary>
+        /// The folder that holds the trays.
+        /// </summary>
+        public string TrayRootDirectory { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Trays");
 
         #endregion
 

@@ -1,4 +1,5 @@
 // Stands in for the search-provider library (Providers): the found items.
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
@@ -8,15 +9,24 @@ namespace Providers
     /// <summary>A file or folder found on disk.</summary>
     public class FileSystemResult : ISearchResult
     {
+        private static readonly Dictionary<string, object> s_noMetadata = new Dictionary<string, object>();
         private readonly string m_path;
+        private readonly Guid m_providerID;
 
-        public FileSystemResult(string path)
+        public FileSystemResult(string path, Guid providerID)
         {
             m_path = path;
+            m_providerID = providerID;
         }
 
         public string Title { get { return Path.GetFileName(m_path); } }
         public string URI { get { return m_path; } }
+        public string FileName { get { return Path.GetFileName(m_path); } }
+        public Guid ProviderID { get { return m_providerID; } }
+        public bool IsComp { get { return false; } }
+        public int Badge { get { return 0; } }
+        public string WebsiteUrl { get { return null; } }
+        public IDictionary<string, object> Metadata { get { return s_noMetadata; } }
         public bool IsFolder { get { return Directory.Exists(m_path); } }
         public AssetType AssetType { get { return AssetType.Unknown; } }
         public AssetSubType AssetSubType { get { return AssetSubType.None; } }
@@ -24,9 +34,6 @@ namespace Providers
         public string AssetClass { get { return ""; } }
         public string Description { get { return ""; } }
         public string List_Price_Formatted { get { return ""; } }
-        public IDictionary<string, object> Metadata { get; } = new Dictionary<string, object>();
-        public bool IsComp { get { return false; } }
-        public int Badge { get { return -1; } }
 
         // A file has no votes or favourites but the user's own.
         public int UserVote { get; set; }
@@ -61,9 +68,29 @@ namespace Providers
 
         public IProvider Provider { get { return m_provider; } }
         public ISearchResult Model { get { return m_model; } }
+        private bool m_bIsBeingCut;
+
         public string Title { get { return m_model.Title; } }
+        public string URI { get { return m_model.URI; } }
         public ISearchResultViewModel ItemForSCI { get { return this; } }
-        public string TargetPath { get { return m_model.URI; } }
+        public string TargetPath { get { return m_provider.GetLocalPath(this, false); } }
+        /// <summary>Shortcuts are not resolved here.</summary>
+        public string ShortCutTargetPath { get { return null; } }
+        public bool CanNavigateTo { get { return m_model.IsFolder; } }
+        public bool CanAddToFavorites { get { return m_model.IsFolder; } }
+        public bool AllowModification { get { return m_provider.AllowItemsModification; } }
+        public bool SupportsActionPopup { get { return true; } }
+
+        public bool IsBeingCut
+        {
+            get { return m_bIsBeingCut; }
+            set
+            {
+                m_bIsBeingCut = value;
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("IsBeingCut"));
+            }
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
     }
