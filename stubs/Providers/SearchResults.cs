@@ -30,6 +30,23 @@ namespace Providers
         public bool IsFolder { get { return Directory.Exists(m_path); } }
         public AssetType AssetType { get { return AssetType.Unknown; } }
         public AssetSubType AssetSubType { get { return AssetSubType.None; } }
+        public string ProviderItemID { get { return m_path; } }
+        public string AssetClass { get { return ""; } }
+        public string Description { get { return ""; } }
+        public string List_Price_Formatted { get { return ""; } }
+
+        // A file has no votes or favourites but the user's own.
+        public int UserVote { get; set; }
+        public int TotalNumberVotes { get; set; }
+        public void ResetTotalNumberVotes()
+        {
+            TotalNumberVotes = 0;
+        }
+        public bool IsUserFavorite { get; set; }
+        public int TotalNumberFavorites { get; set; }
+        public bool IsDownloaded { get; set; } = true;
+        public bool ShowNewIcon { get; set; }
+        public bool IsPurchased { get; set; }
 
         public long FileSize
         {
@@ -79,6 +96,7 @@ namespace Providers
 
         public string Title { get { return m_model.Title; } }
         public string URI { get { return m_model.URI; } }
+        public ISearchResultViewModel ItemForSCI { get { return this; } }
         public string TargetPath { get { return m_provider.GetLocalPath(this, false); } }
         /// <summary>Shortcuts are not resolved here.</summary>
         public string ShortCutTargetPath { get { return null; } }
