@@ -10,7 +10,11 @@ namespace Providers
     {
         private static readonly Lazy<SearchProviders> s_instance = new Lazy<SearchProviders>(() => new SearchProviders());
 
+        /// <summary>The Guid of the online content provider.</summary>
+        public static readonly Guid kCyrofenContentGuid = new Guid("6f0d2c1e-8a43-4b5e-b1a7-3d9c5e2f7a60");
+
         private readonly LocalSearchProvider m_localSearchProvider = new LocalSearchProvider();
+        private readonly CyrofenContentProvider m_cyrofenContentSearchProvider = new CyrofenContentProvider();
 
         public static SearchProviders Instance
         {
@@ -23,11 +27,19 @@ namespace Providers
             get { return m_localSearchProvider; }
         }
 
+        /// <summary>The online content, available once the program hands it a digital asset manager.</summary>
+        public IProvider CyrofenContentSearchProvider
+        {
+            get { return m_cyrofenContentSearchProvider; }
+        }
+
         /// <summary>The provider with this Guid, or null.</summary>
         public IProvider FindProviderById(Guid guid)
         {
             if (guid == m_localSearchProvider.Guid)
                 return m_localSearchProvider;
+            if (guid == kCyrofenContentGuid)
+                return m_cyrofenContentSearchProvider;
             return null;
         }
     }

@@ -1,0 +1,191 @@
+// Stands in for the search-provider library (Providers): the online content provider. It browses,
+// searches and downloads through the IDigitalAssetManager the program hands it, whose answers are
+// category-tree XML (category elements with name and path) and result XML (Asset elements with id,
+// name, category, url and size).
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Providers.Helpers;
+
+namespace Providers
+{
+    public class CyrofenContentProvider : IProvider, ICyrofenContentProvider
+    {
+        private const int kPageSize = 50;
+        private IDigitalAssetManager m_dam;
+
+        public Guid Guid { get { return SearchProviders.kCyrofenContentGuid; } }
+        public string Title { get { return "Content"; } }
+        public ISearchFolder RootFolder { get { return new ContentFolder(this, null); } }
+
+        /// <summary>True once the program has handed over its digital asset manager.</summary>
+        public bool IsAvailable { get { return m_dam != null; } }
+        public bool IsCheckingAvailability { get { return false; } }
+
+        public IDigitalAssetManager DigitalAssetManager
+        {
+            set { m_dam = value; }
+        }
+
+        /// <summary>Where downloaded assets are kept, one sub-folder per category.</summary>
+        public string CacheFolder
+        {
+            get { return Path.Combine(Path.GetTempPath(), "ConnectContent"); }
+        }
+
+        /// <summary>The category at path ("" the root), or null when the tree has none.</summary>
+        public ISearchFolder GetFolder(string path)
+        {
+            if (path == null || m_dam == null)
+                return null;
+            if (path.Length == 0)
+                return RootFolder;
+            XmlElement category = m_dam.CategoryTree.SelectNodes("//category").Cast<XmlElement>()
+                .FirstOrDefault(c => string.Equals(c.GetAttribute("path"), path.Replace('\\', '/'), StringComparison.OrdinalIgnoreCase));
+            return category == null ? null : new ContentFolder(this, category);
+        }
+
+        /// <summary>A keyword search over all content, or the listing of the folder's category.</summary>
+        public ISearch NewSearch(ISearchFolder folder, bool bKeywordSearch)
+        {
+            return new ContentSearch(this, bKeywordSearch ? null : folder);
+        }
+
+        /// <summary>The downloaded copy of the item; downloads it first when asked to.</summary>
+        public string GetLocalPath(ISearchResultViewModel item, bool bDownload)
+        {
+            string folder = Path.Combine(CacheFolder, ((ContentResult)item.Model).Category);
+            string path = Path.Combine(folder, item.Model.Title);
+            if (!File.Exists(path) && bDownload && m_dam != null)
+                m_dam.DownloadAsset(item.Model.URI, true, folder);
+            return File.Exists(path) ? path : null;
+        }
+
+        public string GetLocalPath(ISearchResultViewModel item, bool bDownload, Func<long, long, bool> progress)
+        {
+            return GetLocalPath(item, bDownload);
+        }
+
+        /// <summary>Downloads the items, one call per category; true when every item has its copy.</summary>
+        public bool GetLocalPaths(SearchList<ISearchResultViewModel> items)
+        {
+            if (m_dam != null)
+                foreach (IGrouping<string, ISearchResultViewModel> group in items.GroupBy(item => ((ContentResult)item.Model).Category))
+                    m_dam.DownloadAssets(string.Join(",", group.Select(item => item.Model.URI)), true, Path.Combine(CacheFolder, group.Key));
+            return items.All(item => GetLocalPath(item, false) != null);
+        }
+
+        /// <summary>Forgets the downloaded copies, so that they are fetched again.</summary>
+        public void ClearCachedData()
+        {
+            if (Directory.Exists(CacheFolder))
+                Directory.Delete(CacheFolder, true);
+        }
+
+        /// <summary>The content here has no thumbnails to clear.</summary>
+        public void ClearThumbnailCache()
+        {
+        }
+
+        internal XmlDocument Page(ISearchFolder folder, string keywords, int start, out int total)
+        {
+            total = 0;
+            if (m_dam == null)
+                return null;
+            return folder == null ? m_dam.Search(keywords, "", start, kPageSize, out total) : m_dam.Browse(folder.Path, "", start, kPageSize, out total);
+        }
+
+        internal IEnumerable<XmlElement> Categories(XmlElement parent)
+        {
+            XmlNode node = parent ?? (m_dam == null ? null : m_dam.CategoryTree.DocumentElement);
+            return node == null ? Enumerable.Empty<XmlElement>() : node.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "category");
+        }
+    }
+
+    /// <summary>A category of the content.</summary>
+    public class ContentFolder : ISearchFolder
+    {
+        private readonly CyrofenContentProvider m_provider;
+        private readonly XmlElement m_category;
+
+        public ContentFolder(CyrofenContentProvider provider, XmlElement category)
+        {
+            m_provider = provider;
+            m_category = category;
+        }
+
+        public string Path { get { return m_category == null ? "" : m_category.GetAttribute("path"); } }
+        public string Title { get { return m_category == null ? m_provider.Title : m_category.GetAttribute("name"); } }
+        public string FullDisplayName { get { return m_category == null ? Title : m_provider.Title + "/" + Path; } }
+        public bool HasChildren { get { return GetChildren().Any(); } }
+
+        public IEnumerable<ISearchFolder> GetChildren()
+        {
+            return m_provider.Categories(m_category).Select(c => (ISearchFolder)new ContentFolder(m_provider, c)).ToList();
+        }
+    }
+
+    /// <summary>An asset of the content.</summary>
+    public class ContentResult : ISearchResult
+    {
+        private readonly XmlElement m_asset;
+
+        public ContentResult(XmlElement asset)
+        {
+            m_asset = asset;
+        }
+
+        public string Title { get { return m_asset.GetAttribute("name"); } }
+        public string URI { get { return m_asset.GetAttribute("url"); } }
+        public string Category { get { return m_asset.GetAttribute("category"); } }
+        public bool IsFolder { get { return false; } }
+        public AssetType AssetType { get { return AssetType.Unknown; } }
+        public AssetSubType AssetSubType { get { return AssetSubType.None; } }
+
+        public long FileSize
+        {
+            get
+            {
+                long size;
+                return long.TryParse(m_asset.GetAttribute("size"), out size) ? size : 0;
+            }
+        }
+    }
+
+    /// <summary>Pages through the search or the category listing until all results or the maximum are in.</summary>
+    public class ContentSearch : ThreadedSearch
+    {
+        private readonly CyrofenContentProvider m_provider;
+        private readonly ISearchFolder m_folder;
+
+        public ContentSearch(CyrofenContentProvider provider, ISearchFolder folder)
+        {
+            m_provider = provider;
+            m_folder = folder;
+        }
+
+        public override void OnSearch(object sender, DoWorkEventArgs e)
+        {
+            int found = 0, total = 0;
+            do
+            {
+                XmlDocument page = m_provider.Page(m_folder, Keywords, found, out total);
+                List<XmlElement> assets = page == null || page.DocumentElement == null ? new List<XmlElement>()
+                    : page.DocumentElement.ChildNodes.OfType<XmlElement>().ToList();
+                if (assets.Count == 0)
+                    return;
+                foreach (XmlElement asset in assets)
+                {
+                    found++;
+                    AddResult(new SearchResultViewModel(m_provider, new ContentResult(asset)), found * 100 / total);
+                    if (found == MaxNumResultsToGet || IsCancelled)
+                        return;
+                }
+            }
+            while (found < total);
+        }
+    }
+}
