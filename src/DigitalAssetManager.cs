@@ -121,10 +121,10 @@ namespace Connect
             nTotalCount = 0;
             try
             {
-                IXMLDOMDocument searchResult = null;
+                IXMLDOMDocument2 searchResult = null;
                 // Failure, a null result or malformed XML all return an empty document, never
                 // null.
-                if (m_DAM.Search(searchCriteria, entitlement, nStartIndex, nCount, out nTotalCount, out searchResult) == ePCU_FUNCTIONS_RETURN.ePCU_SUCCESS)
+                if (m_DAM.Search(searchCriteria, eSortOrder: 0, ePCUExclude: 0, entitlement, nStartIndex, nCount, out nTotalCount, out searchResult) == ePCU_FUNCTIONS_RETURN.ePCU_SUCCESS)
                 {
                     if (searchResult != null)
                     {
@@ -154,10 +154,10 @@ namespace Connect
             nTotalCount = 0;
             try
             {
-                IXMLDOMDocument assets = null;
+                IXMLDOMDocument2 assets = null;
                 // Backslashes become forward slashes, so "A\\B" and "A/B" browse the same
                 // category.
-                if (m_DAM.SearchCategoryNode(path.Replace("\\", "/"), entitlement, nStartIndex, nCount, out nTotalCount, out assets) == ePCU_FUNCTIONS_RETURN.ePCU_SUCCESS)
+                if (m_DAM.SearchCategoryNode(path.Replace("\\", "/"), eSortOrder: 0, entitlement, nStartIndex, nCount, out nTotalCount, out assets) == ePCU_FUNCTIONS_RETURN.ePCU_SUCCESS)
                 {
                     if (assets != null)
                     {

@@ -193,7 +193,9 @@ namespace Connect
                                 // is allowed. NotifySignInChanged later calls
                                 // DigitalAssetManager.Init without this check.
                                 m_MessagingSystem.GetDAMInterface();
-                                DigitalAssetManager.Init(MessagingSystem.ML5.F8(), MessagingSystem.ML2.F64(), MessagingSystem.ML2.F59());
+                                CrlInterop.DigitalAssetManager.Init(MessagingSystem.ML5.F8(), MessagingSystem.ML2.F64(), MessagingSystem.ML2.F59());
+                                // Registers itself with the online content provider.
+                                new DigitalAssetManager(this);
                             }
                             Logger.Log("InitializeIPM - End");
 
@@ -427,7 +429,7 @@ namespace Connect
         /// </summary>
         public void NotifySignInChanged()
         {
-            DigitalAssetManager.Init(MessagingSystem.ML5.F8(), MessagingSystem.ML2.F64(), MessagingSystem.ML2.F59());
+            CrlInterop.DigitalAssetManager.Init(MessagingSystem.ML5.F8(), MessagingSystem.ML2.F64(), MessagingSystem.ML2.F59());
             NotifyPropertyChanged("IsSignedIn");
                 
             bool bDeleteSceneGUID = false;
@@ -661,6 +663,14 @@ namespace Connect
             }
         }
         #endregion
+
+        /// <summary>
+        /// Acquires the messaging system's content (DAM) interface.
+        /// </summary>
+        public void GetDAMInterface()
+        {
+            m_MessagingSystem.GetDAMInterface();
+        }
 
         #region Private Helpers
         /// <summary>
