@@ -24,6 +24,12 @@ namespace Providers
         /// <summary>True once the program has handed over its digital asset manager.</summary>
         public bool IsAvailable { get { return m_dam != null; } }
         public bool IsCheckingAvailability { get { return false; } }
+        public string LandingPageTitle { get { return Title; } }
+        public string FeatureID { get { return null; } }
+        public bool AllowItemsModification { get { return false; } }
+        public bool ShowProgressDialog { get { return true; } }
+        /// <summary>Nobody is signed in to the content service here.</summary>
+        public string UserNickname { get { return null; } }
 
         public IDigitalAssetManager DigitalAssetManager
         {
@@ -34,6 +40,11 @@ namespace Providers
         public string CacheFolder
         {
             get { return Path.Combine(Path.GetTempPath(), "ConnectContent"); }
+        }
+
+        /// <summary>The content is the service's; its root does not move.</summary>
+        public void InitializeRootPath(string path)
+        {
         }
 
         /// <summary>The category at path ("" the root), or null when the tree has none.</summary>
@@ -120,17 +131,23 @@ namespace Providers
         public string Path { get { return m_category == null ? "" : m_category.GetAttribute("path"); } }
         public string Title { get { return m_category == null ? m_provider.Title : m_category.GetAttribute("name"); } }
         public string FullDisplayName { get { return m_category == null ? Title : m_provider.Title + "/" + Path; } }
-        public bool HasChildren { get { return GetChildren().Any(); } }
+        public bool HasChildren { get { return Subfolders.Any(); } }
 
-        public IEnumerable<ISearchFolder> GetChildren()
+        public IEnumerable<ISearchFolder> Subfolders
         {
-            return m_provider.Categories(m_category).Select(c => (ISearchFolder)new ContentFolder(m_provider, c)).ToList();
+            get { return m_provider.Categories(m_category).Select(c => (ISearchFolder)new ContentFolder(m_provider, c)).ToList(); }
+        }
+
+        public ISearchFolder FindSubfolder(string relativePath)
+        {
+            return m_provider.GetFolder(m_category == null ? relativePath : Path + "/" + relativePath);
         }
     }
 
     /// <summary>An asset of the content.</summary>
     public class ContentResult : ISearchResult
     {
+        private static readonly Dictionary<string, object> s_noMetadata = new Dictionary<string, object>();
         private readonly XmlElement m_asset;
 
         public ContentResult(XmlElement asset)
@@ -140,7 +157,13 @@ namespace Providers
 
         public string Title { get { return m_asset.GetAttribute("name"); } }
         public string URI { get { return m_asset.GetAttribute("url"); } }
+        public string FileName { get { return Title; } }
         public string Category { get { return m_asset.GetAttribute("category"); } }
+        public Guid ProviderID { get { return SearchProviders.kCyrofenContentGuid; } }
+        public bool IsComp { get { return false; } }
+        public int Badge { get { return 0; } }
+        public string WebsiteUrl { get { return null; } }
+        public IDictionary<string, object> Metadata { get { return s_noMetadata; } }
         public bool IsFolder { get { return false; } }
         public AssetType AssetType { get { return AssetType.Unknown; } }
         public AssetSubType AssetSubType { get { return AssetSubType.None; } }

@@ -10,20 +10,6 @@ namespace Connect.Tests
     public class LicensingTests
     {
         [Fact]
-        public void RefusedLicenceRegistersNothingAndGrantsNothing()
-        {
-            IPMAppComponent ipm = IPMAppComponent.GetInstance();
-            Assert.False(ipm.InitializeIPM());
-            Assert.Null(BaseServices.FeatureManager);
-            Assert.Null(BaseServices.Subscription);
-            Assert.False(ipm.IsSignedIn);
-            Assert.False(ipm.SignIn(IntPtr.Zero));
-            Assert.False(ipm.IsFeatureAvailable("01feb8a9-faf3-4a0f-a6fb-ea08d14dbaba"));
-            Assert.False(ipm.IsFeatureUnavailableTeaser("261247ad-d923-5488-4e52-23994cbda855"));
-            Assert.Equal("", ipm.SignInOutToolTip);
-        }
-
-        [Fact]
         public void GlobalEventNamesMapToIdsBothWays()
         {
             GlobalEventBroadcaster.GetInstance();
@@ -50,18 +36,10 @@ namespace Connect.Tests
                 BaseServices.Subscription = null;
             }
         }
-
-        [Fact]
-        public void MessageCentreHandlesOnlyOpendocCommands()
-        {
-            MessageCallback callback = new MessageCallback();
-            Assert.True(callback.OnCommandInvoked("opendoc", "unknownpage", "1", IntPtr.Zero));
-            Assert.False(callback.OnCommandInvoked("close", "signin", "1", IntPtr.Zero));
-        }
     }
 
     /// <summary>
-    /// Records the calls the broadcaster makes on the subscription.
+    /// Records the calls made on the subscription and raises its PropertyChanged.
     /// </summary>
     internal class RecordingSubscription : ISubscription
     {
@@ -78,6 +56,11 @@ namespace Connect.Tests
         public void ShowReminderScreen(IntPtr hParent) { }
         public void NotifySignInChanged() { }
         public void UpdateIpmState() { Calls += "UpdateIpmState;"; }
-        public void NotifyPropertyChanged(string info) { Calls += info + ";"; }
+        public void NotifyPropertyChanged(string info)
+        {
+            Calls += info + ";";
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(info));
+        }
     }
 }

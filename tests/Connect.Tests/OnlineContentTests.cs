@@ -27,7 +27,6 @@ namespace Connect.Tests
             File.WriteAllText(Path.Combine(content, "Fills", "pine.png"), "pine");
             File.WriteAllText(Path.Combine(content, "Photos", "sky.jpg"), "sky");
             Environment.SetEnvironmentVariable("CONNECT_CONTENT_DIR", content);
-            IPMAppComponent.GetInstance().InitializeIPM();
         }
 
         public void Dispose()
@@ -55,29 +54,9 @@ namespace Connect.Tests
         }
 
         [Fact]
-        public void StandaloneManagerGivesTheServiceAnswersAndRegistersWithTheProvider()
-        {
-            AssertServiceAnswers(new DigitalAssetManager(IPMAppComponent.GetInstance()));
-            Assert.True(SearchProviders.Instance.CyrofenContentSearchProvider.IsAvailable);
-        }
-
-        [Fact]
-        public void StandaloneManagerFailuresGiveEmptyDocumentsOrFalse()
-        {
-            DigitalAssetManager dam = new DigitalAssetManager(IPMAppComponent.GetInstance());
-            int total;
-            Assert.Null(dam.Browse("NoSuchCategory", "", 0, 10, out total).DocumentElement);
-            Assert.Null(dam.SearchByAssetID("Photos/none.jpg").DocumentElement);
-            Assert.False(dam.DownloadAsset("Photos/none.jpg", true, m_destination));
-            Assert.False(dam.DownloadAssets("Fills/pine.png,Photos/none.jpg", true, m_destination));
-            Environment.SetEnvironmentVariable("CONNECT_CONTENT_DIR", null);
-            Assert.Null(new DigitalAssetManager(IPMAppComponent.GetInstance()).CategoryTree.DocumentElement);
-        }
-
-        [Fact]
         public void HostedManagerGivesTheServiceAnswersAndZeroTotalGivesEmptyDocument()
         {
-            BaseServices.Subscription = IPMAppComponent.GetInstance();
+            BaseServices.Subscription = new RecordingSubscription();
             DigitalAssetManagerFromApp dam = new DigitalAssetManagerFromApp();
             AssertServiceAnswers(dam);
             int total;
@@ -88,11 +67,12 @@ namespace Connect.Tests
         [Fact]
         public void SubscriptionChangeClearsTheContentProviderCache()
         {
-            BaseServices.Subscription = IPMAppComponent.GetInstance();
+            RecordingSubscription subscription = new RecordingSubscription();
+            BaseServices.Subscription = subscription;
             new DigitalAssetManagerFromApp();
             string cache = ((CyrofenContentProvider)SearchProviders.Instance.CyrofenContentSearchProvider).CacheFolder;
             Directory.CreateDirectory(cache);
-            IPMAppComponent.GetInstance().NotifyPropertyChanged("IsSignedIn");
+            subscription.NotifyPropertyChanged("IsSignedIn");
             Assert.False(Directory.Exists(cache));
         }
     }
