@@ -80,6 +80,18 @@ namespace Providers
             return GetLocalPath(item, bDownload);
         }
 
+        public bool Download(ISearchResultViewModel item)
+        {
+            return GetLocalPath(item, true) != null;
+        }
+
+        // The online asset commands (flag, stop sharing, vote, hide, favourite) are the service's.
+        public bool SupportsFlag { get { return true; } }
+        public bool SupportsSharing { get { return true; } }
+        public bool SupportsRating { get { return true; } }
+        public bool SupportsHide { get { return true; } }
+        public bool SupportsFavorites { get { return true; } }
+
         /// <summary>Downloads the items, one call per category; true when every item has its copy.</summary>
         public bool GetLocalPaths(SearchList<ISearchResultViewModel> items)
         {
@@ -164,6 +176,23 @@ namespace Providers
         public int Badge { get { return 0; } }
         public string WebsiteUrl { get { return null; } }
         public IDictionary<string, object> Metadata { get { return s_noMetadata; } }
+        public string ProviderItemID { get { return m_asset.GetAttribute("id"); } }
+        public string AssetClass { get { return ""; } }
+        public string Description { get { return ""; } }
+        public string List_Price_Formatted { get { return ""; } }
+
+        // The content folder keeps no votes, favourites or purchases: only the user's own, for this session.
+        public int UserVote { get; set; }
+        public int TotalNumberVotes { get; set; }
+        public void ResetTotalNumberVotes()
+        {
+            TotalNumberVotes = 0;
+        }
+        public bool IsUserFavorite { get; set; }
+        public int TotalNumberFavorites { get; set; }
+        public bool IsDownloaded { get; set; }
+        public bool ShowNewIcon { get; set; }
+        public bool IsPurchased { get; set; }
         public bool IsFolder { get { return false; } }
         public AssetType AssetType { get { return AssetType.Unknown; } }
         public AssetSubType AssetSubType { get { return AssetSubType.None; } }
