@@ -129,7 +129,7 @@ namespace Providers
     }
 
     /// <summary>A category of the content.</summary>
-    public class ContentFolder : ISearchFolder
+    public class ContentFolder : ISearchFolder, ISearchResultItem
     {
         private readonly CyrofenContentProvider m_provider;
         private readonly XmlElement m_category;
@@ -144,6 +144,10 @@ namespace Providers
         public string Title { get { return m_category == null ? m_provider.Title : m_category.GetAttribute("name"); } }
         public string FullDisplayName { get { return m_category == null ? Title : m_provider.Title + "/" + Path; } }
         public bool HasChildren { get { return Subfolders.Any(); } }
+
+        /// <summary>The content's categories are not changed from here: no manipulator.</summary>
+        public ISearchFolderManipulator Manipulator { get { return null; } }
+        public ISearchResultItem SearchResultItem { get { return this; } }
 
         public IEnumerable<ISearchFolder> Subfolders
         {
