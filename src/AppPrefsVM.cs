@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using Providers;
 
 namespace Connect
 {
@@ -63,6 +65,53 @@ namespace Connect
             }
             return null;
         }
+
+        #region Trays
+
+        private readonly TrayOrder m_trayOrder = new TrayOrder();
+
+        /// <summary>
+        /// The cloud sync service; null when there is none, and trays are then not synced.
+        /// </summary>
+        public ISyncManager SyncManager { get; set; }
+
+        /// <summary>
+        /// The folder trays: the tray root's sub-folders.
+        /// </summary>
+        public TrayOrder TrayOrder
+        {
+            get { return m_trayOrder; }
+        }
+
+        public TrayViewModel ActiveTray { get; set; }
+
+        /// <summary>
+        /// Lists the tray root's sub-folders again as the trays, by name; no tray is active then.
+        /// </summary>
+        public void LoadTrays()
+        {
+            foreach (TrayViewModel tray in m_trayOrder)
+                tray.Dispose();
+            m_trayOrder.Clear();
+            ActiveTray = null;
+            string root = AppPrefs.GetInstance().TrayRootDirectory;
+            if (Directory.Exists(root))
+            {
+                foreach (string folder in Directory.GetDirectories(root).OrderBy(folder => folder, StringComparer.OrdinalIgnoreCase))
+                    m_trayOrder.Add(new TrayViewModel(folder, true));
+            }
+            NotifyPropertyChanged("ActiveTray");
+        }
+
+        /// <summary>
+        /// The trays follow their folders' names, so the preferences are all there is to save.
+        /// </summary>
+        public void SaveTrayOrder()
+        {
+            SavePrefs(false);
+        }
+
+        #endregion
 
         public void SavePrefs(bool bAsync)
         {

@@ -29,7 +29,7 @@ namespace Connect
         /// </summary>
         public TrayViewModel(string trayFolderPath, bool bVisible)
         {
-            Model = new Tray(trayFolderPath);
+            Model = new CrlInterop.Tray(trayFolderPath);
             Visible = bVisible;
             ListenForChanges(true);
             if (AppPrefsVM.GetInstance().SyncManager != null)
@@ -58,7 +58,7 @@ namespace Connect
 
 
         ///Model
-        public Tray Model
+        public CrlInterop.Tray Model
         {
             get;
             private set;
@@ -293,7 +293,7 @@ namespace Connect
             // folder are ignored.
             if (string.Compare(Model.Path, e.OldFullPath, true) == 0)
             {
-                Model = new Tray(e.FullPath);
+                Model = new CrlInterop.Tray(e.FullPath);
                 NotifyPropertyChanged("Name");
             }
         }

@@ -104,4 +104,10 @@ namespace Providers
     public class SearchList<T> : System.Collections.ObjectModel.ObservableCollection<T>
     {
     }
+
+    /// <summary>The cloud sync service (absent here): the sync state of a tray folder.</summary>
+    public interface ISyncManager
+    {
+        SyncStatus GetSyncStatus(string path);
+    }
 }

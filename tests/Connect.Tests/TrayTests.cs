@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Threading;
 using System.Xml.Serialization;
+using Providers;
 using Xunit;
 
 namespace Connect.Tests
@@ -76,6 +77,59 @@ namespace Connect.Tests
             Dispatcher.PushFrame(frame);
 
             Assert.Equal(-1, prefs.LocateTray(file));
+        }
+
+        [Fact]
+        public void EndingFolderTrayRenameMovesTheFolder()
+        {
+            string folder = Path.Combine(m_root, "a");
+            Directory.CreateDirectory(folder);
+            TrayViewModel tray = new TrayViewModel(folder, true);
+
+            tray.IsRenaming = true;
+            tray.RenamingName = "b";
+            tray.IsRenaming = false;
+
+            Assert.False(Directory.Exists(folder));
+            Assert.Equal(Path.Combine(m_root, "b"), tray.Model.Path);
+            Assert.Equal("b", tray.Name);
+            tray.Dispose();
+        }
+
+        [Fact]
+        public void FolderTraySyncsOnlyUnderTheRootWithASyncManager()
+        {
+            string folder = Path.Combine(m_root, "a");
+            Directory.CreateDirectory(folder);
+            TrayViewModel unsynced = new TrayViewModel(folder, true);
+            Assert.False(unsynced.IsSyncEnabled);
+            Assert.Null(unsynced.CloudSyncStatusIcon);
+            unsynced.Dispose();
+
+            AppPrefsVM.GetInstance().SyncManager = new SyncedManager();
+            try
+            {
+                TrayViewModel tray = new TrayViewModel(folder, true);
+                Assert.True(tray.IsSyncEnabled);
+                Assert.Equal(SyncStatus.Synced, tray.SyncStatus);
+                tray.Dispose();
+                TrayViewModel outside = new TrayViewModel(Path.GetTempPath(), true);
+                Assert.False(outside.IsSyncEnabled);
+                Assert.Equal(SyncStatus.NotSynced, outside.SyncStatus);
+                outside.Dispose();
+            }
+            finally
+            {
+                AppPrefsVM.GetInstance().SyncManager = null;
+            }
+        }
+
+        private class SyncedManager : ISyncManager
+        {
+            public SyncStatus GetSyncStatus(string path)
+            {
+                return SyncStatus.Synced;
+            }
         }
     }
 }
