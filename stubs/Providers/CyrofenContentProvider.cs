@@ -1,0 +1,243 @@
+// Stands in for the search-provider library (Providers): the online content provider. It browses,
+// searches and downloads through the IDigitalAssetManager the program hands it, whose answers are
+// category-tree XML (category elements with name and path) and result XML (Asset elements with id,
+// name, category, url and size).
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Providers.Helpers;
+
+namespace Providers
+{
+    public class CyrofenContentProvider : IProvider, ICyrofenContentProvider
+    {
+        private const int kPageSize = 50;
+        private IDigitalAssetManager m_dam;
+
+        public Guid Guid { get { return SearchProviders.kCyrofenContentGuid; } }
+        public string Title { get { return "Content"; } }
+        public ISearchFolder RootFolder { get { return new ContentFolder(this, null); } }
+
+        /// <summary>True once the program has handed over its digital asset manager.</summary>
+        public bool IsAvailable { get { return m_dam != null; } }
+        public bool IsCheckingAvailability { get { return false; } }
+        public string LandingPageTitle { get { return Title; } }
+        public string FeatureID { get { return null; } }
+        public bool AllowItemsModification { get { return false; } }
+        public bool ShowProgressDialog { get { return true; } }
+        /// <summary>Nobody is signed in to the content service here.</summary>
+        public string UserNickname { get { return null; } }
+
+        public IDigitalAssetManager DigitalAssetManager
+        {
+            set { m_dam = value; }
+        }
+
+        /// <summary>Where downloaded assets are kept, one sub-folder per category.</summary>
+        public string CacheFolder
+        {
+            get { return Path.Combine(Path.GetTempPath(), "ConnectContent"); }
+        }
+
+        /// <summary>The content is the service's; its root does not move.</summary>
+        public void InitializeRootPath(string path)
+        {
+        }
+
+        /// <summary>The category at path ("" the root), or null when the tree has none.</summary>
+        public ISearchFolder GetFolder(string path)
+        {
+            if (path == null || m_dam == null)
+                return null;
+            if (path.Length == 0)
+                return RootFolder;
+            XmlElement category = m_dam.CategoryTree.SelectNodes("//category").Cast<XmlElement>()
+                .FirstOrDefault(c => string.Equals(c.GetAttribute("path"), path.Replace('\\', '/'), StringComparison.OrdinalIgnoreCase));
+            return category == null ? null : new ContentFolder(this, category);
+        }
+
+        /// <summary>A keyword search over all content, or the listing of the folder's category.</summary>
+        public ISearch NewSearch(ISearchFolder folder, bool bKeywordSearch)
+        {
+            return new ContentSearch(this, bKeywordSearch ? null : folder);
+        }
+
+        /// <summary>The downloaded copy of the item; downloads it first when asked to.</summary>
+        public string GetLocalPath(ISearchResultViewModel item, bool bDownload)
+        {
+            string folder = Path.Combine(CacheFolder, ((ContentResult)item.Model).Category);
+            string path = Path.Combine(folder, item.Model.Title);
+            if (!File.Exists(path) && bDownload && m_dam != null)
+                m_dam.DownloadAsset(item.Model.URI, true, folder);
+            return File.Exists(path) ? path : null;
+        }
+
+        public string GetLocalPath(ISearchResultViewModel item, bool bDownload, Func<long, long, bool> progress)
+        {
+            return GetLocalPath(item, bDownload);
+        }
+
+        public bool Download(ISearchResultViewModel item)
+        {
+            return GetLocalPath(item, true) != null;
+        }
+
+        // The online asset commands (flag, stop sharing, vote, hide, favourite) are the service's.
+        public bool SupportsFlag { get { return true; } }
+        public bool SupportsSharing { get { return true; } }
+        public bool SupportsRating { get { return true; } }
+        public bool SupportsHide { get { return true; } }
+        public bool SupportsFavorites { get { return true; } }
+
+        /// <summary>Downloads the items, one call per category; true when every item has its copy.</summary>
+        public bool GetLocalPaths(SearchList<ISearchResultViewModel> items)
+        {
+            if (m_dam != null)
+                foreach (IGrouping<string, ISearchResultViewModel> group in items.GroupBy(item => ((ContentResult)item.Model).Category))
+                    m_dam.DownloadAssets(string.Join(",", group.Select(item => item.Model.URI)), true, Path.Combine(CacheFolder, group.Key));
+            return items.All(item => GetLocalPath(item, false) != null);
+        }
+
+        /// <summary>Forgets the downloaded copies, so that they are fetched again.</summary>
+        public void ClearCachedData()
+        {
+            if (Directory.Exists(CacheFolder))
+                Directory.Delete(CacheFolder, true);
+        }
+
+        /// <summary>The content here has no thumbnails to clear.</summary>
+        public void ClearThumbnailCache()
+        {
+        }
+
+        internal XmlDocument Page(ISearchFolder folder, string keywords, int start, out int total)
+        {
+            total = 0;
+            if (m_dam == null)
+                return null;
+            return folder == null ? m_dam.Search(keywords, "", start, kPageSize, out total) : m_dam.Browse(folder.Path, "", start, kPageSize, out total);
+        }
+
+        internal IEnumerable<XmlElement> Categories(XmlElement parent)
+        {
+            XmlNode node = parent ?? (m_dam == null ? null : m_dam.CategoryTree.DocumentElement);
+            return node == null ? Enumerable.Empty<XmlElement>() : node.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "category");
+        }
+    }
+
+    /// <summary>A category of the content.</summary>
+    public class ContentFolder : ISearchFolder
+    {
+        private readonly CyrofenContentProvider m_provider;
+        private readonly XmlElement m_category;
+
+        public ContentFolder(CyrofenContentProvider provider, XmlElement category)
+        {
+            m_provider = provider;
+            m_category = category;
+        }
+
+        public string Path { get { return m_category == null ? "" : m_category.GetAttribute("path"); } }
+        public string Title { get { return m_category == null ? m_provider.Title : m_category.GetAttribute("name"); } }
+        public string FullDisplayName { get { return m_category == null ? Title : m_provider.Title + "/" + Path; } }
+        public bool HasChildren { get { return Subfolders.Any(); } }
+
+        public IEnumerable<ISearchFolder> Subfolders
+        {
+            get { return m_provider.Categories(m_category).Select(c => (ISearchFolder)new ContentFolder(m_provider, c)).ToList(); }
+        }
+
+        public ISearchFolder FindSubfolder(string relativePath)
+        {
+            return m_provider.GetFolder(m_category == null ? relativePath : Path + "/" + relativePath);
+        }
+    }
+
+    /// <summary>An asset of the content.</summary>
+    public class ContentResult : ISearchResult
+    {
+        private static readonly Dictionary<string, object> s_noMetadata = new Dictionary<string, object>();
+        private readonly XmlElement m_asset;
+
+        public ContentResult(XmlElement asset)
+        {
+            m_asset = asset;
+        }
+
+        public string Title { get { return m_asset.GetAttribute("name"); } }
+        public string URI { get { return m_asset.GetAttribute("url"); } }
+        public string FileName { get { return Title; } }
+        public string Category { get { return m_asset.GetAttribute("category"); } }
+        public Guid ProviderID { get { return SearchProviders.kCyrofenContentGuid; } }
+        public bool IsComp { get { return false; } }
+        public int Badge { get { return 0; } }
+        public string WebsiteUrl { get { return null; } }
+        public IDictionary<string, object> Metadata { get { return s_noMetadata; } }
+        public string ProviderItemID { get { return m_asset.GetAttribute("id"); } }
+        public string AssetClass { get { return ""; } }
+        public string Description { get { return ""; } }
+        public string List_Price_Formatted { get { return ""; } }
+
+        // The content folder keeps no votes, favourites or purchases: only the user's own, for this session.
+        public int UserVote { get; set; }
+        public int TotalNumberVotes { get; set; }
+        public void ResetTotalNumberVotes()
+        {
+            TotalNumberVotes = 0;
+        }
+        public bool IsUserFavorite { get; set; }
+        public int TotalNumberFavorites { get; set; }
+        public bool IsDownloaded { get; set; }
+        public bool ShowNewIcon { get; set; }
+        public bool IsPurchased { get; set; }
+        public bool IsFolder { get { return false; } }
+        public AssetType AssetType { get { return AssetType.Unknown; } }
+        public AssetSubType AssetSubType { get { return AssetSubType.None; } }
+
+        public long FileSize
+        {
+            get
+            {
+                long size;
+                return long.TryParse(m_asset.GetAttribute("size"), out size) ? size : 0;
+            }
+        }
+    }
+
+    /// <summary>Pages through the search or the category listing until all results or the maximum are in.</summary>
+    public class ContentSearch : ThreadedSearch
+    {
+        private readonly CyrofenContentProvider m_provider;
+        private readonly ISearchFolder m_folder;
+
+        public ContentSearch(CyrofenContentProvider provider, ISearchFolder folder)
+        {
+            m_provider = provider;
+            m_folder = folder;
+        }
+
+        public override void OnSearch(object sender, DoWorkEventArgs e)
+        {
+            int found = 0, total = 0;
+            do
+            {
+                XmlDocument page = m_provider.Page(m_folder, Keywords, found, out total);
+                List<XmlElement> assets = page == null || page.DocumentElement == null ? new List<XmlElement>()
+                    : page.DocumentElement.ChildNodes.OfType<XmlElement>().ToList();
+                if (assets.Count == 0)
+                    return;
+                foreach (XmlElement asset in assets)
+                {
+                    found++;
+                    AddResult(new SearchResultViewModel(m_provider, new ContentResult(asset)), found * 100 / total);
+                    if (found == MaxNumResultsToGet || IsCancelled)
+                        return;
+                }
+            }
+            while (found < total);
+        }
+    }
+}
