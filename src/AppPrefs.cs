@@ -230,6 +230,28 @@ namespace Connect
 
         #endregion
 
+        #region Feature tracking
+
+        /// <summary>
+        /// Tells the feature tracker (the licensing component's feature manager, once there is
+        /// one) that a feature was used.
+        /// </summary>
+        public void TrackFeature(string strFeature)
+        {
+            if (BaseServices.FeatureManager != null)
+                BaseServices.FeatureManager.TrackFeature = strFeature;
+        }
+
+        /// <summary>
+        /// Tracks an event (feature, kind, control, detail) as one feature name of its given parts.
+        /// </summary>
+        public void TrackFeature(string strFeature, string strKind, string strControl, string strDetail)
+        {
+            TrackFeature(string.Join("_", new[] { strFeature, strKind, strControl, strDetail }.Where(part => !string.IsNullOrEmpty(part))));
+        }
+
+        #endregion
+
         #region Settings groups
 
         public SearchWindowPrefs SearchWindow { get; set; } = new SearchWindowPrefs();

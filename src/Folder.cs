@@ -20,6 +20,7 @@ namespace Connect
         private Folder m_parent;
         private SearchableCollection m_children;
         private bool m_bChildrenLoaded = false;
+        private bool m_bIsExpanded = false;
 
         public Folder()
         {
@@ -93,10 +94,39 @@ namespace Connect
             get { return new BitmapImage(new Uri("pack://application:,,,/Connect;component/Resources/Folder.png", UriKind.Absolute)); }
         }
 
+        /// <summary>
+        /// The icon is the stock folder image, which a dark theme may invert.
+        /// </summary>
+        public bool CanInvert
+        {
+            get { return true; }
+        }
+
         public Folder Parent
         {
             get { return m_parent; }
             set { m_parent = value; }
+        }
+
+        /// <summary>
+        /// True for a folder at the top of its tree.
+        /// </summary>
+        public bool IsRoot
+        {
+            get { return m_parent == null; }
+        }
+
+        /// <summary>
+        /// Whether a tree shows the folder opened.
+        /// </summary>
+        public bool IsExpanded
+        {
+            get { return m_bIsExpanded; }
+            set
+            {
+                m_bIsExpanded = value;
+                NotifyPropertyChanged("IsExpanded");
+            }
         }
 
         public bool IsUNC

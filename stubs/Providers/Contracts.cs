@@ -41,6 +41,10 @@ namespace Providers
         IEnumerable<ISearchFolder> Subfolders { get; }
         /// <summary>The folder at relativePath below this one, or null.</summary>
         ISearchFolder FindSubfolder(string relativePath);
+        /// <summary>The item behind the folder, or null.</summary>
+        ISearchResultItem SearchResultItem { get; }
+        /// <summary>What changes the folder's content, or null when it cannot be changed.</summary>
+        ISearchFolderManipulator Manipulator { get; }
     }
 
     /// <summary>One search over a folder, run in the background.</summary>
@@ -80,6 +84,19 @@ namespace Providers
         bool IsFolder { get; }
         AssetType AssetType { get; }
         AssetSubType AssetSubType { get; }
+        void GetProperties(out ItemProperties props);
+        /// <summary>Applies the edited properties (a new name); true when the item changed.</summary>
+        bool ModifyProperties(ItemProperties props);
+    }
+
+    /// <summary>The item behind a folder: a found item under its older name.</summary>
+    public interface ISearchResultItem : ISearchResult
+    {
+    }
+
+    /// <summary>What changes a folder's content.</summary>
+    public interface ISearchFolderManipulator
+    {
     }
 
     /// <summary>A found item as the result lists show it.</summary>
@@ -103,5 +120,10 @@ namespace Providers
     /// <summary>The list a search fills.</summary>
     public class SearchList<T> : System.Collections.ObjectModel.ObservableCollection<T>
     {
+        public void AddRange(IEnumerable<T> items)
+        {
+            foreach (T item in items)
+                Add(item);
+        }
     }
 }

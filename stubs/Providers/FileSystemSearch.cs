@@ -79,7 +79,7 @@ namespace Providers
                     string name = Path.GetFileName(item);
                     if (!words.All(word => name.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0))
                         continue;
-                    AddResult(new SearchResultViewModel(m_provider, new FileSystemResult(item, m_provider.Guid)), 0);
+                    AddResult(new FileSystemItemViewModel(m_provider, new FileSystemResult(item, m_provider.Guid)), 0);
                     if (++found == MaxNumResultsToGet || IsCancelled)
                         return;
                 }

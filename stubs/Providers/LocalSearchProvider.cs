@@ -11,7 +11,7 @@ namespace Providers
     /// </summary>
     public class LocalSearchProvider : IProvider, IWindowsDesktopSearch
     {
-        private static readonly Guid kGuid = new Guid("a3c5b1f2-5b7e-4f0e-9d61-2f6c0e8b7d41");
+        internal static readonly Guid kGuid = new Guid("a3c5b1f2-5b7e-4f0e-9d61-2f6c0e8b7d41");
         private readonly ISearchFolder m_rootFolder = new MyComputerFolder();
 
         public Guid Guid { get { return kGuid; } }
@@ -85,7 +85,7 @@ namespace Providers
     }
 
     /// <summary>A folder of the file system.</summary>
-    public class FileSystemFolder : ISearchFolder
+    public class FileSystemFolder : ISearchFolder, ISearchFolderManipulator
     {
         private readonly string m_path;
 
@@ -110,6 +110,16 @@ namespace Providers
         public virtual bool HasChildren
         {
             get { return Subfolders.Any(); }
+        }
+
+        public ISearchResultItem SearchResultItem
+        {
+            get { return string.IsNullOrEmpty(m_path) ? null : new FileSystemResult(m_path, LocalSearchProvider.kGuid); }
+        }
+
+        public ISearchFolderManipulator Manipulator
+        {
+            get { return this; }
         }
 
         public ISearchFolder FindSubfolder(string relativePath)

@@ -7,7 +7,7 @@ using System.IO;
 namespace Providers
 {
     /// <summary>A file or folder found on disk.</summary>
-    public class FileSystemResult : ISearchResult
+    public class FileSystemResult : ISearchResultItem
     {
         private static readonly Dictionary<string, object> s_noMetadata = new Dictionary<string, object>();
         private readonly string m_path;
@@ -35,15 +35,64 @@ namespace Providers
         {
             get { return File.Exists(m_path) ? new FileInfo(m_path).Length : 0; }
         }
+
+        public void GetProperties(out ItemProperties props)
+        {
+            props = new ItemProperties();
+            props.Name = Title;
+            props.Path = m_path;
+            props.thumbnailUri = new Uri(m_path).AbsoluteUri;
+            if (IsFolder)
+            {
+                DirectoryInfo dir = new DirectoryInfo(m_path);
+                props.objType = ItemProperties.ObjectType.otFolder;
+                props.Created = dir.CreationTime;
+                props.Modified = dir.LastWriteTime;
+                try
+                {
+                    props.SubFilesCount = dir.GetFiles().Length;
+                    props.SubFoldersCount = dir.GetDirectories().Length;
+                }
+                catch (Exception)
+                {
+                    // unreadable: no counts
+                }
+            }
+            else
+            {
+                FileInfo file = new FileInfo(m_path);
+                props.objType = ItemProperties.ObjectType.otFile;
+                props.Type = file.Extension;
+                if (file.Exists)
+                {
+                    props.Size = file.Length;
+                    props.Created = file.CreationTime;
+                    props.Modified = file.LastWriteTime;
+                }
+            }
+        }
+
+        /// <summary>Renames the file or folder to props.Name.</summary>
+        public bool ModifyProperties(ItemProperties props)
+        {
+            if (props == null || string.IsNullOrEmpty(props.Name) || props.Name == Title)
+                return false;
+            string target = Path.Combine(Path.GetDirectoryName(m_path), props.Name);
+            if (IsFolder)
+                Directory.Move(m_path, target);
+            else
+                File.Move(m_path, target);
+            return true;
+        }
     }
 
     /// <summary>A found item with the provider that found it.</summary>
-    public class SearchResultViewModel : ISearchResultViewModel
+    public class FileSystemItemViewModel : ISearchResultViewModel
     {
         private readonly IProvider m_provider;
         private readonly ISearchResult m_model;
 
-        public SearchResultViewModel(IProvider provider, ISearchResult model)
+        public FileSystemItemViewModel(IProvider provider, ISearchResult model)
         {
             m_provider = provider;
             m_model = model;
