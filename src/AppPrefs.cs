@@ -64,6 +64,24 @@ namespace Connect
             return new AppPrefs();
         }
 
+        /// <summary>
+        /// Reports the use of a feature to the licensing system's usage statistics, once it runs.
+        /// </summary>
+        public void TrackFeature(string feature)
+        {
+            if (BaseServices.FeatureManager != null)
+                BaseServices.FeatureManager.TrackFeature = feature;
+        }
+
+        /// <summary>
+        /// The event form (category, action, label) of a use: the feature is reported as by
+        /// TrackFeature(feature).
+        /// </summary>
+        public void TrackFeature(string feature, string category, string action, string label)
+        {
+            TrackFeature(feature);
+        }
+
         public void Save()
         {
             Save(FileName);
@@ -323,28 +341,6 @@ namespace Connect
         /// The folder that holds the trays.
         /// </summary>
         public string TrayRootDirectory { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Trays");
-
-        #endregion
-
-        #region Feature tracking
-
-        /// <summary>
-        /// Tells the feature tracker (the licensing component's feature manager, once there is
-        /// one) that a feature was used.
-        /// </summary>
-        public void TrackFeature(string strFeature)
-        {
-            if (BaseServices.FeatureManager != null)
-                BaseServices.FeatureManager.TrackFeature = strFeature;
-        }
-
-        /// <summary>
-        /// Tracks an event (feature, kind, control, detail) as one feature name of its given parts.
-        /// </summary>
-        public void TrackFeature(string strFeature, string strKind, string strControl, string strDetail)
-        {
-            TrackFeature(string.Join("_", new[] { strFeature, strKind, strControl, strDetail }.Where(part => !string.IsNullOrEmpty(part))));
-        }
 
         #endregion
 

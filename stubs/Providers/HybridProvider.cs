@@ -124,6 +124,18 @@ namespace Providers
         {
             return items.All(item => GetLocalPath(item, true) != null);
         }
+
+        public bool Download(ISearchResultViewModel item)
+        {
+            return item.Provider.Download(item);
+        }
+
+        // Its results keep their own providers, which answer these.
+        public bool SupportsFlag { get { return false; } }
+        public bool SupportsSharing { get { return false; } }
+        public bool SupportsRating { get { return false; } }
+        public bool SupportsHide { get { return false; } }
+        public bool SupportsFavorites { get { return false; } }
     }
 
     /// <summary>
