@@ -1,3 +1,6 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
 using Connect;
 using Xunit;
 
@@ -13,6 +16,51 @@ namespace Connect.Tests
             Assert.Equal(GlobalEvents.Id.EntitlementStateChangeId, GlobalEvents.GetEventId(GlobalEvents.EntitlementStateChange));
             Assert.Equal(GlobalEvents.STIDeviceEvent, GlobalEvents.GetEventName(GlobalEvents.Id.STIDeviceEvent));
             Assert.Equal(GlobalEvents.Id.invalidId, GlobalEvents.GetEventId("GlobalEvents::Unknown"));
+        }
+
+        [Fact]
+        public void EntitlementChangeIsDispatchedOnlyFromOtherProcesses()
+        {
+            RecordingSubscription subscription = new RecordingSubscription();
+            BaseServices.Subscription = subscription;
+            try
+            {
+                GlobalEventBroadcaster broadcaster = GlobalEventBroadcaster.GetInstance();
+                broadcaster.DispatchEvent((IntPtr)Process.GetCurrentProcess().Id, GlobalEvents.Id.EntitlementStateChangeId);
+                Assert.Equal("", subscription.Calls);
+                broadcaster.DispatchEvent(IntPtr.Zero, GlobalEvents.Id.EntitlementStateChangeId);
+                Assert.Equal("UpdateIpmState;IsSignedIn;", subscription.Calls);
+            }
+            finally
+            {
+                BaseServices.Subscription = null;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Records the calls made on the subscription and raises its PropertyChanged.
+    /// </summary>
+    internal class RecordingSubscription : ISubscription
+    {
+        public string Calls = "";
+        public string SubLicenseId { get; set; }
+        public Uri SignInUri { get; set; }
+        public bool IsSigningIn { get; set; }
+        public Providers.SignInEvent Navigated { get; set; }
+        public bool IsSignedIn { get { return false; } }
+        public event PropertyChangedEventHandler PropertyChanged;
+        public bool SignIn(IntPtr hWndParent) { return false; }
+        public bool Signout(IntPtr hWndParent) { return false; }
+        public void ShowLearnMore(IntPtr hParent) { }
+        public void ShowReminderScreen(IntPtr hParent) { }
+        public void NotifySignInChanged() { }
+        public void UpdateIpmState() { Calls += "UpdateIpmState;"; }
+        public void NotifyPropertyChanged(string info)
+        {
+            Calls += info + ";";
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(info));
         }
     }
 }
