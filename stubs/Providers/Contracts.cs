@@ -150,4 +150,10 @@ namespace Providers
                 Add(item);
         }
     }
+
+    /// <summary>The cloud sync service (absent here): the sync state of a tray folder.</summary>
+    public interface ISyncManager
+    {
+        SyncStatus GetSyncStatus(string path);
+    }
 }
