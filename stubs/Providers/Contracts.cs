@@ -49,23 +49,14 @@ namespace Providers
         IEnumerable<ISearchFolder> Subfolders { get; }
         /// <summary>The folder at relativePath below this one, or null.</summary>
         ISearchFolder FindSubfolder(string relativePath);
-        ISearchFolderManipulator Manipulator { get; }
-        /// <summary>The folder itself as an item (for its properties).</summary>
+        /// <summary>The item behind the folder, or null.</summary>
         ISearchResultItem SearchResultItem { get; }
-    }
-
-    /// <summary>What changes the content of a folder.</summary>
-    public interface ISearchFolderManipulator
-    {
+        /// <summary>What changes the folder's content, or null when it cannot be changed.</summary>
+        ISearchFolderManipulator Manipulator { get; }
     }
 
     /// <summary>The model of a folder of online content listed among found items.</summary>
     public interface WebItemFolder : ISearchResult, ISearchFolder
-    {
-    }
-
-    /// <summary>A folder seen as an item of its parent.</summary>
-    public interface ISearchResultItem
     {
     }
 
@@ -121,6 +112,19 @@ namespace Providers
         bool IsDownloaded { get; set; }
         bool ShowNewIcon { get; set; }
         bool IsPurchased { get; set; }
+        void GetProperties(out ItemProperties props);
+        /// <summary>Applies the edited properties (a new name); true when the item changed.</summary>
+        bool ModifyProperties(ItemProperties props);
+    }
+
+    /// <summary>The item behind a folder: a found item under its older name.</summary>
+    public interface ISearchResultItem : ISearchResult
+    {
+    }
+
+    /// <summary>What changes a folder's content.</summary>
+    public interface ISearchFolderManipulator
+    {
     }
 
     /// <summary>A found item as the result lists show it.</summary>
@@ -151,5 +155,11 @@ namespace Providers
             foreach (T item in items)
                 Add(item);
         }
+    }
+
+    /// <summary>The cloud sync service (absent here): the sync state of a tray folder.</summary>
+    public interface ISyncManager
+    {
+        SyncStatus GetSyncStatus(string path);
     }
 }

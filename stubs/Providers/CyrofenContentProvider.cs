@@ -129,7 +129,7 @@ namespace Providers
     }
 
     /// <summary>A category of the content.</summary>
-    public class ContentFolder : ISearchFolder, ISearchResultItem
+    public class ContentFolder : ISearchFolder
     {
         private readonly CyrofenContentProvider m_provider;
         private readonly XmlElement m_category;
@@ -145,9 +145,9 @@ namespace Providers
         public string FullDisplayName { get { return m_category == null ? Title : m_provider.Title + "/" + Path; } }
         public bool HasChildren { get { return Subfolders.Any(); } }
 
-        /// <summary>The content's categories are not changed from here: no manipulator.</summary>
+        /// <summary>A category has no item behind it and is not changed from here.</summary>
+        public ISearchResultItem SearchResultItem { get { return null; } }
         public ISearchFolderManipulator Manipulator { get { return null; } }
-        public ISearchResultItem SearchResultItem { get { return this; } }
 
         public IEnumerable<ISearchFolder> Subfolders
         {

@@ -7,7 +7,7 @@ using System.IO;
 namespace Providers
 {
     /// <summary>A file or folder found on disk.</summary>
-    public class FileSystemResult : ISearchResult
+    public class FileSystemResult : ISearchResultItem
     {
         private static readonly Dictionary<string, object> s_noMetadata = new Dictionary<string, object>();
         private readonly string m_path;
@@ -52,6 +52,55 @@ namespace Providers
         {
             get { return File.Exists(m_path) ? new FileInfo(m_path).Length : 0; }
         }
+
+        public void GetProperties(out ItemProperties props)
+        {
+            props = new ItemProperties();
+            props.Name = Title;
+            props.Path = m_path;
+            props.thumbnailUri = new Uri(m_path).AbsoluteUri;
+            if (IsFolder)
+            {
+                DirectoryInfo dir = new DirectoryInfo(m_path);
+                props.objType = ItemProperties.ObjectType.otFolder;
+                props.Created = dir.CreationTime;
+                props.Modified = dir.LastWriteTime;
+                try
+                {
+                    props.SubFilesCount = dir.GetFiles().Length;
+                    props.SubFoldersCount = dir.GetDirectories().Length;
+                }
+                catch (Exception)
+                {
+                    // unreadable: no counts
+                }
+            }
+            else
+            {
+                FileInfo file = new FileInfo(m_path);
+                props.objType = ItemProperties.ObjectType.otFile;
+                props.Type = file.Extension;
+                if (file.Exists)
+                {
+                    props.Size = file.Length;
+                    props.Created = file.CreationTime;
+                    props.Modified = file.LastWriteTime;
+                }
+            }
+        }
+
+        /// <summary>Renames the file or folder to props.Name.</summary>
+        public bool ModifyProperties(ItemProperties props)
+        {
+            if (props == null || string.IsNullOrEmpty(props.Name) || props.Name == Title)
+                return false;
+            string target = Path.Combine(Path.GetDirectoryName(m_path), props.Name);
+            if (IsFolder)
+                Directory.Move(m_path, target);
+            else
+                File.Move(m_path, target);
+            return true;
+        }
     }
 
     /// <summary>A folder found on disk: also the folder itself, so that opening it browses it.</summary>
@@ -70,7 +119,7 @@ namespace Providers
         public bool HasChildren { get { return m_folder.HasChildren; } }
         public IEnumerable<ISearchFolder> Subfolders { get { return m_folder.Subfolders; } }
         public ISearchFolderManipulator Manipulator { get { return m_folder; } }
-        public ISearchResultItem SearchResultItem { get { return m_folder; } }
+        public ISearchResultItem SearchResultItem { get { return this; } }
 
         public ISearchFolder FindSubfolder(string relativePath)
         {
