@@ -154,6 +154,10 @@ namespace Providers
         {
             return m_provider.GetFolder(m_category == null ? relativePath : Path + "/" + relativePath);
         }
+
+        // A category has no item behind it and is not changed from here.
+        public ISearchResultItem SearchResultItem { get { return null; } }
+        public ISearchFolderManipulator Manipulator { get { return null; } }
     }
 
     /// <summary>An asset of the content.</summary>
@@ -194,6 +198,21 @@ namespace Providers
         public bool ShowNewIcon { get; set; }
         public bool IsPurchased { get; set; }
         public bool IsFolder { get { return false; } }
+
+        public void GetProperties(out ItemProperties props)
+        {
+            props = new ItemProperties();
+            props.Name = Title;
+            props.Path = URI;
+            props.Type = Category;
+        }
+
+        /// <summary>Content items are not renamed.</summary>
+        public bool ModifyProperties(ItemProperties props)
+        {
+            return false;
+        }
+
         public AssetType AssetType { get { return AssetType.Unknown; } }
         public AssetSubType AssetSubType { get { return AssetSubType.None; } }
 

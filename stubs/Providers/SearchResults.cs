@@ -104,12 +104,12 @@ namespace Providers
     }
 
     /// <summary>A found item with the provider that found it.</summary>
-    public class FileSystemItemViewModel : ISearchResultViewModel
+    public class SearchResultViewModel : ISearchResultViewModel
     {
         private readonly IProvider m_provider;
         private readonly ISearchResult m_model;
 
-        public FileSystemItemViewModel(IProvider provider, ISearchResult model)
+        public SearchResultViewModel(IProvider provider, ISearchResult model)
         {
             m_provider = provider;
             m_model = model;
@@ -142,5 +142,14 @@ namespace Providers
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
+    }
+
+    /// <summary>A file or folder found on disk, with the provider that found it.</summary>
+    public class FileSystemItemViewModel : SearchResultViewModel
+    {
+        public FileSystemItemViewModel(IProvider provider, FileSystemResult model)
+            : base(provider, model)
+        {
+        }
     }
 }
