@@ -168,10 +168,10 @@ namespace Providers
         public event PropertyChangedEventHandler PropertyChanged;
     }
 
-    /// <summary>A found file or folder of the local file system.</summary>
+    /// <summary>A file or folder found on disk, with the provider that found it.</summary>
     public class FileSystemItemViewModel : SearchResultViewModel
     {
-        public FileSystemItemViewModel(IProvider provider, ISearchResult model)
+        public FileSystemItemViewModel(IProvider provider, FileSystemResult model)
             : base(provider, model)
         {
         }
