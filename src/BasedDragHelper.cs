@@ -173,7 +173,7 @@ namespace Connect
                     {
                         IList dragDataList = draggedElement as IList;
                         foreach (object dragedData in dragDataList)
-                            _draggeditemIndexArray.Add(0);
+                            _draggeditemIndexArray.Add(list.IndexOf(dragedData));
                     }
                     else
                         this._draggeditemIndexArray.Add(list.IndexOf(draggedElement));
@@ -377,7 +377,7 @@ namespace Connect
                         int count = detachDataList.Count;
                         for (int i = 0; i < count; i++)
                         {
-                            object removeobj = detachDataList[0];
+                            object removeobj = detachDataList[i];
                             draggedParent.Items.Remove(removeobj);
                             realRemoveDataList.Add(removeobj);
                         }

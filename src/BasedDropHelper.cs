@@ -187,7 +187,10 @@ namespace Connect
                         else
                         {
                             if (attachedObject is IList)
-                            { }
+                            {
+                                foreach (object item in (IList)attachedObject)
+                                    list.Add(item);
+                            }
                             else
                                 list.Add(attachedObject);
                         }

@@ -75,6 +75,29 @@ namespace Connect
             return null;
         }
 
+        /// <summary>
+        /// True when the point (in the element's coordinates) lies in the element's first half:
+        /// the left half when horizontal, else the top half.
+        /// </summary>
+        public static bool IsInFirstHalf(FrameworkElement element, Point point, bool horizontal)
+        {
+            if (horizontal)
+                return point.X < element.ActualWidth / 2;
+            return point.Y < element.ActualHeight / 2;
+        }
+
+        /// <summary>
+        /// A rectangle of the element's size painted with a picture of the element.
+        /// </summary>
+        public static System.Windows.Shapes.Rectangle CreateItemVisaulRectange(UIElement element)
+        {
+            System.Windows.Shapes.Rectangle rectangle = new System.Windows.Shapes.Rectangle();
+            rectangle.Width = element.RenderSize.Width;
+            rectangle.Height = element.RenderSize.Height;
+            rectangle.Fill = new VisualBrush(element);
+            return rectangle;
+        }
+
         private static DependencyObject GetParent(DependencyObject element)
         {
             DependencyObject parent = null;

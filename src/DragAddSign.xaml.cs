@@ -8,8 +8,7 @@ namespace Connect
         //********************************************************************
         public DragAddSign()
         {
-            // Builds the empty LayoutRoot grid declared in the XAML; the icon content is supplied
-            // there.
+            // Builds the LayoutRoot grid with the icon declared in the XAML.
             this.InitializeComponent();
         }
     }

@@ -612,12 +612,12 @@ namespace Connect
         //Decide what kind of DragDropEffect the draggedsource/droptarget will be
         private static DragDropEffects DecideDragDropEffect(IDragHelper dragHelper)
         {
-            //Get the DragDropEffect supported by the dragHelper
-            DragDropEffects originalDragDropEffect = dragHelper.SupportedEffects;
+            //Get the DragDropEffect supported by the dragHelper; a drag runs as Move or Copy only
+            DragDropEffects originalDragDropEffect = dragHelper.SupportedEffects & ~DragDropEffects.Link;
 
             if ((originalDragDropEffect == DragDropEffects.Copy) ||
                 (originalDragDropEffect == DragDropEffects.Move))
-                return dragHelper.SupportedEffects;
+                return originalDragDropEffect;
             else
                 if ((originalDragDropEffect == DragDropEffects.All) ||
                 ((originalDragDropEffect & DragDropEffects.Move) == DragDropEffects.Move &&
