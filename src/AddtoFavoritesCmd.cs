@@ -17,7 +17,7 @@ namespace Connect
                 bool filesAdded = false;
                 // Items that are not folders, or whose folder view model is not found, add
                 // nothing.
-                foreach (ISearchResultViewModel item in viewModel.SelectedItems)
+                foreach (ISearchResultViewModel item in viewModel.SelectedFolderItems)
                 {
                     ISearchFolder searchFolder = item.Model as ISearchFolder;
                     if (searchFolder != null)
@@ -28,7 +28,7 @@ namespace Connect
                         {
                             folderViewModel = AppPrefsVM.GetInstance().FindFolderViewModel(AppPrefsVM.GetInstance().Folders, item.Provider.Guid, searchFolder.FullDisplayName);
                         }
-                        if (folderViewModel != null)
+                        if (folderViewModel != null && !AppPrefsVM.GetInstance().FavoriteFolders.Contains(folderViewModel))
                         {
                             AppPrefsVM.GetInstance().FavoriteFolders.Add(folderViewModel);
                             filesAdded = true;
@@ -53,11 +53,11 @@ namespace Connect
                 }
             }, canExecuteParam =>
             {
-                if (!viewModel.IsLoaded || !(viewModel.SelectedItems.Count > 0))
+                if (!viewModel.IsLoaded || !(viewModel.SelectedFolderItems.Count > 0))
                 {
                     return false;
                 }
-                return viewModel.SelectedItems.All(item => item.CanAddToFavorites);
+                return viewModel.SelectedFolderItems.All(item => item.CanAddToFavorites);
             }, true)
         {
             Text = Properties.Resources.AddToFavorites;

@@ -282,6 +282,32 @@ namespace Connect
         {
         }
 
+        #region Hooks of the provider-tree drop helper
+        /// <summary>
+        /// The insertion index for the drop, as UnpackDropData resolves it.
+        /// </summary>
+        public virtual int GetDropIndex(DragEventArgs e)
+        {
+            UnpackDropData(e.Data, e);
+            return _dropTargetItemIndex;
+        }
+
+        public virtual object GetDraggedOverObject(DragEventArgs e)
+        {
+            return e.OriginalSource;
+        }
+
+        public virtual bool UpdateEffects(object data, DragEventArgs e)
+        {
+            return IsValidDataObject(data);
+        }
+
+        public virtual bool HandleDrop(object data, DragEventArgs e)
+        {
+            return AttachData(data);
+        }
+        #endregion
+
         /// <summary>
         /// Reorders within the same bound list. Every moved item that sits before the target shifts
         /// the target left by one once it is removed. Example: moving a and b to index 3 in
