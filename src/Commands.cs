@@ -174,7 +174,7 @@ namespace Connect
                         {
                             description = searchResultViewModel.ItemForSCI.Model.Title;
                         }
-                        DigitalAssetManager.BuyAsset(viewModel.OwningWindowHandle, searchResultViewModel.ItemForSCI.Model.ProviderItemID, searchResultViewModel.ItemForSCI.Model.AssetClass, description);
+                        searchResultViewModel.Model.IsPurchased = DigitalAssetManager.BuyAsset(viewModel.OwningWindowHandle, searchResultViewModel.ItemForSCI.Model.ProviderItemID, searchResultViewModel.ItemForSCI.Model.AssetClass, description);
                     }
                 },
                 canExecuteParam =>
