@@ -117,7 +117,7 @@ namespace Connect
         }
 
         /// <summary>
-        /// Whether a tree shows the folder opened.
+        /// Whether a tree shows the folder opened; opening it lists its sub-folders.
         /// </summary>
         public bool IsExpanded
         {
@@ -125,6 +125,8 @@ namespace Connect
             set
             {
                 m_bIsExpanded = value;
+                if (value)
+                    LoadChildren();
                 NotifyPropertyChanged("IsExpanded");
             }
         }

@@ -38,6 +38,22 @@ namespace Connect.Tests
             Assert.True(folder.IsEqualOrChildPath(a.Path));
             Assert.False(a.IsEqualOrChildPath(m_dir));
             Assert.True(a.Children.Single() is PlaceHolderFolder);
+            a.IsExpanded = true;
+            Assert.Equal("inner", a.Children.Single().Title);
+        }
+
+        [Fact]
+        public void EnteredPathIsFoundThroughTheFoldersTree()
+        {
+            IProvider local = SearchProviders.Instance.LocalSearchProvider;
+            AppPrefs prefs = new AppPrefs();
+            string inner = Path.Combine(m_dir, "a", "inner");
+
+            Folder found = prefs.FindFolder(prefs.Folders, local.Guid, local.GetFolder(inner));
+
+            Assert.Equal(inner, found.Path);
+            Assert.Equal(Path.Combine(m_dir, "a"), found.Parent.Path);
+            Assert.Null(prefs.FindFolder(prefs.Folders, local.Guid, local.GetFolder(Path.Combine(m_dir, "none"))));
         }
 
         [Fact]
