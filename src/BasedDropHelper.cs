@@ -187,7 +187,10 @@ namespace Connect
                         else
                         {
                             if (attachedObject is IList)
-                            { }
+                            {
+                                foreach (object item in (IList)attachedObject)
+                                    list.Add(item);
+                            }
                             else
                                 list.Add(attachedObject);
                         }
@@ -278,6 +281,32 @@ namespace Connect
         public virtual void ModifySourceData(object data)
         {
         }
+
+        #region Hooks of the provider-tree drop helper
+        /// <summary>
+        /// The insertion index for the drop, as UnpackDropData resolves it.
+        /// </summary>
+        public virtual int GetDropIndex(DragEventArgs e)
+        {
+            UnpackDropData(e.Data, e);
+            return _dropTargetItemIndex;
+        }
+
+        public virtual object GetDraggedOverObject(DragEventArgs e)
+        {
+            return e.OriginalSource;
+        }
+
+        public virtual bool UpdateEffects(object data, DragEventArgs e)
+        {
+            return IsValidDataObject(data);
+        }
+
+        public virtual bool HandleDrop(object data, DragEventArgs e)
+        {
+            return AttachData(data);
+        }
+        #endregion
 
         /// <summary>
         /// Reorders within the same bound list. Every moved item that sits before the target shifts
