@@ -40,7 +40,10 @@ namespace Connect {
                 AppPrefsVM.GetInstance().SavePrefs(false);
             }
 
-            Activated(this, new EventArgs());
+            if (Activated != null)
+            {
+                Activated(this, new EventArgs());
+            }
         }
 
         /// <summary>

@@ -110,11 +110,11 @@ namespace Connect {
         /// Raises a routed BrowseEventArgs from this control so an ancestor can show the library's
         /// folder tree; null does nothing.
         /// </summary>
-        private void NavigateToRoot(Folder root)
+        private void NavigateToRoot(Library root)
         {
             if (root != null)
             {
-                this.RaiseEvent(new BrowseEventArgs(this, (Library)root, eProviderTree.Folders));
+                this.RaiseEvent(new BrowseEventArgs(this, root, eProviderTree.Folders));
             }
         }
 

@@ -1,7 +1,10 @@
 // Stand-in for the utility library's FileUtils: file helpers and the paths of the installed
 // graphics applications (named by environment variables; empty when not installed).
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Net;
+using System.Reflection;
 
 namespace Cyrofen.Utilities
 {
@@ -59,6 +62,39 @@ namespace Cyrofen.Utilities
             {
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Replaces each shortcut (.lnk) to a file in the folder by a copy of that file.
+        /// Shortcuts are read through the Windows shell; elsewhere nothing is replaced.
+        /// </summary>
+        public static void ReplaceShortcutsWithActualFiles(string strFolder, bool bRecursive)
+        {
+            Type shellType = Type.GetTypeFromProgID("WScript.Shell");
+            if (shellType == null || string.IsNullOrEmpty(strFolder) || !Directory.Exists(strFolder))
+                return;
+
+            object shell = Activator.CreateInstance(shellType);
+            foreach (string strLink in Directory.GetFiles(strFolder, "*.lnk", bRecursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
+            {
+                object link = shellType.InvokeMember("CreateShortcut", BindingFlags.InvokeMethod, null, shell, new object[] { strLink });
+                string strTarget = (string)link.GetType().InvokeMember("TargetPath", BindingFlags.GetProperty, null, link, null);
+                if (!File.Exists(strTarget))
+                    continue;
+
+                string strCopy = Path.Combine(Path.GetDirectoryName(strLink), Path.GetFileName(strTarget));
+                if (!File.Exists(strCopy))
+                    File.Copy(strTarget, strCopy);
+                File.Delete(strLink);
+            }
+        }
+
+        /// <summary>
+        /// Opens a help page (file or web address) in the user's browser.
+        /// </summary>
+        public static void ShowHelp(string strHelpPath)
+        {
+            Process.Start(new ProcessStartInfo(strHelpPath) { UseShellExecute = true });
         }
     }
 }

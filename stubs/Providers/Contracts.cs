@@ -21,6 +21,8 @@ namespace Providers
         void InitializeRootPath(string path);
         string FeatureID { get; }
         bool AllowItemsModification { get; }
+        /// <summary>Signs the user in to the provider's service; null when it needs none.</summary>
+        ISignInController SignInController { get; set; }
         /// <summary>True when fetching items is slow enough to show a progress dialog.</summary>
         bool ShowProgressDialog { get; }
         /// <summary>The signed-in user's nickname, or null.</summary>

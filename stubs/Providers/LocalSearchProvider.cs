@@ -22,6 +22,7 @@ namespace Providers
         public string LandingPageTitle { get { return Title; } }
         public string FeatureID { get { return null; } }
         public bool AllowItemsModification { get { return true; } }
+        public ISignInController SignInController { get; set; }
         public bool ShowProgressDialog { get { return false; } }
         public string UserNickname { get { return null; } }
 
