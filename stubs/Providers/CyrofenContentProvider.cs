@@ -27,6 +27,7 @@ namespace Providers
         public string LandingPageTitle { get { return Title; } }
         public string FeatureID { get { return null; } }
         public bool AllowItemsModification { get { return false; } }
+        public ISignInController SignInController { get; set; }
         public bool ShowProgressDialog { get { return true; } }
         /// <summary>Nobody is signed in to the content service here.</summary>
         public string UserNickname { get { return null; } }
