@@ -93,6 +93,7 @@ namespace Providers
         public string LandingPageTitle { get { return Title; } }
         public string FeatureID { get { return null; } }
         public bool AllowItemsModification { get { return false; } }
+        public ISignInController SignInController { get; set; }
         public bool ShowProgressDialog { get { return false; } }
         public string UserNickname { get { return null; } }
 
