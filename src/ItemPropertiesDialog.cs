@@ -64,6 +64,7 @@ namespace Connect
         public ItemPropertiesDialog(ItemProperties props)
         {
             InitializeComponent();
+            m_modifiedProperties = props;
 
             bool bIsFile = (props.objType == Providers.ItemProperties.ObjectType.otFile);
 
@@ -157,8 +158,6 @@ namespace Connect
 
         void OnOKClick(object sender, RoutedEventArgs e)
         {
-            // m_modifiedProperties is never assigned in this class, so this write needs it to be
-            // set beforehand.
             if( !IsReadOnly && m_bChangesMade)
             {
                m_modifiedProperties.Name = ItemName;
