@@ -3,7 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Text;
 
 namespace Cyrofen.Utilities
@@ -89,6 +91,39 @@ namespace Cyrofen.Utilities
         public static void Open(string strPath)
         {
             Process.Start(new ProcessStartInfo(strPath) { UseShellExecute = true });
+        }
+
+        /// <summary>
+        /// Replaces each shortcut (.lnk) to a file in the folder by a copy of that file.
+        /// Shortcuts are read through the Windows shell; elsewhere nothing is replaced.
+        /// </summary>
+        public static void ReplaceShortcutsWithActualFiles(string strFolder, bool bRecursive)
+        {
+            Type shellType = Type.GetTypeFromProgID("WScript.Shell");
+            if (shellType == null || string.IsNullOrEmpty(strFolder) || !Directory.Exists(strFolder))
+                return;
+
+            object shell = Activator.CreateInstance(shellType);
+            foreach (string strLink in Directory.GetFiles(strFolder, "*.lnk", bRecursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
+            {
+                object link = shellType.InvokeMember("CreateShortcut", BindingFlags.InvokeMethod, null, shell, new object[] { strLink });
+                string strTarget = (string)link.GetType().InvokeMember("TargetPath", BindingFlags.GetProperty, null, link, null);
+                if (!File.Exists(strTarget))
+                    continue;
+
+                string strCopy = Path.Combine(Path.GetDirectoryName(strLink), Path.GetFileName(strTarget));
+                if (!File.Exists(strCopy))
+                    File.Copy(strTarget, strCopy);
+                File.Delete(strLink);
+            }
+        }
+
+        /// <summary>
+        /// Opens a help page (file or web address) in the user's browser.
+        /// </summary>
+        public static void ShowHelp(string strHelpPath)
+        {
+            Process.Start(new ProcessStartInfo(strHelpPath) { UseShellExecute = true });
         }
     }
 }
