@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using Connect;
 using CrlInterop;
+using Cyrofen.Utilities;
 using Providers;
 using Xunit;
 
@@ -40,6 +41,17 @@ namespace Connect.Tests
             Assert.False(dam.BuyAsset(IntPtr.Zero, "1", "", ""));
             Assert.False(dam.BuyAndInstallAsset(IntPtr.Zero, "1", Path.GetTempPath()));
             Assert.False(dam.RestorePurchases(IntPtr.Zero, IntPtr.Zero));
+        }
+
+        [Fact]
+        public void DownloadFolderFollowsTheKind()
+        {
+            AppBoxInfo info = AppBoxInfo.GetInstance();
+            Assert.Equal(info.GetFillsDir(), DownloadCmd.GetDownloadDir(AssetType.VectorPattern));
+            Assert.Equal(info.GetImageListsDir(), DownloadCmd.GetDownloadDir(AssetType.ImageList));
+            Assert.Equal(info.GetPhotoFramesDir(), DownloadCmd.GetDownloadDir(AssetType.PictureFrameCPT));
+            Assert.True(Directory.Exists(info.GetPhotoFramesDir()));
+            Assert.Null(DownloadCmd.GetDownloadDir(AssetType.Font));
         }
 
         private class Subscription : ISubscription
