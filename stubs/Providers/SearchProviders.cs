@@ -33,6 +33,14 @@ namespace Providers
             get { return m_cyrofenContentSearchProvider; }
         }
 
+        /// <summary>
+        /// Readies the online content provider for a hosted component. The providers exist from
+        /// first use; the content provider is available once it is handed a digital asset manager.
+        /// </summary>
+        public void InitializeCyrofenContentSearchProvider(bool bCanUseInternet, string strLangDir)
+        {
+        }
+
         /// <summary>The provider with this Guid, or null.</summary>
         public IProvider FindProviderById(Guid guid)
         {

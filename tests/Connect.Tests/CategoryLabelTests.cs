@@ -10,29 +10,62 @@ namespace Connect.Tests
     public class CategoryLabelTests
     {
         private const string Xml =
-            "<Category label_EN=\"Fills\" label_FR=\"Remplissages\" AssetTypes=\"Fill\">" +
-            "<Categories><Category label_EN=\"Panel\" PortalType=\"Advanced\" AssetTypes=\"Fill\" /></Categories>" +
-            "</Category>";
+            "<Categories>" +
+            "<Category label_EN=\"Fills\" label_FR=\"Remplissages\" AssetTypes=\"Fill\" SupportsModal=\"true\">" +
+            "<Categories><Category label_DE=\"Tafel\" PortalType=\"Advanced\" AssetTypes=\"Fill\" /></Categories>" +
+            "</Category>" +
+            "<Category label_EN=\"Fonts\" AssetTypes=\"Font\" IsVisible=\"false\" />" +
+            "</Categories>";
 
-        private static CategoryLabel Read(string xml)
+        private static CategoriesPrefs Load(string xml)
         {
-            XmlSerializer serializer = new XmlSerializer(typeof(CategoryLabel), new XmlRootAttribute("Category"));
-            using (StringReader reader = new StringReader(xml))
+            string file = Path.GetTempFileName();
+            try
             {
-                return (CategoryLabel)serializer.Deserialize(reader);
+                File.WriteAllText(file, xml);
+                return CategoriesPrefs.Load(file);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        private static CategoriesPrefs RoundTrip(CategoriesPrefs prefs)
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                using (FileStream stream = File.Create(file))
+                {
+                    new XmlSerializer(typeof(CategoriesPrefs)).Serialize(stream, prefs);
+                }
+                return CategoriesPrefs.Load(file);
+            }
+            finally
+            {
+                File.Delete(file);
             }
         }
 
         [Fact]
-        public void CaptionFollowsTheLanguageAndFallsBackToEnglish()
+        public void CategoriesAreReadAndWrittenWithLocalizedCaptions()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
             try
             {
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr-FR");
-                CategoryLabel label = Read(Xml);
-                Assert.Equal("Remplissages", label.CategoryCaption);
-                Assert.Equal("Panel", label.Categories[0].CategoryCaption);
+                CategoriesPrefs prefs = RoundTrip(Load(Xml));
+
+                Assert.Equal(2, prefs.Categories.Count);
+                CategoryLabel fills = prefs.Categories[0];
+                Assert.Equal("Remplissages", fills.CategoryCaption);
+                Assert.Equal("Fonts", prefs.Categories[1].ToString());
+                Assert.Equal("", fills.Categories[0].CategoryCaption);
+                Assert.False(prefs.Categories[1].IsFocusable);
+                Assert.True(fills.Categories[0].IsFocusable);
+                Assert.Equal("Advanced", fills.Categories[0].AssetTypes);
+                Assert.Same(fills, Assert.Single(prefs.CategoriesForModal));
             }
             finally
             {
@@ -41,12 +74,9 @@ namespace Connect.Tests
         }
 
         [Fact]
-        public void AdvancedPortalReportsAdvancedAssetTypes()
+        public void MissingCategoriesFileGivesNoCategories()
         {
-            CategoryLabel label = Read(Xml);
-            Assert.Equal("Fill", label.AssetTypes);
-            Assert.Equal("Advanced", label.Categories[0].AssetTypes);
-            Assert.True(label.IsEnabled);
+            Assert.Empty(CategoriesPrefs.Load(Path.Combine(Path.GetTempPath(), "no-such-categories.xml")).Categories);
         }
     }
 }
