@@ -10,10 +10,14 @@ namespace Providers
     {
         Guid Guid { get; }
         string Title { get; }
+        /// <summary>The title the libraries landing page groups the provider's content under.</summary>
+        string LandingPageTitle { get; }
         ISearchFolder RootFolder { get; }
         bool IsAvailable { get; }
         bool IsCheckingAvailability { get; }
         ISearchFolder GetFolder(string path);
+        /// <summary>Roots the provider at the folder (e.g. content found at another place).</summary>
+        void InitializeRootPath(string path);
         ISearch NewSearch(ISearchFolder folder, bool bKeywordSearch);
         string GetLocalPath(ISearchResultViewModel item, bool bDownload);
         string GetLocalPath(ISearchResultViewModel item, bool bDownload, Func<long, long, bool> progress);
