@@ -10,14 +10,10 @@ namespace Providers
     {
         Guid Guid { get; }
         string Title { get; }
-        /// <summary>The title the libraries landing page groups the provider's content under.</summary>
-        string LandingPageTitle { get; }
         ISearchFolder RootFolder { get; }
         bool IsAvailable { get; }
         bool IsCheckingAvailability { get; }
         ISearchFolder GetFolder(string path);
-        /// <summary>Roots the provider at the folder (e.g. content found at another place).</summary>
-        void InitializeRootPath(string path);
         ISearch NewSearch(ISearchFolder folder, bool bKeywordSearch);
         /// <summary>The title of the landing page group the provider's content shows under.</summary>
         string LandingPageTitle { get; }

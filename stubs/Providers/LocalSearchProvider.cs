@@ -12,11 +12,10 @@ namespace Providers
     public class LocalSearchProvider : IProvider, IWindowsDesktopSearch
     {
         private static readonly Guid kGuid = new Guid("a3c5b1f2-5b7e-4f0e-9d61-2f6c0e8b7d41");
-        private ISearchFolder m_rootFolder = new MyComputerFolder();
+        private readonly ISearchFolder m_rootFolder = new MyComputerFolder();
 
         public Guid Guid { get { return kGuid; } }
         public string Title { get { return "Folders"; } }
-        public string LandingPageTitle { get { return Title; } }
         public ISearchFolder RootFolder { get { return m_rootFolder; } }
         public bool IsAvailable { get { return true; } }
         public bool IsCheckingAvailability { get { return false; } }
@@ -39,11 +38,6 @@ namespace Providers
             if (path.Length == 0)
                 return m_rootFolder;
             return new FileSystemFolder(path, false);
-        }
-
-        public void InitializeRootPath(string path)
-        {
-            m_rootFolder = new FileSystemFolder(path, false);
         }
 
         public ISearch NewSearch(ISearchFolder folder, bool bKeywordSearch)
