@@ -638,6 +638,13 @@ namespace Connect
             TreeViewItem sourceItem = e.OriginalSource as TreeViewItem;
             if (sourceItem != null && sourceItem.ItemContainerGenerator.Status != GeneratorStatus.ContainersGenerated)
             {
+                // The folder holds only a placeholder until its sub-folders are listed.
+                Folder expandedFolder = sourceItem.Header as Folder;
+                if (expandedFolder != null)
+                {
+                    expandedFolder.LoadChildren();
+                }
+
                 // When an item's children are generated, each child container gets this Expanded
                 // handler and the folders tree's container style, so deeper levels behave the same
                 // way.
