@@ -19,6 +19,8 @@ namespace Connect
 			CultureInfo culture )
 		{
 			IItemListViewModel1 listVM = (IItemListViewModel1)value;
+			// The open commands need the full list interface; without it their slots get null.
+			IItemListViewModel fullVM = value as IItemListViewModel;
 			// No command unless exactly one item is selected.
 			if(listVM == null || listVM.SelectedItems.Count != 1)
 				return null;
@@ -42,8 +44,8 @@ namespace Connect
 				{
 					// Local items of these types open directly; printable and fillable ones apply
 					// as a fill.
-					if(bIsCPT || bIsWorkspace || bIsFontPack)
-						return new OpenCmd(listVM);
+					if((bIsCPT || bIsWorkspace || bIsFontPack) && fullVM != null)
+						return new OpenCmd(fullVM);
 					
 					if(bIsPrintable || bIsFillable)
 						return new ApplyFillToSelectionCmd(listVM);
@@ -68,10 +70,10 @@ namespace Connect
 				{
 					// Remote items choose by type in order: CPT in Draw, workspace or GIF in
 					// Paint, then fill, then font install.
-					if(bIsCPT)
-						return new OpenInDrawCmd(listVM);
-					if (bIsWorkspace)
-						return new OpenInPaintCmd(listVM);
+					if(bIsCPT && fullVM != null)
+						return new OpenInDrawCmd(fullVM);
+					if (bIsWorkspace && fullVM != null)
+						return new OpenInPaintCmd(fullVM);
 					if (bIsPrintable || bIsFillable)
 						return new ApplyFillToSelectionCmd(listVM);
 					if(bIsFontPack)

@@ -80,7 +80,7 @@ namespace Connect
 
             // We should show progress if we have to download file(s) & update DB
             if (singleOwner.ShowProgressDialog)
-                return Connect.ProgressDialog.Utils.DownloadFiles(items);
+                return Connect.ProgressDialog.Utils.DownloadFiles(items, null);
             else
                 return singleOwner.GetLocalPaths(items);
         }

@@ -52,6 +52,22 @@ namespace Connect
             Resources.MergedDictionaries.Add(SharedResourceDictionary.ColorDictionary);
             Resources.MergedDictionaries.Add(SharedResourceDictionary.SharedDictionary);
             InitializeComponent();
+
+            OpenCommand = new OpenCmd(this);
+            OpenInDrawCommand = new OpenInDrawCmd(this);
+            OpenInDesignerCommand = new OpenInDesignerCmd(this);
+            OpenInPaintCommand = new OpenInPaintCmd(this);
+            OpenInAfterShotCommand = new OpenInAfterShotCmd(this);
+            ImportCommand = new ImportCmd(this);
+            ImportAtOriginalPositionCommand = new ImportAtOriginalPositionCmd(this);
+            ImportAndLinkCommand = new ImportAndLinkCmd(this);
+            OpenFileLocationCommand = new OpenFileLocationCmd(this);
+            CopyCommand = new CopyCmd(this);
+            CutCommand = new CutCmd(this);
+            PropertiesCommand = new ShellPropertiesCmd(this);
+
+            PopupHelper = new ActionPopupListHelper(this);
+            InputBindings.Add(new KeyBinding(new CloseActionPopupCmd(PopupHelper), Key.Escape, ModifierKeys.None));
         }
 
         #endregion
@@ -92,8 +108,15 @@ namespace Connect
             private set { SetValue(ShowNoResultsProperty, value); }
         }
 
+        public ICommand OpenInAfterShotCommand { get; private set; }
         public ICommand CopyCommand { get; private set; }
         public ICommand CutCommand { get; private set; }
+        public ICommand PropertiesCommand { get; private set; }
+
+        /// <summary>
+        /// Shows the action popup of a single clicked item.
+        /// </summary>
+        public ActionPopupListHelper PopupHelper { get; private set; }
 
         #endregion
 
@@ -220,6 +243,7 @@ namespace Connect
         public void Dispose()
         {
             Cancel();
+            PopupHelper.UnbindFromList(resultsList);
         }
 
         private static void OnInitialize(DependencyObject obj, DependencyPropertyChangedEventArgs e)
@@ -308,7 +332,17 @@ namespace Connect
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            PopupHelper.BindToList(resultsList);
             resultsList.Focus();
+        }
+
+        /// <summary>
+        /// The popup's commands follow the item selected now.
+        /// </summary>
+        private void OnActionPopupOpened(object sender, EventArgs e)
+        {
+            foreach (Button button in actionPopupButtons.Children)
+                BindingOperations.GetBindingExpression(button, Button.CommandProperty).UpdateTarget();
         }
 
         private void OnMouseDoubleClick(object sender, MouseButtonEventArgs e)

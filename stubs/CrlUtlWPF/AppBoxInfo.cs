@@ -111,6 +111,11 @@ namespace Cyrofen.Utilities
             return UserContentFolder("Fills");
         }
 
+        public string GetFontsDir()
+        {
+            return UserContentFolder("Fonts");
+        }
+
         public string GetImageListsDir()
         {
             return UserContentFolder("Image Lists");
