@@ -23,6 +23,7 @@ namespace Connect
         private LibraryCollection m_folders;
         private LibraryCollection m_favorites = new LibraryCollection();
         private SearchableCollection m_addressMRU = new SearchableCollection();
+        private object m_applicationFrame;
 
         public static string FileName
         {
@@ -349,6 +350,17 @@ namespace Connect
         public SearchWindowPrefs SearchWindow { get; set; } = new SearchWindowPrefs();
 
         public AppFramePrefs AppFramePrefs { get; set; } = new AppFramePrefs();
+
+        /// <summary>
+        /// The standalone main window's content once it is shown (null when hosted); not saved.
+        /// Held as an object so that loading the preferences loads no WPF type.
+        /// </summary>
+        [XmlIgnore]
+        public System.Windows.Media.Visual ApplicationFrame
+        {
+            get { return (System.Windows.Media.Visual)m_applicationFrame; }
+            set { m_applicationFrame = value; }
+        }
 
         public GeneralSettings GeneralSettings { get; set; } = new GeneralSettings();
 

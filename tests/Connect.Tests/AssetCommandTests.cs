@@ -36,7 +36,7 @@ namespace Connect.Tests
         [Fact]
         public void BillingAnswersUnpaid()
         {
-            DigitalAssetManager dam = new DigitalAssetManager();
+            CrlInterop.DigitalAssetManager dam = new CrlInterop.DigitalAssetManager();
             Assert.False(dam.BuyAsset(IntPtr.Zero, "1", "", ""));
             Assert.False(dam.BuyAndInstallAsset(IntPtr.Zero, "1", Path.GetTempPath()));
             Assert.False(dam.RestorePurchases(IntPtr.Zero, IntPtr.Zero));

@@ -10,6 +10,20 @@ namespace Connect.Tests
     public class LicensingTests
     {
         [Fact]
+        public void RefusedLicenceRegistersNothingAndGrantsNothing()
+        {
+            IPMAppComponent ipm = IPMAppComponent.GetInstance();
+            Assert.False(ipm.InitializeIPM());
+            Assert.Null(BaseServices.FeatureManager);
+            Assert.Null(BaseServices.Subscription);
+            Assert.False(ipm.IsSignedIn);
+            Assert.False(ipm.SignIn(IntPtr.Zero));
+            Assert.False(ipm.IsFeatureAvailable("01feb8a9-faf3-4a0f-a6fb-ea08d14dbaba"));
+            Assert.False(ipm.IsFeatureUnavailableTeaser("261247ad-d923-5488-4e52-23994cbda855"));
+            Assert.Equal("", ipm.SignInOutToolTip);
+        }
+
+        [Fact]
         public void GlobalEventNamesMapToIdsBothWays()
         {
             GlobalEventBroadcaster.GetInstance();
@@ -35,6 +49,14 @@ namespace Connect.Tests
             {
                 BaseServices.Subscription = null;
             }
+        }
+
+        [Fact]
+        public void MessageCentreHandlesOnlyOpendocCommands()
+        {
+            MessageCallback callback = new MessageCallback();
+            Assert.True(callback.OnCommandInvoked("opendoc", "unknownpage", "1", IntPtr.Zero));
+            Assert.False(callback.OnCommandInvoked("close", "signin", "1", IntPtr.Zero));
         }
     }
 

@@ -54,6 +54,28 @@ namespace Connect.Tests
         }
 
         [Fact]
+        public void StandaloneManagerGivesTheServiceAnswersAndRegistersWithTheProvider()
+        {
+            IPMAppComponent.GetInstance().InitializeIPM();
+            AssertServiceAnswers(new DigitalAssetManager(IPMAppComponent.GetInstance()));
+            Assert.True(SearchProviders.Instance.CyrofenContentSearchProvider.IsAvailable);
+        }
+
+        [Fact]
+        public void StandaloneManagerFailuresGiveEmptyDocumentsOrFalse()
+        {
+            IPMAppComponent.GetInstance().InitializeIPM();
+            DigitalAssetManager dam = new DigitalAssetManager(IPMAppComponent.GetInstance());
+            int total;
+            Assert.Null(dam.Browse("NoSuchCategory", "", 0, 10, out total).DocumentElement);
+            Assert.Null(dam.SearchByAssetID("Photos/none.jpg").DocumentElement);
+            Assert.False(dam.DownloadAsset("Photos/none.jpg", true, m_destination));
+            Assert.False(dam.DownloadAssets("Fills/pine.png,Photos/none.jpg", true, m_destination));
+            Environment.SetEnvironmentVariable("CONNECT_CONTENT_DIR", null);
+            Assert.Null(new DigitalAssetManager(IPMAppComponent.GetInstance()).CategoryTree.DocumentElement);
+        }
+
+        [Fact]
         public void HostedManagerGivesTheServiceAnswersAndZeroTotalGivesEmptyDocument()
         {
             BaseServices.Subscription = new RecordingSubscription();
