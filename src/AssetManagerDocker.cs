@@ -19,11 +19,6 @@ namespace Connect
 
         private NavigationPage m_navigationPage;
 
-        public AssetManagerDocker(object args)
-            : this()
-        {
-        }
-
         public AssetManagerDocker()
         {
             Logger.InitializeLogging("Connect");
@@ -36,6 +31,10 @@ namespace Connect
             FirstNavigation = true;
             m_navigationPage = new NavigationPage();
             Content = m_navigationPage;
+
+            // Without a WPF Application the global messages reach the program through the message window.
+            if (Application.Current == null)
+                MessageWindow.Startup();
         }
 
         public bool IsTrayActive
@@ -51,6 +50,8 @@ namespace Connect
 
         public void Dispose()
         {
+            if (Application.Current == null)
+                MessageWindow.Shutdown();
             m_navigationPage.Dispose();
             Content = null;
         }
