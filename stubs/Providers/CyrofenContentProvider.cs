@@ -241,10 +241,12 @@ namespace Providers
 
         public override void OnSearch(object sender, DoWorkEventArgs e)
         {
+            // "*.*" (the program's "everything") matches every name.
+            string keywords = Keywords == null || Keywords.Trim() == "*.*" ? "" : Keywords;
             int found = 0, total = 0;
             do
             {
-                XmlDocument page = m_provider.Page(m_folder, Keywords, found, out total);
+                XmlDocument page = m_provider.Page(m_folder, keywords, found, out total);
                 List<XmlElement> assets = page == null || page.DocumentElement == null ? new List<XmlElement>()
                     : page.DocumentElement.ChildNodes.OfType<XmlElement>().ToList();
                 if (assets.Count == 0)
