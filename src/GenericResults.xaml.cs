@@ -18,7 +18,7 @@ namespace Connect
 	using Connect.Properties;
 
 
-	public partial class GenericResults : BaseWindow, IItemListViewModel
+	public partial class GenericResults : BaseWindow, IItemListViewModel1
 	{
 		private const int kMaxNumResults = 25;
 		/// <summary>
@@ -28,7 +28,7 @@ namespace Connect
 		protected string SearchText = "*.*";
 
 		#region IItemListViewModel
-		bool IItemListViewModel.IsLoaded
+		bool IItemListViewModel1.IsLoaded
 		{
 			get { return this.IsLoaded; }
 		}
@@ -919,7 +919,7 @@ namespace Connect
 			ListBoxItem item = CommonOperation.FindAncestor(typeof(ListBoxItem),
 				e.MouseDevice.DirectlyOver as UIElement) as ListBoxItem;
 			// A right click outside a result item clears the selection in every inner list.
-			if (item == null || !(item.Content is ItemViewModel)) {
+			if (item == null || !(item.Content is ISearchResultViewModel)) {
 				this.UnselectAll();
 			}
 		}

@@ -61,6 +61,14 @@ namespace Cyrofen.Utilities
             get { return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToUpperInvariant(); }
         }
 
+        /// <summary>
+        /// The user's own content folder, which holds the per-kind download folders.
+        /// </summary>
+        public string AppUserContentDir
+        {
+            get { return AppUserProductDir; }
+        }
+
         private string m_appName;
 
         /// <summary>

@@ -23,6 +23,8 @@ namespace Providers
         bool AllowItemsModification { get; }
         /// <summary>Signs the user in to the provider's service; null when it needs none.</summary>
         ISignInController SignInController { get; set; }
+        /// <summary>Answers which features the program offers; null until the program hands it over.</summary>
+        IFeatureManager FeatureManager { get; set; }
         /// <summary>True when fetching items is slow enough to show a progress dialog.</summary>
         bool ShowProgressDialog { get; }
         /// <summary>The signed-in user's nickname, or null.</summary>

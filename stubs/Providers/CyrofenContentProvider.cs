@@ -12,7 +12,7 @@ using Providers.Helpers;
 
 namespace Providers
 {
-    public class CyrofenContentProvider : IProvider, ICyrofenContentProvider
+    public class CyrofenContentProvider : IProvider, ICyrofenContentProvider, INotifyPropertyChanged
     {
         private const int kPageSize = 50;
         private IDigitalAssetManager m_dam;
@@ -28,14 +28,22 @@ namespace Providers
         public string FeatureID { get { return null; } }
         public bool AllowItemsModification { get { return false; } }
         public ISignInController SignInController { get; set; }
+        public IFeatureManager FeatureManager { get; set; }
         public bool ShowProgressDialog { get { return true; } }
         /// <summary>Nobody is signed in to the content service here.</summary>
         public string UserNickname { get { return null; } }
 
         public IDigitalAssetManager DigitalAssetManager
         {
-            set { m_dam = value; }
+            set
+            {
+                m_dam = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsAvailable"));
+            }
         }
+
+        /// <summary>Raised for IsAvailable when the digital asset manager is handed over.</summary>
+        public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>Where downloaded assets are kept, one sub-folder per category.</summary>
         public string CacheFolder

@@ -94,6 +94,7 @@ namespace Providers
         public string FeatureID { get { return null; } }
         public bool AllowItemsModification { get { return false; } }
         public ISignInController SignInController { get; set; }
+        public IFeatureManager FeatureManager { get; set; }
         public bool ShowProgressDialog { get { return false; } }
         public string UserNickname { get { return null; } }
 

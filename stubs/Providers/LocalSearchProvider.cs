@@ -23,6 +23,7 @@ namespace Providers
         public string FeatureID { get { return null; } }
         public bool AllowItemsModification { get { return true; } }
         public ISignInController SignInController { get; set; }
+        public IFeatureManager FeatureManager { get; set; }
         public bool ShowProgressDialog { get { return false; } }
         public string UserNickname { get { return null; } }
 

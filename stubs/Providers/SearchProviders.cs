@@ -41,6 +41,13 @@ namespace Providers
         {
         }
 
+        /// <summary>
+        /// Readies the providers a hosted picker searches; as above, nothing more is needed here.
+        /// </summary>
+        public void MinimalInitialize(Cyrofen.Utilities.AppBoxInfo appBoxInfo, bool bUseInternet)
+        {
+        }
+
         /// <summary>The provider with this Guid, or null.</summary>
         public IProvider FindProviderById(Guid guid)
         {
