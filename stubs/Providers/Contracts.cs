@@ -29,7 +29,8 @@ namespace Providers
         bool ShowProgressDialog { get; }
         /// <summary>The signed-in user's nickname, or null.</summary>
         string UserNickname { get; }
-        string GetLocalPath(ISearchResultViewModel item, bool bDownload);
+        /// <summary>The item's local file, fetched first when bDownload; null when there is none.</summary>
+        string GetLocalPath(ISearchResultViewModel item, bool bDownload = false);
         string GetLocalPath(ISearchResultViewModel item, bool bDownload, Func<long, long, bool> progress);
         bool GetLocalPaths(SearchList<ISearchResultViewModel> items);
         /// <summary>Fetches the item again into its local path; true when it is there.</summary>
@@ -56,6 +57,11 @@ namespace Providers
         ISearchResultItem SearchResultItem { get; }
         /// <summary>What changes the folder's content, or null when it cannot be changed.</summary>
         ISearchFolderManipulator Manipulator { get; }
+    }
+
+    /// <summary>The model of a folder of online content listed among found items.</summary>
+    public interface WebItemFolder : ISearchResult, ISearchFolder
+    {
     }
 
     /// <summary>One search over a folder, run in the background.</summary>
