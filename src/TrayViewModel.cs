@@ -293,7 +293,9 @@ namespace Connect
             // folder are ignored.
             if (string.Compare(Model.Path, e.OldFullPath, true) == 0)
             {
+                ListenForChanges(false);
                 Model = new CrlInterop.Tray(e.FullPath);
+                ListenForChanges(true);
                 NotifyPropertyChanged("Name");
             }
         }

@@ -124,6 +124,23 @@ namespace Connect.Tests
             }
         }
 
+        [Fact]
+        public void FolderTrayFollowsOutsideRenames()
+        {
+            string folder = Path.Combine(m_root, "a");
+            Directory.CreateDirectory(folder);
+            TrayViewModel tray = new TrayViewModel(folder, true);
+
+            foreach (string name in new[] { "b", "c" })
+            {
+                Directory.Move(tray.Model.Path, Path.Combine(m_root, name));
+                for (int i = 0; i < 50 && tray.Name != name; i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Equal(name, tray.Name);
+            }
+            tray.Dispose();
+        }
+
         private class SyncedManager : ISyncManager
         {
             public SyncStatus GetSyncStatus(string path)
