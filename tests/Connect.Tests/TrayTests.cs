@@ -130,12 +130,13 @@ namespace Connect.Tests
             string folder = Path.Combine(m_root, "a");
             Directory.CreateDirectory(folder);
             TrayViewModel tray = new TrayViewModel(folder, true);
+            System.Threading.AutoResetEvent renamed = new System.Threading.AutoResetEvent(false);
+            tray.PropertyChanged += (sender, e) => renamed.Set();
 
             foreach (string name in new[] { "b", "c" })
             {
                 Directory.Move(tray.Model.Path, Path.Combine(m_root, name));
-                for (int i = 0; i < 50 && tray.Name != name; i++)
-                    System.Threading.Thread.Sleep(100);
+                renamed.WaitOne(5000);
                 Assert.Equal(name, tray.Name);
             }
             tray.Dispose();
