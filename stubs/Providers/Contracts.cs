@@ -21,11 +21,14 @@ namespace Providers
         void InitializeRootPath(string path);
         string FeatureID { get; }
         bool AllowItemsModification { get; }
+        /// <summary>Signs the user in to the provider's service; null when it needs none.</summary>
+        ISignInController SignInController { get; set; }
         /// <summary>True when fetching items is slow enough to show a progress dialog.</summary>
         bool ShowProgressDialog { get; }
         /// <summary>The signed-in user's nickname, or null.</summary>
         string UserNickname { get; }
-        string GetLocalPath(ISearchResultViewModel item, bool bDownload);
+        /// <summary>The item's local file, fetched first when bDownload; null when there is none.</summary>
+        string GetLocalPath(ISearchResultViewModel item, bool bDownload = false);
         string GetLocalPath(ISearchResultViewModel item, bool bDownload, Func<long, long, bool> progress);
         bool GetLocalPaths(SearchList<ISearchResultViewModel> items);
         /// <summary>Fetches the item again into its local path; true when it is there.</summary>
@@ -52,6 +55,11 @@ namespace Providers
         ISearchResultItem SearchResultItem { get; }
         /// <summary>What changes the folder's content, or null when it cannot be changed.</summary>
         ISearchFolderManipulator Manipulator { get; }
+    }
+
+    /// <summary>The model of a folder of online content listed among found items.</summary>
+    public interface WebItemFolder : ISearchResult, ISearchFolder
+    {
     }
 
     /// <summary>One search over a folder, run in the background.</summary>

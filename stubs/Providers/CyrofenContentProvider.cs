@@ -27,6 +27,7 @@ namespace Providers
         public string LandingPageTitle { get { return Title; } }
         public string FeatureID { get { return null; } }
         public bool AllowItemsModification { get { return false; } }
+        public ISignInController SignInController { get; set; }
         public bool ShowProgressDialog { get { return true; } }
         /// <summary>Nobody is signed in to the content service here.</summary>
         public string UserNickname { get { return null; } }
@@ -240,10 +241,12 @@ namespace Providers
 
         public override void OnSearch(object sender, DoWorkEventArgs e)
         {
+            // "*.*" (the program's "everything") matches every name.
+            string keywords = Keywords == null || Keywords.Trim() == "*.*" ? "" : Keywords;
             int found = 0, total = 0;
             do
             {
-                XmlDocument page = m_provider.Page(m_folder, Keywords, found, out total);
+                XmlDocument page = m_provider.Page(m_folder, keywords, found, out total);
                 List<XmlElement> assets = page == null || page.DocumentElement == null ? new List<XmlElement>()
                     : page.DocumentElement.ChildNodes.OfType<XmlElement>().ToList();
                 if (assets.Count == 0)
