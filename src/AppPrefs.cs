@@ -392,13 +392,13 @@ namespace Connect
     }
 
     /// <summary>
-    /// Heights and collapsed flags of the provider panel's three sections (0 = not yet sized).
+    /// Heights and collapsed flags of the provider panel's three sections.
     /// </summary>
     public class PanelPrefs
     {
-        public double LibrarySize { get; set; }
-        public double FavoritesSize { get; set; }
-        public double FoldersSize { get; set; }
+        public double LibrarySize { get; set; } = 150d;
+        public double FavoritesSize { get; set; } = 150d;
+        public double FoldersSize { get; set; } = 150d;
         public bool LibraryCollapsed { get; set; }
         public bool FavoritesCollapsed { get; set; }
         public bool FoldersCollapsed { get; set; }

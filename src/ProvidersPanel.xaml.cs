@@ -301,10 +301,29 @@ namespace Connect
                 {
                     // Collapsing shrinks the section to the minimum height and hands the freed
                     // height to the neighbour. For example, 300 available gives 23 and 277.
+                    // The height it had is the one it reopens at.
+                    sizes[section] = rows[section].ActualHeight;
                     rows[section].Height = new GridLength(kMinSectionHeight, GridUnitType.Star);
                     rows[neighbour].Height = new GridLength(Math.Max(available - kMinSectionHeight, 0d), GridUnitType.Star);
                 }
+                collapsed[section] = !collapsed[section];
+                SavePanelPrefs(sizes, collapsed);
             }
+        }
+
+        /// <summary>
+        /// Writes the sections' heights and collapsed flags back to the preferences, so that the
+        /// panel comes back as it was left.
+        /// </summary>
+        private static void SavePanelPrefs(List<double> sizes, List<bool> collapsed)
+        {
+            PanelPrefs panel = AppPrefs.GetInstance().SearchWindow.Panel;
+            panel.LibrarySize = sizes[0];
+            panel.FavoritesSize = sizes[1];
+            panel.FoldersSize = sizes[2];
+            panel.LibraryCollapsed = collapsed[0];
+            panel.FavoritesCollapsed = collapsed[1];
+            panel.FoldersCollapsed = collapsed[2];
         }
 
         private void OnSizeChanged(object sender, SizeChangedEventArgs e)
@@ -363,6 +382,14 @@ namespace Connect
             libraryRow.Height = new GridLength(libraryRow.ActualHeight, GridUnitType.Star);
             favoritesRow.Height = new GridLength(favoritesRow.ActualHeight, GridUnitType.Star);
             foldersRow.Height = new GridLength(foldersRow.ActualHeight, GridUnitType.Star);
+
+            // A collapsed section keeps the height it reopens at.
+            PanelPrefs panel = AppPrefs.GetInstance().SearchWindow.Panel;
+            SavePanelPrefs(new List<double> {
+                panel.LibraryCollapsed ? panel.LibrarySize : libraryRow.ActualHeight,
+                panel.FavoritesCollapsed ? panel.FavoritesSize : favoritesRow.ActualHeight,
+                panel.FoldersCollapsed ? panel.FoldersSize : foldersRow.ActualHeight },
+                new List<bool> { panel.LibraryCollapsed, panel.FavoritesCollapsed, panel.FoldersCollapsed });
         }
 
         private void OnLibrarySplitterDragDelta(object sender, DragDeltaEventArgs e)
