@@ -13,6 +13,7 @@ using Providers;
 using System.IO;
 using System.Threading;
 using System.Runtime.InteropServices;
+using NativeTypes = Cyrofen.Utilities.NativeTypes;
 
 namespace Connect
 {

@@ -37,7 +37,7 @@ namespace Connect
 
             // The extension keeps its dot, e.g. ".png", and is compared case-insensitively against
             // the bitmap format list.
-            if (Cyrofen.Utilities.FiltersINI.BitmapFormats.Contains(fileSuffix, StringComparer.InvariantCultureIgnoreCase) ||
+            if (FiltersINI.BitmapFormats.Contains(fileSuffix, StringComparer.InvariantCultureIgnoreCase) ||
                 (viewmodel is Providers.WebItemViewModel))
             {
                 // IF it's a bitmap or it's a web item, present "Import..." option

@@ -45,6 +45,16 @@ namespace Cyrofen.Utilities
         }
 
         /// <summary>
+        /// True when the text is an absolute http, https or ftp address.
+        /// </summary>
+        public static bool IsWebAddress(string strAddress)
+        {
+            Uri uri;
+            return Uri.TryCreate(strAddress, UriKind.Absolute, out uri) &&
+                (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps || uri.Scheme == Uri.UriSchemeFtp);
+        }
+
+        /// <summary>
         /// True when the URL answers within the timeout (milliseconds).
         /// </summary>
         public static bool IsOnlineFileAvailable(string strUrl, int timeout)

@@ -25,6 +25,8 @@ namespace Providers
         ISignInController SignInController { get; set; }
         /// <summary>Answers which features the program offers; null until the program hands it over.</summary>
         IFeatureManager FeatureManager { get; set; }
+        /// <summary>The image shown over an item for its badge number; null for none.</summary>
+        object Badge(int badge);
         /// <summary>True when fetching items is slow enough to show a progress dialog.</summary>
         bool ShowProgressDialog { get; }
         /// <summary>The signed-in user's nickname, or null.</summary>

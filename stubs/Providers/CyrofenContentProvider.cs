@@ -29,6 +29,8 @@ namespace Providers
         public bool AllowItemsModification { get { return false; } }
         public ISignInController SignInController { get; set; }
         public IFeatureManager FeatureManager { get; set; }
+        /// <summary>No item of this provider carries a badge.</summary>
+        public object Badge(int badge) { return null; }
         public bool ShowProgressDialog { get { return true; } }
         /// <summary>Nobody is signed in to the content service here.</summary>
         public string UserNickname { get { return null; } }

@@ -24,6 +24,8 @@ namespace Providers
         public bool AllowItemsModification { get { return true; } }
         public ISignInController SignInController { get; set; }
         public IFeatureManager FeatureManager { get; set; }
+        /// <summary>No item of this provider carries a badge.</summary>
+        public object Badge(int badge) { return null; }
         public bool ShowProgressDialog { get { return false; } }
         public string UserNickname { get { return null; } }
 
