@@ -124,6 +124,24 @@ namespace Connect.Tests
             }
         }
 
+        [Fact]
+        public void FolderTrayFollowsOutsideRenames()
+        {
+            string folder = Path.Combine(m_root, "a");
+            Directory.CreateDirectory(folder);
+            TrayViewModel tray = new TrayViewModel(folder, true);
+            System.Threading.AutoResetEvent renamed = new System.Threading.AutoResetEvent(false);
+            tray.PropertyChanged += (sender, e) => renamed.Set();
+
+            foreach (string name in new[] { "b", "c" })
+            {
+                Directory.Move(tray.Model.Path, Path.Combine(m_root, name));
+                renamed.WaitOne(5000);
+                Assert.Equal(name, tray.Name);
+            }
+            tray.Dispose();
+        }
+
         private class SyncedManager : ISyncManager
         {
             public SyncStatus GetSyncStatus(string path)
