@@ -13,6 +13,7 @@ namespace Connect.Tests
     /// The commands themselves take an IItemListViewModel1, whose HostWindow no class can
     /// implement under Mono; the rules they rest on are tested here.
     /// </summary>
+    [Collection("BaseServices")]
     public class AssetCommandTests
     {
         [Fact]
