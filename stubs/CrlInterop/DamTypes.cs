@@ -1,5 +1,5 @@
 // Stand-in for the online asset service's enumerations: the reasons a user may flag an asset for,
-// and the purchase actions it records.
+// the purchase actions it records and the orders it sorts results in.
 namespace CrlInterop
 {
     /// <summary>
@@ -16,5 +16,15 @@ namespace CrlInterop
     public enum IPPAction
     {
         IppBuy
+    }
+
+    /// <summary>
+    /// The order a search lists its results in; the fill picker's sort list offers these in order.
+    /// </summary>
+    public enum SortOrder
+    {
+        Relevance,
+        Newest,
+        Name
     }
 }

@@ -69,6 +69,14 @@ namespace Cyrofen.Utilities
             get { return AppUserProductDir; }
         }
 
+        /// <summary>
+        /// The content installed with the program: "Content" beside it.
+        /// </summary>
+        public string AppInstalledContentDir
+        {
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content"); }
+        }
+
         private string m_appName;
 
         /// <summary>

@@ -70,6 +70,7 @@ namespace Providers
     public interface ISearch
     {
         string Keywords { get; set; }
+        CrlInterop.SortOrder SortOrder { get; set; }
         bool Recursive { get; set; }
         bool IncludeFolders { get; set; }
         bool IncludeNonBrowsable { get; set; }

@@ -20,6 +20,8 @@ namespace Providers.Helpers
         private double m_progress = 100d;
 
         public string Keywords { get; set; }
+        /// <summary>Kept for the caller; the results come in the order they are found.</summary>
+        public CrlInterop.SortOrder SortOrder { get; set; }
         public bool Recursive { get; set; }
         public bool IncludeFolders { get; set; }
         public bool IncludeNonBrowsable { get; set; }
