@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using Providers;
 using Cyrofen.Utilities;
-using PaintConn = Providers.PaintTransferProvider;
 
 namespace Connect
 {
