@@ -10,7 +10,8 @@ namespace CrlInterop
 {
     /// <summary>
     /// Answers the content calls of the messaging system, the host API and the service wrapper from
-    /// the content folder. An asset's id and download URL are its path under the folder, '/'-separated.
+    /// the content folder. An asset's download URL is its path under the folder, '/'-separated; its id
+    /// is a number made from that path.
     /// </summary>
     internal static class ContentService
     {
@@ -74,16 +75,16 @@ namespace CrlInterop
         /// </summary>
         public static string Asset(string assetId)
         {
-            string file = AssetFile(assetId);
+            string file = AssetFile(assetId, true);
             return file == null ? null : AssetElement(Root, file).ToString(SaveOptions.DisableFormatting);
         }
 
         /// <summary>
-        /// Copies the asset behind the URL into the destination folder.
+        /// Copies the asset behind the URL (or, byId, with that id) into the destination folder.
         /// </summary>
-        public static bool Download(string url, string destinationFolder)
+        public static bool Download(string url, string destinationFolder, bool byId = false)
         {
-            string file = AssetFile(url);
+            string file = AssetFile(url, byId);
             if (file == null || string.IsNullOrEmpty(destinationFolder))
             {
                 return false;
@@ -114,12 +115,16 @@ namespace CrlInterop
             return copied;
         }
 
-        private static string AssetFile(string assetId)
+        private static string AssetFile(string assetId, bool byId)
         {
             string root = Root;
             if (root == null || string.IsNullOrEmpty(assetId))
             {
                 return null;
+            }
+            if (byId)
+            {
+                return Directory.GetFiles(root, "*", SearchOption.AllDirectories).FirstOrDefault(f => Id(root, f) == assetId);
             }
             string file = Path.Combine(root, assetId.Trim('/').Replace('/', Path.DirectorySeparatorChar));
             return File.Exists(file) ? file : null;
@@ -145,13 +150,26 @@ namespace CrlInterop
 
         private static XElement AssetElement(string root, string file)
         {
-            string id = RelativePath(root, file);
             return new XElement("Asset",
-                new XAttribute("id", id),
+                new XAttribute("id", Id(root, file)),
                 new XAttribute("name", Path.GetFileName(file)),
                 new XAttribute("category", RelativePath(root, Path.GetDirectoryName(file))),
-                new XAttribute("url", id),
+                new XAttribute("url", RelativePath(root, file)),
+                new XAttribute("ipp_internal_name", Path.GetFileNameWithoutExtension(file)),
                 new XAttribute("size", new FileInfo(file).Length));
+        }
+
+        /// <summary>
+        /// The asset's id: a positive number hashed (FNV-1a) from its path under the folder, any case.
+        /// </summary>
+        private static string Id(string root, string file)
+        {
+            uint hash = 2166136261;
+            foreach (char c in RelativePath(root, file).ToLowerInvariant())
+            {
+                hash = (hash ^ c) * 16777619;
+            }
+            return (hash & int.MaxValue).ToString();
         }
 
         private static string RelativePath(string root, string path)

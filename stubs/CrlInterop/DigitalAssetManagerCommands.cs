@@ -79,7 +79,7 @@ namespace CrlInterop
         /// </summary>
         public bool DownloadAndInstallAsset(string assetId, string assetClass, string installFolder)
         {
-            return ContentService.Download(assetId, installFolder);
+            return ContentService.Download(assetId, installFolder, true);
         }
     }
 }

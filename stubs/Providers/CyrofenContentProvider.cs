@@ -174,7 +174,6 @@ namespace Providers
     /// <summary>An asset of the content.</summary>
     public class ContentResult : ISearchResult
     {
-        private static readonly Dictionary<string, object> s_noMetadata = new Dictionary<string, object>();
         private readonly XmlElement m_asset;
 
         public ContentResult(XmlElement asset)
@@ -190,7 +189,11 @@ namespace Providers
         public bool IsComp { get { return false; } }
         public int Badge { get { return 0; } }
         public string WebsiteUrl { get { return null; } }
-        public IDictionary<string, object> Metadata { get { return s_noMetadata; } }
+        /// <summary>The service's data on the asset (its attributes), e.g. ipp_internal_name.</summary>
+        public IDictionary<string, object> Metadata
+        {
+            get { return m_asset.Attributes.Cast<XmlAttribute>().ToDictionary(a => a.Name, a => (object)a.Value); }
+        }
         public string ProviderItemID { get { return m_asset.GetAttribute("id"); } }
         public string AssetClass { get { return ""; } }
         public string Description { get { return ""; } }
@@ -224,7 +227,16 @@ namespace Providers
             return false;
         }
 
-        public AssetType AssetType { get { return AssetType.Unknown; } }
+        /// <summary>The kind its top category names in the plural ("Fills", "Image Lists"), else Unknown.</summary>
+        public AssetType AssetType
+        {
+            get
+            {
+                string kind = Category.Split('/')[0].Replace(" ", "");
+                string name = Enum.GetNames(typeof(AssetType)).FirstOrDefault(n => string.Equals(n + "s", kind, StringComparison.OrdinalIgnoreCase));
+                return name == null ? AssetType.Unknown : (AssetType)Enum.Parse(typeof(AssetType), name);
+            }
+        }
         public AssetSubType AssetSubType { get { return AssetSubType.None; } }
 
         public long FileSize

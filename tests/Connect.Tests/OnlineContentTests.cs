@@ -42,11 +42,12 @@ namespace Connect.Tests
             int total;
             XmlDocument found = dam.Search("oak", "", 0, 10, out total);
             Assert.Equal(1, total);
-            Assert.Equal("Fills/Wood/oak.png", ((XmlElement)found.DocumentElement.FirstChild).GetAttribute("id"));
+            XmlElement oak = (XmlElement)found.DocumentElement.FirstChild;
+            Assert.Equal("Fills/Wood/oak.png", oak.GetAttribute("url"));
             XmlElement browsed = dam.Browse("Fills\\Wood", "", 0, 10, out total).DocumentElement;
             Assert.Equal("oak.png", ((XmlElement)browsed.FirstChild).GetAttribute("name"));
             Assert.Equal(1, browsed.ChildNodes.Count);
-            Assert.Equal("sky.jpg", dam.SearchByAssetID("Photos/sky.jpg").DocumentElement.GetAttribute("name"));
+            Assert.Equal("oak.png", dam.SearchByAssetID(oak.GetAttribute("id")).DocumentElement.GetAttribute("name"));
             Assert.True(dam.DownloadAsset("Fills/pine.png", true, m_destination));
             Assert.Equal("pine", File.ReadAllText(Path.Combine(m_destination, "pine.png")));
             Assert.True(dam.DownloadAssets("Fills/Wood/oak.png,Photos/sky.jpg", true, m_destination));
@@ -73,6 +74,18 @@ namespace Connect.Tests
             Assert.False(dam.DownloadAssets("Fills/pine.png,Photos/none.jpg", true, m_destination));
             Environment.SetEnvironmentVariable("CONNECT_CONTENT_DIR", null);
             Assert.Null(new DigitalAssetManager(IPMAppComponent.GetInstance()).CategoryTree.DocumentElement);
+        }
+
+        [Fact]
+        public void ContentResultSuitsTheAssetCommandsAndTheFillsFolder()
+        {
+            IPMAppComponent.GetInstance().InitializeIPM();
+            int total;
+            XmlElement pine = (XmlElement)new DigitalAssetManager(IPMAppComponent.GetInstance()).Browse("Fills", "", 0, 10, out total).DocumentElement.FirstChild;
+            ContentResult result = new ContentResult(pine);
+            Assert.True(Convert.ToInt32(result.ProviderItemID) >= 0);
+            Assert.Equal(Cyrofen.Utilities.AppBoxInfo.GetInstance().GetFillsDir(), DownloadCmd.GetDownloadDir(result.AssetType));
+            Assert.Equal("pine", (string)result.Metadata["ipp_internal_name"]);
         }
 
         [Fact]
