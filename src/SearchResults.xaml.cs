@@ -68,6 +68,12 @@ namespace Connect
 
             PopupHelper = new ActionPopupListHelper(this);
             InputBindings.Add(new KeyBinding(new CloseActionPopupCmd(PopupHelper), Key.Escape, ModifierKeys.None));
+
+            // Drag drop
+            SearchResultsDragHelper drag = new SearchResultsDragHelper(resultsList, "SearchResults");
+            drag.SupportedEffects = DragDropEffects.Copy | DragDropEffects.Link;
+            drag.DragVisualStyle = DragVisualType.PopupWindow;
+            DragDropManager.SetDragHelper(resultsList, drag);
         }
 
         #endregion
