@@ -111,6 +111,8 @@ namespace Connect
             }), null);
 
             Logger.Log("Showing HUD - Start 6");
+            // Each picker builds its own tree; the property's default list is shared by all.
+            CategoryTree = new LibraryCollection();
             InitializeFilterTypes();
             Logger.Log("Showing HUD - Start 7");
             PopulateTree();
@@ -169,7 +171,10 @@ namespace Connect
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
-            Dispose();
+            // A popup unloads the picker each time it closes, so only the list is let go here;
+            // the host disposes it.
+            PopupHelper.UnbindFromList(resultsList);
+            StopSearch();
         }
 
         private void PopulateTree()
@@ -810,8 +815,9 @@ namespace Connect
                 else
                 {
                     PopupHelper.IsSurpressingPopup = true;
-                    var cmd = (SelectedItem.Model.AssetType == AssetType.AT_FILL) ? new ApplyFillToSelectionCmd(this) : new OpenCmd(this) as RelayCommand;
-                    if (cmd.CanExecute(null))
+                    // OpenCmd needs the full item-list interface, which the picker does not offer.
+                    RelayCommand cmd = (SelectedItem.Model.AssetType == AssetType.AT_FILL) ? new ApplyFillToSelectionCmd(this) : null;
+                    if ((cmd != null) && cmd.CanExecute(null))
                     {
                         cmd.Execute(null);
                     }
