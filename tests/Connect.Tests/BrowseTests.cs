@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Connect.Tests
 {
+    [Collection("BaseServices")]
     public class BrowseTests : IDisposable
     {
         private readonly string m_dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Connect.Tests
 {
+    [Collection("BaseServices")]
     public class FavoritesTests
     {
         private class FolderResult : FileSystemResult, ISearchFolder

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Connect.Tests
 {
+    [Collection("BaseServices")]
     public class PreferencesTests
     {
         [Fact]

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Connect.Tests
 {
+    [Collection("BaseServices")]
     public class TrayTests : IDisposable
     {
         private readonly string m_root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
