@@ -6,9 +6,10 @@ namespace Connect
 {
     /// <summary>
     /// The hosted start: the host program places this in its docker. It holds the same navigation
-    /// page and browser view as the standalone window.
+    /// page and browser view as the standalone window, and hands the import commands' files to
+    /// the host's document.
     /// </summary>
-    public class AssetManagerDocker : UserControl, System.IDisposable
+    public class AssetManagerDocker : UserControl, System.IDisposable, IDockerViewModel
     {
         /// <summary>
         /// Whether the host's tray is shown; inherited, so the address bar's toggle follows it.
@@ -47,6 +48,30 @@ namespace Connect
         /// True until the browser view has been shown once in this docker.
         /// </summary>
         public bool FirstNavigation { get; set; }
+
+        #region IDockerViewModel
+
+        public bool IsDocumentActive
+        {
+            get { return PeldavelFrmWkAPI.IsDocumentActive(); }
+        }
+
+        public void Import(string strFiles)
+        {
+            PeldavelFrmWkAPI.ImportFiles(strFiles, false, false);
+        }
+
+        public void ImportAtOriginalPosition(string strFiles)
+        {
+            PeldavelFrmWkAPI.ImportFiles(strFiles, true, false);
+        }
+
+        public void ImportAndLink(string strFiles)
+        {
+            PeldavelFrmWkAPI.ImportFiles(strFiles, false, true);
+        }
+
+        #endregion
 
         public void Dispose()
         {

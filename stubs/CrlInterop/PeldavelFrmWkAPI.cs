@@ -1,6 +1,9 @@
 // Stand-in for the host graphics application's content API (used when Connect is hosted): the
 // host's content calls, answered by the content service over the local content folder. Each
 // text call is two-pass: a null buffer asks for the length, a buffer of that capacity gets the text.
+// Also stands in for the host's document: none is open, and an import is only recorded.
+using System;
+using System.Collections.Generic;
 using System.Text;
 using CrlInterop;
 
@@ -34,6 +37,25 @@ public static class PeldavelFrmWkAPI
     public static bool IPMDownloadFiles(string urlList, bool silent, string destination, bool async)
     {
         return ContentService.DownloadAll(urlList, destination);
+    }
+
+    /// <summary>
+    /// The imports the program asked of the host, in order: the ";"-joined files, at their
+    /// original position, linked.
+    /// </summary>
+    public static readonly List<Tuple<string, bool, bool>> Imports = new List<Tuple<string, bool, bool>>();
+
+    /// <summary>
+    /// No host document is open here.
+    /// </summary>
+    public static bool IsDocumentActive()
+    {
+        return false;
+    }
+
+    public static void ImportFiles(string files, bool atOriginalPosition, bool link)
+    {
+        Imports.Add(Tuple.Create(files, atOriginalPosition, link));
     }
 
     private static bool Answer(string text, StringBuilder buffer, out int length)
