@@ -53,12 +53,34 @@ namespace Providers
             get { return File.Exists(m_path) ? new FileInfo(m_path).Length : 0; }
         }
 
+        /// <summary>
+        /// An image is its own thumbnail; another file shows its associated icon, saved as a picture
+        /// in the temporary folder; a folder shows the program's folder picture.
+        /// </summary>
+        private string GetThumbnailUri()
+        {
+            if (IsFolder)
+                return "pack://application:,,,/Connect;component/Resources/Folder.png";
+            if (s_imageExtensions.Contains(Path.GetExtension(m_path).ToLowerInvariant()))
+                return new Uri(m_path).AbsoluteUri;
+            string iconPath = Path.Combine(Path.GetTempPath(), "ConnectIcons", Path.GetExtension(m_path).TrimStart('.') + ".png");
+            Directory.CreateDirectory(Path.GetDirectoryName(iconPath));
+            using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(m_path))
+            using (System.Drawing.Bitmap bitmap = icon.ToBitmap())
+            {
+                bitmap.Save(iconPath, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return new Uri(iconPath).AbsoluteUri;
+        }
+
+        private static readonly HashSet<string> s_imageExtensions = new HashSet<string> { ".png", ".jpg", ".jpeg", ".bmp", ".gif", ".tif", ".tiff", ".ico" };
+
         public void GetProperties(out ItemProperties props)
         {
             props = new ItemProperties();
             props.Name = Title;
             props.Path = m_path;
-            props.thumbnailUri = new Uri(m_path).AbsoluteUri;
+            props.thumbnailUri = GetThumbnailUri();
             if (IsFolder)
             {
                 DirectoryInfo dir = new DirectoryInfo(m_path);
