@@ -306,6 +306,29 @@ namespace Connect
         {
             return AttachData(data);
         }
+
+        /// <summary>
+        /// The dragged search results as transfer data, or null when the data is not all results.
+        /// </summary>
+        public Transfers.ISourceData GetTransfersSourceData(object data)
+        {
+            IEnumerable items = (data is Providers.ISearchResultViewModel) ? new object[] { data } : data as IEnumerable;
+            if (items == null || !items.Cast<object>().Any() || !items.Cast<object>().All(item => item is Providers.ISearchResultViewModel))
+                return null;
+            return new Transfers.FileSourceData(items.Cast<Providers.ISearchResultViewModel>());
+        }
+
+        /// <summary>
+        /// As above; files dropped from outside the program are taken as items of the local file system.
+        /// </summary>
+        public Transfers.ISourceData GetTransfersSourceData(object data, DragEventArgs e)
+        {
+            if (data != null || !IsSupportFileDrop || !e.Data.GetDataPresent(DataFormats.FileDrop))
+                return GetTransfersSourceData(data);
+            Providers.IProvider provider = Providers.SearchProviders.Instance.LocalSearchProvider;
+            return new Transfers.FileSourceData(((string[])e.Data.GetData(DataFormats.FileDrop)).Select(path =>
+                new Providers.FileSystemItemViewModel(provider, System.IO.Directory.Exists(path) ? new Providers.FileSystemFolderResult(path, provider.Guid) : new Providers.FileSystemResult(path, provider.Guid))));
+        }
         #endregion
 
         /// <summary>

@@ -280,7 +280,7 @@ namespace Connect
 
                         // The index advances per inserted item so a multi-item drop keeps its
                         // order; with -1 it becomes 0, so later items are inserted from the top.
-                        if (InsertFavorite(dropIndex++, folder))
+                        if (folder != null && InsertFavorite(dropIndex++, folder))
                             isFavoritesReordered = true;
                     }
                 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Providers;
@@ -9,24 +8,6 @@ namespace Connect.Tests
 {
     public class FavoritesTests
     {
-        private class FolderResult : FileSystemResult, ISearchFolder
-        {
-            private readonly FileSystemFolder m_folder;
-
-            public FolderResult(string path) : base(path, SearchProviders.Instance.LocalSearchProvider.Guid)
-            {
-                m_folder = new FileSystemFolder(path, false);
-            }
-
-            public string Path { get { return m_folder.Path; } }
-            public string FullDisplayName { get { return m_folder.FullDisplayName; } }
-            public bool HasChildren { get { return m_folder.HasChildren; } }
-            public IEnumerable<ISearchFolder> Subfolders { get { return m_folder.Subfolders; } }
-            public ISearchFolder FindSubfolder(string relativePath) { return m_folder.FindSubfolder(relativePath); }
-            public ISearchResultItem SearchResultItem { get { return m_folder.SearchResultItem; } }
-            public ISearchFolderManipulator Manipulator { get { return m_folder.Manipulator; } }
-        }
-
         private class ItemList : IItemListViewModel2
         {
             public SearchList<ISearchResultViewModel> SelectedItems { get; } = new SearchList<ISearchResultViewModel>();
@@ -52,7 +33,7 @@ namespace Connect.Tests
                 ItemList list = new ItemList();
                 AddtoFavoritesCmd command = new AddtoFavoritesCmd(list);
                 Assert.False(command.CanExecute(null));
-                list.SelectedFolderItems.Add(new SearchResultViewModel(local, new FolderResult(dir)));
+                list.SelectedFolderItems.Add(new SearchResultViewModel(local, new FileSystemFolderResult(dir, local.Guid)));
                 Assert.True(command.CanExecute(null));
 
                 command.Execute(null);
