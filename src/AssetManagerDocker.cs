@@ -78,6 +78,7 @@ namespace Connect
             if (Application.Current == null)
                 MessageWindow.Shutdown();
             m_navigationPage.Dispose();
+            AppPrefs.GetInstance().Save();
             Content = null;
         }
     }

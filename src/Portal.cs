@@ -42,6 +42,7 @@ namespace Connect
 
         public Portal()
         {
+            m_list.DisplayMemberPath = "Title";
             Content = m_list;
             Unloaded += (sender, e) => StopSearch();
         }
@@ -54,7 +55,7 @@ namespace Connect
             if (Category == null || provider == null || !provider.IsAvailable)
                 return;
 
-            m_search = provider.NewSearch(provider.RootFolder, false);
+            m_search = provider.NewSearch(provider.RootFolder, true);
             m_search.Recursive = true;
             m_search.IncludeFolders = false;
             m_search.AssetFilterList = Parse<AssetType>(Category.AssetTypes);

@@ -1,7 +1,7 @@
 // Stand-in for the host graphics application's content API (used when Connect is hosted): the
 // host's content calls, answered by the content service over the local content folder. Each
 // text call is two-pass: a null buffer asks for the length, a buffer of that capacity gets the text.
-// Also stands in for the host's document: none is open, and an import is only recorded.
+// Also stands in for the host's document: one is open, and an import into it is only recorded.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -46,11 +46,11 @@ public static class PeldavelFrmWkAPI
     public static readonly List<Tuple<string, bool, bool>> Imports = new List<Tuple<string, bool, bool>>();
 
     /// <summary>
-    /// No host document is open here.
+    /// The host has one document open.
     /// </summary>
     public static bool IsDocumentActive()
     {
-        return false;
+        return true;
     }
 
     public static void ImportFiles(string files, bool atOriginalPosition, bool link)

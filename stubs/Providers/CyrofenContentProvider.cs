@@ -249,11 +249,16 @@ namespace Providers
         }
     }
 
-    /// <summary>Pages through the search or the category listing until all results or the maximum are in.</summary>
+    /// <summary>
+    /// Pages through the search or the category listing until all results or the maximum are in,
+    /// keeping the kinds in AssetFilterList (all when empty). Started again after stopping at the
+    /// maximum with more to come, it goes on with the next ones.
+    /// </summary>
     public class ContentSearch : ThreadedSearch
     {
         private readonly CyrofenContentProvider m_provider;
         private readonly ISearchFolder m_folder;
+        private int m_next;
 
         public ContentSearch(CyrofenContentProvider provider, ISearchFolder folder)
         {
@@ -265,23 +270,43 @@ namespace Providers
         {
             // "*.*" (the program's "everything") matches every name.
             string keywords = Keywords == null || Keywords.Trim() == "*.*" ? "" : Keywords;
-            int found = 0, total = 0;
+            int read = m_next, found = 0, total = 0;
+            m_next = 0;
             do
             {
-                XmlDocument page = m_provider.Page(m_folder, keywords, found, out total);
+                XmlDocument page = m_provider.Page(m_folder, keywords, read, out total);
                 List<XmlElement> assets = page == null || page.DocumentElement == null ? new List<XmlElement>()
                     : page.DocumentElement.ChildNodes.OfType<XmlElement>().ToList();
                 if (assets.Count == 0)
                     return;
                 foreach (XmlElement asset in assets)
                 {
-                    found++;
-                    AddResult(new SearchResultViewModel(m_provider, new ContentResult(asset)), found * 100 / total);
-                    if (found == MaxNumResultsToGet || IsCancelled)
+                    read++;
+                    if (IsCancelled)
                         return;
+                    ContentResult result = new ContentResult(asset);
+                    if (!Wanted(result.AssetType))
+                        continue;
+                    found++;
+                    AddResult(new SearchResultViewModel(m_provider, result), read * 100 / total);
+                    if (found == MaxNumResultsToGet)
+                    {
+                        m_next = read < total ? read : 0;
+                        return;
+                    }
                 }
             }
-            while (found < total);
+            while (read < total);
+        }
+
+        /// <summary>
+        /// Whether AssetFilterList keeps the kind; a photo frame is the picture frame its chooser asks
+        /// for (DownloadCmd takes them alike).
+        /// </summary>
+        private bool Wanted(AssetType type)
+        {
+            return AssetFilterList == null || AssetFilterList.Count == 0 || AssetFilterList.Contains(type)
+                || (type == AssetType.PhotoFrame && AssetFilterList.Contains(AssetType.PictureFrameCPT));
         }
     }
 }
