@@ -55,7 +55,10 @@ namespace Connect
                     XmlSerializer serializer = MultiThreadedInitializer.AppPrefsSerializer ?? new XmlSerializer(typeof(AppPrefs));
                     using (FileStream stream = File.OpenRead(file))
                     {
-                        return (AppPrefs)serializer.Deserialize(stream);
+                        AppPrefs prefs = (AppPrefs)serializer.Deserialize(stream);
+                        foreach (InstalledLocation location in prefs.ContentInstalledLocations)
+                            location.Provider = SearchProviders.Instance.FindProviderById(location.Guid);
+                        return prefs;
                     }
                 }
                 catch (InvalidOperationException)
@@ -100,10 +103,18 @@ namespace Connect
 
         #region Libraries and folders
 
+        /// <summary>
+        /// The libraries; when the preferences hold none, the online content's.
+        /// </summary>
         [XmlIgnore]
         public LibraryCollection Libraries
         {
-            get { return m_libraries; }
+            get
+            {
+                if (m_libraries.Count == 0)
+                    m_libraries.Add(new Library(SearchProviders.Instance.CyrofenContentSearchProvider));
+                return m_libraries;
+            }
         }
 
         /// <summary>

@@ -153,6 +153,22 @@ namespace Connect
         }
 
         /// <summary>
+        /// The same folder: of the same provider, at the same path (a folder read back from the
+        /// preferences and one of a tree are then one).
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            Folder other = obj as Folder;
+            return other != null && other.GetType() == GetType() && other.Guid == Guid &&
+                string.Equals(other.Path, Path, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public override int GetHashCode()
+        {
+            return Guid.GetHashCode() ^ StringComparer.OrdinalIgnoreCase.GetHashCode(Path ?? "");
+        }
+
+        /// <summary>
         /// True when strPath is this folder or lies inside it.
         /// </summary>
         public bool IsEqualOrChildPath(string strPath)

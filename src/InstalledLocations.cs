@@ -27,8 +27,7 @@ namespace Connect
 
 		private IProvider m_provider;
 		/// <summary>
-		/// Not saved; after loading, only Guid and Path are set and Provider is null until
-		/// reassigned.
+		/// Not saved; AppPrefs.Load sets it again from Guid.
 		/// </summary>
 		[XmlIgnore]
 		public IProvider Provider

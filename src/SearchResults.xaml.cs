@@ -65,6 +65,7 @@ namespace Connect
             CopyCommand = new CopyCmd(this);
             CutCommand = new CutCmd(this);
             PropertiesCommand = new ShellPropertiesCmd(this);
+            AddToFavoritesCommand = new AddtoFavoritesCmd(this);
 
             PopupHelper = new ActionPopupListHelper(this);
             InputBindings.Add(new KeyBinding(new CloseActionPopupCmd(PopupHelper), Key.Escape, ModifierKeys.None));
@@ -118,6 +119,7 @@ namespace Connect
         public ICommand CopyCommand { get; private set; }
         public ICommand CutCommand { get; private set; }
         public ICommand PropertiesCommand { get; private set; }
+        public ICommand AddToFavoritesCommand { get; private set; }
 
         /// <summary>
         /// Shows the action popup of a single clicked item.

@@ -50,8 +50,10 @@ namespace Providers
         /// <summary>Where downloaded assets are kept, one sub-folder per category.</summary>
         public string CacheFolder
         {
-            get { return Path.Combine(Path.GetTempPath(), "ConnectContent"); }
+            get { return s_cacheFolder; }
         }
+
+        internal static readonly string s_cacheFolder = Path.Combine(Path.GetTempPath(), "ConnectContent");
 
         /// <summary>The content is the service's; its root does not move.</summary>
         public void InitializeRootPath(string path)
@@ -86,9 +88,13 @@ namespace Providers
             return File.Exists(path) ? path : null;
         }
 
+        /// <summary>The downloaded copy of the item, fetched when it is not there yet; progress hears of it once it is in.</summary>
         public string GetLocalPath(ISearchResultViewModel item, bool bDownload, Func<long, long, bool> progress)
         {
-            return GetLocalPath(item, bDownload);
+            string path = GetLocalPath(item, true);
+            if (path != null && progress != null)
+                progress(item.Model.FileSize, item.Model.FileSize);
+            return path;
         }
 
         public bool Download(ISearchResultViewModel item)
@@ -213,12 +219,15 @@ namespace Providers
         public bool IsPurchased { get; set; }
         public bool IsFolder { get { return false; } }
 
+        /// <summary>The picture is the downloaded copy's, as a file on disk gets one; until then the program's icon.</summary>
         public void GetProperties(out ItemProperties props)
         {
             props = new ItemProperties();
             props.Name = Title;
             props.Path = URI;
             props.Type = Category;
+            string copy = Path.Combine(CyrofenContentProvider.s_cacheFolder, Category, Title);
+            props.thumbnailUri = File.Exists(copy) ? FileSystemResult.GetThumbnailUri(copy) : "pack://application:,,,/Connect;component/Resources/connect.ico";
         }
 
         /// <summary>Content items are not renamed.</summary>

@@ -11,7 +11,8 @@ namespace Providers
 {
     /// <summary>
     /// Lists a folder (and its sub-folders when Recursive) and keeps the items whose names hold
-    /// every keyword; no keywords or "*.*" keeps all.
+    /// every keyword; no keywords or "*.*" keeps all. A recursive search from the computer searches
+    /// each ready drive.
     /// </summary>
     public class FileSystemSearch : ThreadedSearch
     {
@@ -50,13 +51,17 @@ namespace Providers
 
         public override void OnSearch(object sender, DoWorkEventArgs e)
         {
-            if (m_folder == null || string.IsNullOrEmpty(m_folder.Path))
+            if (m_folder == null)
                 return;
             string[] words = (Keywords == null || Keywords.Trim() == "*.*") ? new string[0]
                 : Keywords.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
             int found = 0;
             Queue<string> dirs = new Queue<string>();
-            dirs.Enqueue(m_folder.Path);
+            if (m_folder.Path.Length > 0)
+                dirs.Enqueue(m_folder.Path);
+            else if (Recursive)
+                foreach (ISearchFolder drive in m_folder.Subfolders)
+                    dirs.Enqueue(drive.Path);
             while (dirs.Count > 0 && !IsCancelled)
             {
                 string dir = dirs.Dequeue();

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using Cyrofen.Utilities;
 
 namespace Providers
 {
@@ -28,7 +30,19 @@ namespace Providers
         public string WebsiteUrl { get { return null; } }
         public IDictionary<string, object> Metadata { get { return s_noMetadata; } }
         public bool IsFolder { get { return Directory.Exists(m_path); } }
-        public AssetType AssetType { get { return AssetType.Unknown; } }
+        /// <summary>The kind its extension names: a font, a bitmap image or a vector drawing, else Unknown.</summary>
+        public AssetType AssetType
+        {
+            get
+            {
+                string extension = Path.GetExtension(m_path).ToLowerInvariant();
+                if (FontUtils.SupportedFontTypes.Contains(extension.ToUpperInvariant()))
+                    return AssetType.Font;
+                if (s_imageExtensions.Contains(extension))
+                    return AssetType.Bitmap;
+                return s_vectorExtensions.Contains(extension) ? AssetType.Vector : AssetType.Unknown;
+            }
+        }
         public AssetSubType AssetSubType { get { return AssetSubType.None; } }
         public string ProviderItemID { get { return m_path; } }
         public string AssetClass { get { return ""; } }
@@ -57,15 +71,15 @@ namespace Providers
         /// An image is its own thumbnail; another file shows its associated icon, saved as a picture
         /// in the temporary folder; a folder shows the program's folder picture.
         /// </summary>
-        private string GetThumbnailUri()
+        internal static string GetThumbnailUri(string path)
         {
-            if (IsFolder)
+            if (Directory.Exists(path))
                 return "pack://application:,,,/Connect;component/Resources/Folder.png";
-            if (s_imageExtensions.Contains(Path.GetExtension(m_path).ToLowerInvariant()))
-                return new Uri(m_path).AbsoluteUri;
-            string iconPath = Path.Combine(Path.GetTempPath(), "ConnectIcons", Path.GetExtension(m_path).TrimStart('.') + ".png");
+            if (s_imageExtensions.Contains(Path.GetExtension(path).ToLowerInvariant()))
+                return new Uri(path).AbsoluteUri;
+            string iconPath = Path.Combine(Path.GetTempPath(), "ConnectIcons", Path.GetExtension(path).TrimStart('.') + ".png");
             Directory.CreateDirectory(Path.GetDirectoryName(iconPath));
-            using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(m_path))
+            using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(path))
             using (System.Drawing.Bitmap bitmap = icon.ToBitmap())
             {
                 bitmap.Save(iconPath, System.Drawing.Imaging.ImageFormat.Png);
@@ -74,13 +88,14 @@ namespace Providers
         }
 
         private static readonly HashSet<string> s_imageExtensions = new HashSet<string> { ".png", ".jpg", ".jpeg", ".bmp", ".gif", ".tif", ".tiff", ".ico" };
+        private static readonly HashSet<string> s_vectorExtensions = new HashSet<string> { ".cdr", ".cmx", ".ai", ".svg", ".eps", ".wmf", ".emf", ".des" };
 
         public void GetProperties(out ItemProperties props)
         {
             props = new ItemProperties();
             props.Name = Title;
             props.Path = m_path;
-            props.thumbnailUri = GetThumbnailUri();
+            props.thumbnailUri = GetThumbnailUri(m_path);
             if (IsFolder)
             {
                 DirectoryInfo dir = new DirectoryInfo(m_path);
@@ -171,7 +186,8 @@ namespace Providers
         public string TargetPath { get { return m_provider.GetLocalPath(this, false); } }
         /// <summary>Shortcuts are not resolved here.</summary>
         public string ShortCutTargetPath { get { return null; } }
-        public bool CanNavigateTo { get { return m_model.IsFolder; } }
+        /// <summary>Open browses a folder, opens a file on disk and fetches an online asset first.</summary>
+        public bool CanNavigateTo { get { return m_model.IsFolder || m_model is ContentResult || File.Exists(m_model.URI); } }
         public bool CanAddToFavorites { get { return m_model.IsFolder; } }
         public bool AllowModification { get { return m_provider.AllowItemsModification; } }
         public bool SupportsActionPopup { get { return true; } }

@@ -40,6 +40,12 @@ namespace Connect.Tests
                 command.Execute(null);
                 command.Execute(null);
                 Assert.Equal(1, prefs.FavoriteFolders.Count(favorite => favorite == folder));
+
+                // A favourite read back from disk is the same folder as the tree's.
+                prefs.FavoriteFolders.Remove(folder);
+                prefs.FavoriteFolders.Add(new FolderIO(folder).ToFolder());
+                command.Execute(null);
+                Assert.Equal(1, prefs.FavoriteFolders.OfType<Folder>().Count(favorite => favorite.Path == dir));
                 Assert.True(AppPrefs.GetInstance().GeneralSettings.FavoritesCustomized);
 
                 list.SelectedFolderItems.Add(new SearchResultViewModel(local, new FileSystemResult(file, local.Guid)));

@@ -10,6 +10,13 @@ namespace Connect.Tests
     public class PreferencesTests
     {
         [Fact]
+        public void FirstRunOffersTheContentLibrary()
+        {
+            Searchable library = new AppPrefs().Libraries.Single();
+            Assert.Same(SearchProviders.Instance.CyrofenContentSearchProvider, library.Provider);
+        }
+
+        [Fact]
         public void SavedPreferencesLoadAgain()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -20,6 +27,7 @@ namespace Connect.Tests
             library.IsActivated = false;
             library.NumResultsIndex = 2;
             prefs.Libraries.Add(library);
+            prefs.ContentInstalledLocations.Add(new InstalledLocation(local));
             Folder folder = new Folder(local, local.GetFolder(dir));
             folder.StoredTitle = "Mine";
             prefs.Folders.Add(folder);
@@ -35,9 +43,10 @@ namespace Connect.Tests
             AppPrefs loaded = AppPrefs.Load(file);
             Directory.Delete(dir, true);
 
-            Assert.Single(loaded.Libraries);
-            Library lib = loaded.Libraries[0];
+            Assert.Equal(2, loaded.Libraries.Count);
+            Library lib = loaded.Libraries[1];
             Assert.Same(local, lib.Provider);
+            Assert.Same(local, loaded.ContentInstalledLocations.Single().Provider);
             Assert.Equal(false, lib.IsActivated);
             Assert.Null(lib.IsSearched);
             Assert.Equal(2, lib.NumResultsIndex);
