@@ -81,10 +81,9 @@ namespace Providers
         /// <summary>The downloaded copy of the item; downloads it first when asked to.</summary>
         public string GetLocalPath(ISearchResultViewModel item, bool bDownload)
         {
-            string folder = Path.Combine(CacheFolder, ((ContentResult)item.Model).Category);
-            string path = Path.Combine(folder, item.Model.Title);
+            string path = ((ContentResult)item.Model).LocalCopy;
             if (!File.Exists(path) && bDownload && m_dam != null)
-                m_dam.DownloadAsset(item.Model.URI, true, folder);
+                m_dam.DownloadAsset(item.Model.URI, true, Path.GetDirectoryName(path));
             return File.Exists(path) ? path : null;
         }
 
@@ -191,6 +190,8 @@ namespace Providers
         public string URI { get { return m_asset.GetAttribute("url"); } }
         public string FileName { get { return Title; } }
         public string Category { get { return m_asset.GetAttribute("category"); } }
+        /// <summary>Where its downloaded copy is kept.</summary>
+        internal string LocalCopy { get { return Path.Combine(CyrofenContentProvider.s_cacheFolder, Category, Title); } }
         public Guid ProviderID { get { return SearchProviders.kCyrofenContentGuid; } }
         public bool IsComp { get { return false; } }
         public int Badge { get { return 0; } }
@@ -226,8 +227,7 @@ namespace Providers
             props.Name = Title;
             props.Path = URI;
             props.Type = Category;
-            string copy = Path.Combine(CyrofenContentProvider.s_cacheFolder, Category, Title);
-            props.thumbnailUri = File.Exists(copy) ? FileSystemResult.GetThumbnailUri(copy) : "pack://application:,,,/Connect;component/Resources/connect.ico";
+            props.thumbnailUri = File.Exists(LocalCopy) ? FileSystemResult.GetThumbnailUri(LocalCopy) : "pack://application:,,,/Connect;component/Resources/connect.ico";
         }
 
         /// <summary>Content items are not renamed.</summary>

@@ -36,7 +36,7 @@ namespace Providers
             get
             {
                 string extension = Path.GetExtension(m_path).ToLowerInvariant();
-                if (FontUtils.SupportedFontTypes.Contains(extension.ToUpperInvariant()))
+                if (FontUtils.SupportedFontTypes.Contains(extension, StringComparer.OrdinalIgnoreCase))
                     return AssetType.Font;
                 if (s_imageExtensions.Contains(extension))
                     return AssetType.Bitmap;
