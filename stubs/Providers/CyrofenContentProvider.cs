@@ -297,7 +297,7 @@ namespace Providers
                     if (!Wanted(result.AssetType))
                         continue;
                     found++;
-                    AddResult(new SearchResultViewModel(m_provider, result), read * 100 / total);
+                    AddResult(new WebItemViewModel(m_provider, result), read * 100 / total);
                     if (found == MaxNumResultsToGet)
                     {
                         m_next = read < total ? read : 0;

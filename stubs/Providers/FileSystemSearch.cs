@@ -11,8 +11,8 @@ namespace Providers
 {
     /// <summary>
     /// Lists a folder (and its sub-folders when Recursive) and keeps the items whose names hold
-    /// every keyword; no keywords or "*.*" keeps all. A recursive search from the computer searches
-    /// each ready drive.
+    /// every keyword; no keywords or "*.*" keeps all. The computer lists its ready drives, and a
+    /// recursive search from it searches each of them.
     /// </summary>
     public class FileSystemSearch : ThreadedSearch
     {
@@ -57,19 +57,16 @@ namespace Providers
                 : Keywords.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
             int found = 0;
             Queue<string> dirs = new Queue<string>();
-            if (m_folder.Path.Length > 0)
-                dirs.Enqueue(m_folder.Path);
-            else if (Recursive)
-                foreach (ISearchFolder drive in m_folder.Subfolders)
-                    dirs.Enqueue(drive.Path);
+            dirs.Enqueue(m_folder.Path);
             while (dirs.Count > 0 && !IsCancelled)
             {
                 string dir = dirs.Dequeue();
                 string[] subDirs, files;
                 try
                 {
-                    subDirs = Directory.GetDirectories(dir);
-                    files = Directory.GetFiles(dir);
+                    // The computer ("") holds its ready drives.
+                    subDirs = dir.Length > 0 ? Directory.GetDirectories(dir) : m_folder.Subfolders.Select(drive => drive.Path).ToArray();
+                    files = dir.Length > 0 ? Directory.GetFiles(dir) : new string[0];
                 }
                 catch (Exception)
                 {

@@ -21,7 +21,15 @@ namespace Providers
             m_providerID = providerID;
         }
 
-        public string Title { get { return Path.GetFileName(m_path); } }
+        /// <summary>The file name; a drive's is its path.</summary>
+        public string Title
+        {
+            get
+            {
+                string name = Path.GetFileName(m_path);
+                return name.Length > 0 ? name : m_path;
+            }
+        }
         public string URI { get { return m_path; } }
         public string FileName { get { return Path.GetFileName(m_path); } }
         public Guid ProviderID { get { return m_providerID; } }

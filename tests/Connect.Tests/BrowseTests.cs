@@ -58,6 +58,20 @@ namespace Connect.Tests
         }
 
         [Fact]
+        public void ComputerListsItsReadyDrives()
+        {
+            IProvider local = SearchProviders.Instance.LocalSearchProvider;
+            ISearch search = local.NewSearch(local.RootFolder, false);
+            search.IncludeFolders = true;
+            ManualResetEvent done = new ManualResetEvent(false);
+            search.SearchCompleted += (sender, e) => done.Set();
+            search.StartSearch(true);
+
+            Assert.True(done.WaitOne(10000));
+            Assert.Equal(local.RootFolder.Subfolders.Select(drive => drive.Path), search.Results.Select(r => r.Title));
+        }
+
+        [Fact]
         public void KeywordSearchFindsMatchingFileNames()
         {
             IProvider local = SearchProviders.Instance.LocalSearchProvider;

@@ -1,8 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Xml.Serialization;
 using Connect;
+using Providers;
 using Xunit;
 
 namespace Connect.Tests
@@ -71,6 +75,16 @@ namespace Connect.Tests
             {
                 Thread.CurrentThread.CurrentUICulture = culture;
             }
+        }
+
+        [Fact]
+        public void ShippedCategoriesOfferTheHostedKinds()
+        {
+            List<CategoryLabel> categories = CategoriesPrefs.GetInstance().Categories;
+
+            Assert.Equal(new[] { "Fill", "ImageList", "PhotoFrame" }, categories.Select(category => category.AssetTypes));
+            Assert.All(categories, category => Assert.True(Enum.IsDefined(typeof(AssetType), category.AssetTypes)
+                && category.IsFocusable && category.CategoryCaption.Length > 0));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Xml;
 using Connect;
 using Providers;
@@ -86,6 +87,22 @@ namespace Connect.Tests
             Assert.True(Convert.ToInt32(result.ProviderItemID) >= 0);
             Assert.Equal(Cyrofen.Utilities.AppBoxInfo.GetInstance().GetFillsDir(), DownloadCmd.GetDownloadDir(result.AssetType));
             Assert.Equal("pine", (string)result.Metadata["ipp_internal_name"]);
+        }
+
+        [Fact]
+        public void OnlineResultOfTheContentSearchCountsAsAFile()
+        {
+            IPMAppComponent.GetInstance().InitializeIPM();
+            new DigitalAssetManager(IPMAppComponent.GetInstance());
+            IProvider provider = SearchProviders.Instance.CyrofenContentSearchProvider;
+            ISearch search = provider.NewSearch(provider.RootFolder, true);
+            search.Keywords = "pine";
+            ManualResetEvent done = new ManualResetEvent(false);
+            search.SearchCompleted += (sender, e) => done.Set();
+            search.StartSearch(true);
+
+            Assert.True(done.WaitOne(10000));
+            Assert.True(CommandUtils.IsFile(Assert.Single(search.Results)));
         }
 
         [Fact]
