@@ -561,12 +561,11 @@ namespace Connect
 			// before hashing.
 			if (File.Exists(filename))
 			{
-				FileStream filestream = new FileStream(filename,FileMode.Open,FileAccess.Read);
-				System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-
-				hash = md5.ComputeHash(filestream);
-
-				filestream.Close();
+				using (FileStream filestream = new FileStream(filename,FileMode.Open,FileAccess.Read))
+				using (System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider())
+				{
+					hash = md5.ComputeHash(filestream);
+				}
 			}
 			return hash;
 		}
@@ -650,7 +649,9 @@ namespace Connect
 				}
 				catch (Exception ex)
 				{
-
+					// The window stays open, so that another file or an item can be chosen.
+					System.Windows.MessageBox.Show(ex.Message, this.Title, MessageBoxButton.OK, MessageBoxImage.Error);
+					return;
 				}
 			}
 			else if (!FilesEqual(browseFilename, this.DownloadedItem))
@@ -671,6 +672,8 @@ namespace Connect
 					}
 					catch (Exception ex)
 					{
+						System.Windows.MessageBox.Show(ex.Message, this.Title, MessageBoxButton.OK, MessageBoxImage.Error);
+						return;
 					}
 		
 				}
@@ -693,6 +696,8 @@ namespace Connect
 
 		public void Cancel()
 		{
+			// A cancel still pending from a finished search must not cancel the next one.
+			m_Timer.Stop();
 			foreach (Providers.ISearch search in this.CompositeList)
 			{
 				search.StopSearch();
@@ -785,6 +790,7 @@ namespace Connect
 					// then calls Cancel, which resets Progress to 0, clears IsSearching and
 					// unhooks the search handlers.
 					m_Timer.Interval = TimeSpan.FromMilliseconds(200);
+					m_Timer.Tick -= new EventHandler(OnTimerElapsed);
 					m_Timer.Tick += new EventHandler(OnTimerElapsed);
 					m_Timer.Start();
 				}

@@ -692,19 +692,22 @@ namespace Connect
             StopSearch();
             CurrentSearch = null;
 
-            // A cached search is reused only if folder path, keywords and sort order all match and
-            // this is not a refresh. A refresh always builds a new search and overwrites the cache
-            // entry.
+            // A cached search is reused only if it finished, folder path, keywords and sort order
+            // all match and this is not a refresh. A refresh, or a search stopped before it
+            // finished, builds a new search and overwrites the cache entry.
             if (m_CachedLastSearch.ContainsKey(FilterBy) && !bRefresh)
             {
                 Tuple<Folder, ISearch> cachedSearch = m_CachedLastSearch[FilterBy];
                 if ((cachedSearch.Item1.SearchFolder.Path == folderItem.SearchFolder.Path) && (cachedSearch.Item2.Keywords == keywords)
-                    && (cachedSearch.Item2.SortOrder == sortOrder))
+                    && (cachedSearch.Item2.SortOrder == sortOrder) && (cachedSearch.Item2.Progress >= 100d))
                 {
                     // The cached search is shown as it stands. It is not restarted and
                     // ProgressChanged is not hooked again, so its existing Results are displayed
                     // directly.
                     CurrentSearch = cachedSearch.Item2;
+                    // A no-results message from an earlier search stays only if this one found
+                    // nothing as well.
+                    ShowNoResults = ShowNoResults && (CurrentSearch.Results.Count == 0);
 
                     Logger.Log("HUD Search - End - " + folderItem.ToString() + ", " + keywords);
                     return;
@@ -860,6 +863,7 @@ namespace Connect
                     // After completion the search is stopped 200 ms later, which unhooks progress
                     // and hides the bar.
                     m_Timer.Interval = TimeSpan.FromMilliseconds(200);
+                    m_Timer.Tick -= OnTimerElapsed;
                     m_Timer.Tick += OnTimerElapsed;
                     m_Timer.Start();
                 }
@@ -874,6 +878,8 @@ namespace Connect
 
         private void StopSearch()
         {
+            // A stop still pending from a finished search must not stop the next one.
+            m_Timer.Stop();
             if (CurrentSearch != null)
             {
                 CurrentSearch.ProgressChanged -= OnProgressChanged;
