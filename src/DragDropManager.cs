@@ -55,7 +55,6 @@ namespace Connect
         private static ScrollViewer _currentScrollViewer = null;
 
         private static DoubleAnimation _DraggingAnime = null;
-        private static bool _dropEnd = false;
         #endregion
 
         #region Define events
@@ -256,9 +255,6 @@ namespace Connect
         /// </summary>
         private static void DropTarget_PreviewDrop(object sender, System.Windows.DragEventArgs e)
         {
-            // Set before any validation so StartDrag knows the drop reached a registered target
-            // even if it is later refused.
-            _dropEnd = true;
             switch (_visualType)
             {
                 case DragVisualType.Adorner:
@@ -272,9 +268,8 @@ namespace Connect
             }
 
             bool sameTarget = false;
-            // A rejected drop still counts as reached (_dropEnd is set above), so StartDrag will
-            // roll back a move. The event is only marked handled when the helper does not forward
-            // drag events.
+            // A rejected drop attaches nothing, so StartDrag rolls back a move detached at drag
+            // start. The event is only marked handled when the helper does not forward drag events.
             if (!UpdateEffects(sender, e))
             {
                 if (!_currentDropHelper.IsForwardDragEvent)
@@ -323,12 +318,12 @@ namespace Connect
                 #endregion Handle copy operation
             }
 
-            // A failed attach restores whatever DetachData removed; a successful one lets the drop
-            // helper adjust the source data. Both run after UnpackDropData, so the helper sees the
-            // unpacked data first.
-            if (!_isDropDone)
+            // A failed attach restores what this drop detached (a detach at drag start is restored
+            // after the drag loop); a successful one lets the drop helper adjust the source data.
+            // Both run after UnpackDropData, so the helper sees the unpacked data first.
+            if (!_isDropDone && (e.Effects & DragDropEffects.Move) == DragDropEffects.Move && !_currentDragHelper.IsDetachWhenDrag)
                 _currentDragHelper.RollbackDetach(_draggedElement);
-            else
+            else if (_isDropDone)
                 _currentDropHelper.ModifySourceData(_draggedElement);
         }
 
@@ -475,7 +470,7 @@ namespace Connect
             UIElement visualElement = null;
 
             //get the root parent window
-            if (_currentWindow == null)
+            if (_currentWindow == null || !_currentWindow.IsAncestorOf(DraggedParent))
             {
                 _currentWindow = Window.GetWindow(DraggedParent);
                 if (_currentWindow == null)
@@ -506,10 +501,13 @@ namespace Connect
                 {
                     System.Collections.IList elements = _draggedElement as System.Collections.IList;
 
-                    // An empty selection ends the drag before any data is packed, although the
-                    // drag visual was already created above.
+                    // An empty selection ends the drag before any data is packed, and removes the
+                    // drag visual created above.
                     if (elements.Count <= 0)
+                    {
+                        DestroyDragVisual();
                         return;
+                    }
 
                     cloneElement = new List<Object>();
                     System.Collections.IList clones = cloneElement as System.Collections.IList;
@@ -533,13 +531,14 @@ namespace Connect
                 //Capture the visual element
                 dataObject = _currentDragHelper.PackDragData(_draggedElement, _draggedElementVisual);
                 // Detaching at drag start removes the item from the source while dragging; the
-                // rollback in the drop handler or after the drag loop must restore it.
+                // rollback after the drag loop restores it unless a drop attaches it.
                 if (_currentDragHelper.IsDetachWhenDrag)
                     _currentDragHelper.DetachData(_draggedElement);
                 _isDropDone = false;
             }
             else if (finalDropEffect == DragDropEffects.None)
             {
+                DestroyDragVisual();
                 return;
             }
 
@@ -552,12 +551,11 @@ namespace Connect
                 DragBegin(_draggedParent, new DragDropEvenArgs(_draggedElement, _currentDragHelper, null, finalDropEffect, false));
 
             _isDragging = true;
-            _dropEnd = false;
             try
             {
-                // The process identity string is stamped on the data so UpdateEffects can refuse
-                // data that was packed by another process.
-                string localComputerProcess = Process.GetCurrentProcess().ToString();
+                // The process id is stamped on the data so UpdateEffects can refuse data that was
+                // packed by another process.
+                string localComputerProcess = Process.GetCurrentProcess().Id.ToString();
                 dataObject.SetData("ProcessName", localComputerProcess);
                 Dragger dragger = new Dragger(dataObject);
                 DragDrop.AddQueryContinueDragHandler(DraggedParent, dragger.QueryContinueDrag);
@@ -580,8 +578,8 @@ namespace Connect
             if (DropEnd != null)
                 DropEnd(_draggedParent, new DragDropEvenArgs(_draggedElement, null, _currentDropHelper, DragDropEffects.None, _isDropDone));
 
-            //Checking move operation, detach the drag data when moving
-            if (!_isDropDone && !isSourceCopy && _dropEnd)
+            //Checking move operation, restore the data detached at drag start when no drop attached it
+            if (!_isDropDone && !isSourceCopy && _currentDragHelper.IsDetachWhenDrag)
                 _currentDragHelper.RollbackDetach(_draggedElement);
 
 
@@ -647,15 +645,16 @@ namespace Connect
             if (e.Data.GetData("ProcessName") != null)
                 processName = e.Data.GetData("ProcessName").ToString();
 
-            string localComputerProcess = Process.GetCurrentProcess().ToString();
+            string localComputerProcess = Process.GetCurrentProcess().Id.ToString();
             if (processName != null)
             {
-                // Comparing the full process string means a second instance of the same program is
-                // treated as a foreign process.
+                // Comparing process ids means a second instance of the same program is treated as
+                // a foreign process.
                 if (processName != localComputerProcess)
                 {
                     e.Effects = DragDropEffects.None;
                     e.Handled = true;
+                    return false;
                 }
             }
 
@@ -715,9 +714,8 @@ namespace Connect
                 }
                 else
                 {
-                    // Only one of Move or Copy is allowed here, so the drag helper's single
-                    // supported effect is reported.
-                    e.Effects = _currentDragHelper.SupportedEffects;
+                    // Only one of Move or Copy is allowed here, so that allowed effect is reported.
+                    e.Effects = e.AllowedEffects & (DragDropEffects.Move | DragDropEffects.Copy);
                     return true;
                 }
             }
@@ -739,7 +737,7 @@ namespace Connect
                 _daAdorner = new DragAnimationAdorner(_nestedDraggedParent as UIElement);
 
             //Get the AdornerLayer
-            if (_adornerLayer == null)
+            if (_adornerLayer == null || !_currentWindow.IsAncestorOf(_adornerLayer))
                 _adornerLayer = AdornerLayer.GetAdornerLayer(_currentWindow.Content as UIElement);
 
             _adornerLayer.Add(_daAdorner);
@@ -1019,7 +1017,7 @@ namespace Connect
             Panel draggedsp = _currentDragHelper.DraggedElementsPanel;
 
             if (draggedsp == null)
-                draggedsp = new WrapPanel();
+                _currentDragHelper.DraggedElementsPanel = draggedsp = new WrapPanel();
 
             draggedsp.Children.Clear();
 
@@ -1082,9 +1080,9 @@ namespace Connect
                             }
 
                             // Snapshots are rendered at 96 DPI with sizes truncated to whole
-                            // pixels; an item with zero width or height gives a zero-size bitmap.
+                            // pixels; an item with zero width or height gives an empty bitmap.
                             RenderTargetBitmap rtb = new RenderTargetBitmap(
-                                (int)(uie.RenderSize.Width), (int)(uie.RenderSize.Height),
+                                Math.Max(1, (int)(uie.RenderSize.Width)), Math.Max(1, (int)(uie.RenderSize.Height)),
                                 96, 96, PixelFormats.Pbgra32);
 
                             // Render the DrawingVisual
