@@ -183,7 +183,7 @@ namespace Connect
 		{				
 			// Scrolling away from the popup closes it and reopens it after the delay, once layout
 			// settles.
-			if(IsShowingActionPopup && (e.VerticalChange > 0 || e.HorizontalChange > 0))
+			if(IsShowingActionPopup && (e.VerticalChange != 0 || e.HorizontalChange != 0))
 			{
 				IsShowingActionPopup = false;
 				StartActionPopupTimer();

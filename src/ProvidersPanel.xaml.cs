@@ -145,6 +145,10 @@ namespace Connect
             ItemContainerGenerator generator = (ItemContainerGenerator)sender;
             if (generator.Status == GeneratorStatus.ContainersGenerated)
             {
+                // A tree item's generator is watched only until its children exist, the folders
+                // tree's own for good.
+                if (generator != foldersTree.ItemContainerGenerator)
+                    generator.StatusChanged -= new EventHandler(TreeItemsCreated);
                 ResetUI();
             }
         }
@@ -365,8 +369,9 @@ namespace Connect
             for (int index = 0; index <= 2; index++)
             {
                 // A collapsed section takes the minimum height. The fill section's height is
-                // overwritten below with whatever the others leave. For example, a total of 600
-                // with library at 200 and favourites at 150 leaves 250 for folders.
+                // overwritten below with whatever the others leave, but never less than the minimum
+                // height. For example, a total of 600 with library at 200 and favourites at 150
+                // leaves 250 for folders.
                 double height = collapsed[index] ? kMinSectionHeight : sizes[index];
                 rows[index].Height = new GridLength(height, GridUnitType.Star);
                 if (index != fillSection)
@@ -374,7 +379,7 @@ namespace Connect
                     remaining -= height;
                 }
             }
-            rows[fillSection].Height = new GridLength(remaining, GridUnitType.Star);
+            rows[fillSection].Height = new GridLength(Math.Max(remaining, kMinSectionHeight), GridUnitType.Star);
         }
 
         private void SplitterDragCompleted(object sender, DragCompletedEventArgs e)
@@ -412,15 +417,18 @@ namespace Connect
             else
             {
                 // The library grows by the drag amount, and the nearest expanded section below it
-                // shrinks by the same amount, so the total stays constant.
-                libraryRow.Height = new GridLength(libraryRow.ActualHeight + e.VerticalChange, GridUnitType.Star);
+                // shrinks by the same amount, so the total stays constant. The amount is limited to
+                // the two rows' heights, so neither row goes below zero.
+                double change = Math.Max(-libraryRow.ActualHeight, Math.Min(e.VerticalChange,
+                    (prefs.SearchWindow.Panel.FavoritesCollapsed ? foldersRow : favoritesRow).ActualHeight));
+                libraryRow.Height = new GridLength(libraryRow.ActualHeight + change, GridUnitType.Star);
                 if (!prefs.SearchWindow.Panel.FavoritesCollapsed)
                 {
-                    favoritesRow.Height = new GridLength(favoritesRow.ActualHeight - e.VerticalChange, GridUnitType.Star);
+                    favoritesRow.Height = new GridLength(favoritesRow.ActualHeight - change, GridUnitType.Star);
                 }
                 else
                 {
-                    foldersRow.Height = new GridLength(foldersRow.ActualHeight - e.VerticalChange, GridUnitType.Star);
+                    foldersRow.Height = new GridLength(foldersRow.ActualHeight - change, GridUnitType.Star);
                 }
             }
         }
@@ -444,14 +452,16 @@ namespace Connect
             }
             else
             {
-                foldersRow.Height = new GridLength(foldersRow.ActualHeight - e.VerticalChange, GridUnitType.Star);
+                double change = Math.Max(-(prefs.SearchWindow.Panel.FavoritesCollapsed ? libraryRow : favoritesRow).ActualHeight,
+                    Math.Min(e.VerticalChange, foldersRow.ActualHeight));
+                foldersRow.Height = new GridLength(foldersRow.ActualHeight - change, GridUnitType.Star);
                 if (!prefs.SearchWindow.Panel.FavoritesCollapsed)
                 {
-                    favoritesRow.Height = new GridLength(favoritesRow.ActualHeight + e.VerticalChange, GridUnitType.Star);
+                    favoritesRow.Height = new GridLength(favoritesRow.ActualHeight + change, GridUnitType.Star);
                 }
                 else
                 {
-                    libraryRow.Height = new GridLength(libraryRow.ActualHeight + e.VerticalChange, GridUnitType.Star);
+                    libraryRow.Height = new GridLength(libraryRow.ActualHeight + change, GridUnitType.Star);
                 }
             }
         }
@@ -586,7 +596,7 @@ namespace Connect
 
         private void UnselectTree(TreeView selectedTree)
         {
-            TreeViewItem selectedItem = (TreeViewItem)selectedTree.ItemContainerGenerator.ContainerFromItem(selectedTree.SelectedItem);
+            TreeViewItem selectedItem = TreeViewExtensions.ContainerFromItem(selectedTree, selectedTree.SelectedItem);
             if (selectedItem != null)
             {
                 selectedItem.IsSelected = false;
@@ -672,13 +682,15 @@ namespace Connect
                     expandedFolder.LoadChildren();
                 }
 
-                // When an item's children are generated, each child container gets this Expanded
-                // handler and the folders tree's container style, so deeper levels behave the same
-                // way.
-                EventHandler statusChanged = (obj, args) =>
+                // When an item's children are first generated, each child container gets this
+                // Expanded handler and the folders tree's container style, so deeper levels behave
+                // the same way.
+                EventHandler statusChanged = null;
+                statusChanged = (obj, args) =>
                 {
                     if ((obj as ItemContainerGenerator).Status == GeneratorStatus.ContainersGenerated)
                     {
+                        sourceItem.ItemContainerGenerator.StatusChanged -= statusChanged;
                         foreach (Folder child in sourceItem.Items)
                         {
                             TreeViewItem childItem = (TreeViewItem)sourceItem.ItemContainerGenerator.ContainerFromItem(child);
@@ -835,11 +847,11 @@ namespace Connect
 
         public static readonly DependencyProperty ExpandOrCollapseHeaderProperty =
             DependencyProperty.Register("ExpandOrCollapseHeader", typeof(string), typeof(ProvidersPanel),
-                new FrameworkPropertyMetadata(kExpand));
+                new FrameworkPropertyMetadata(Connect.Properties.Resources.Expand));
 
         public static readonly DependencyProperty AddOrRemoveHeaderProperty =
             DependencyProperty.Register("AddOrRemoveHeader", typeof(string), typeof(ProvidersPanel),
-                new FrameworkPropertyMetadata(kAddToFav));
+                new FrameworkPropertyMetadata(Connect.Properties.Resources.AddToFavorites));
 
         public static readonly DependencyProperty IsExpandOrCollapseEnabledProperty =
             DependencyProperty.Register("IsExpandOrCollapseEnabled", typeof(bool), typeof(ProvidersPanel),

@@ -176,6 +176,11 @@ namespace Connect
 
         public void Dispose()
         {
+            if (m_browsedFolder != null)
+            {
+                m_browsedFolder.PropertyChanged -= BrowsedFolderPropertyChanged;
+                m_browsedFolder = null;
+            }
             Content = null;
         }
 
@@ -242,9 +247,10 @@ namespace Connect
             if (e.PropertyName == "Title" || e.PropertyName == "Path")
             {
                 // Queued on this control's dispatcher so text and icon update on the UI thread
-                // whichever thread raised the change.
+                // whichever thread raised the change. A ResetUI or Dispose that runs first may have
+                // dropped the folder, and then there is nothing to update.
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, 
-                    (SendOrPostCallback)delegate(Object d) { UpdateHintTextFromTheBrowsedFolder(); }, null);
+                    (SendOrPostCallback)delegate(Object d) { if (m_browsedFolder != null) UpdateHintTextFromTheBrowsedFolder(); }, null);
             }
         }
 
