@@ -163,7 +163,7 @@ namespace Connect
                     // recorded indices refer to the underlying list.
                     if (draggedParent.ItemsSource is ICollectionView)
                     {
-                        ListCollectionView temp = draggedParent.ItemsSource as ListCollectionView;
+                        ICollectionView temp = draggedParent.ItemsSource as ICollectionView;
                         list = temp.SourceCollection as IList;
                     }
                     else if (draggedParent.ItemsSource is IList)
@@ -267,7 +267,7 @@ namespace Connect
                     IList list = null;
                     if (draggedParent.ItemsSource is ICollectionView)
                     {
-                        ListCollectionView temp = draggedParent.ItemsSource as ListCollectionView;
+                        ICollectionView temp = draggedParent.ItemsSource as ICollectionView;
                         list = temp.SourceCollection as IList;
                     }
                     else if (draggedParent.ItemsSource is IList)
@@ -278,11 +278,12 @@ namespace Connect
                         IList ds = sourceData as IList;
                         if (ds.Count != _draggeditemIndexArray.Count)
                             return;
-                        // Inserting in saved-index order rebuilds ascending positions. Example:
-                        // removing b(1) and d(3) from [a,b,c,d] leaves [a,c]. Inserting b at 1
-                        // gives [a,b,c], then d at 3 gives [a,b,c,d]. An index beyond Count is
-                        // appended instead, which avoids an out-of-range Insert.
-                        for (int i = 0; i < _draggeditemIndexArray.Count; i++)
+                        // Inserting in ascending saved-index order rebuilds the positions, in
+                        // whatever order the items were selected. Example: removing b(1) and d(3)
+                        // from [a,b,c,d] leaves [a,c]. Inserting b at 1 gives [a,b,c], then d at 3
+                        // gives [a,b,c,d]. An index beyond Count is appended instead, which avoids
+                        // an out-of-range Insert.
+                        foreach (int i in Enumerable.Range(0, _draggeditemIndexArray.Count).OrderBy(k => _draggeditemIndexArray[k]))
                         {
                             if (_draggeditemIndexArray[i] > list.Count)
                                 list.Add(ds[i]);
@@ -300,7 +301,7 @@ namespace Connect
                         IList ds = sourceData as IList;
                         if (ds.Count != _draggeditemIndexArray.Count)
                             return;
-                        for (int i = 0; i < _draggeditemIndexArray.Count; i++)
+                        foreach (int i in Enumerable.Range(0, _draggeditemIndexArray.Count).OrderBy(k => _draggeditemIndexArray[k]))
                         {
                             if (_draggeditemIndexArray[i] > draggedParent.Items.Count)
                                 draggedParent.Items.Add(ds[i]);
@@ -319,7 +320,7 @@ namespace Connect
                 Canvas.SetTop(_datawraper.Visual, _canvasPos.Y);
             }
             else if (this._draggedParent is Panel)
-                (this._draggedParent as Panel).Children.Add(_datawraper.Visual);
+                (this._draggedParent as Panel).Children.Insert(_draggeditemIndexArray[0], _datawraper.Visual);
         }
 
         /// <summary>
@@ -340,7 +341,7 @@ namespace Connect
                     IList list = null;
                     if (draggedParent.ItemsSource is ICollectionView)
                     {
-                        ListCollectionView temp = draggedParent.ItemsSource as ListCollectionView;
+                        ICollectionView temp = draggedParent.ItemsSource as ICollectionView;
                         list = temp.SourceCollection as IList;
                     }
                     else if (draggedParent.ItemsSource is IList)

@@ -106,9 +106,9 @@ namespace Connect
                 }
                 if (listbox.ItemsSource != null)
                 {
-                    IList dataList = listbox.ItemsSource as IList;
+                    IList dataList = (listbox.ItemsSource is CollectionView ? (listbox.ItemsSource as CollectionView).SourceCollection : listbox.ItemsSource) as IList;
                     if(item !=null)
-                        _dropTargetItemIndex = dataList.IndexOf(item.Content);
+                        _dropTargetItemIndex = (dataList ?? listbox.Items).IndexOf(item.Content);
                     else
                         _dropTargetItemIndex = -1;
                 }
@@ -155,7 +155,7 @@ namespace Connect
                     // Bound targets are edited through the view's SourceCollection. The list must
                     // raise change notifications, or an exception is thrown.
                     if (targetParent.ItemsSource is CollectionView)
-                        list = ((targetParent.ItemsSource as ListCollectionView).SourceCollection) as IList;
+                        list = ((targetParent.ItemsSource as CollectionView).SourceCollection) as IList;
                     else if (targetParent.ItemsSource is IList)
                         list = targetParent.ItemsSource as IList;
                     
@@ -206,10 +206,10 @@ namespace Connect
                         {
                             IList attachDataList = attachedObject as IList;
                             for (int i = 0; i < attachDataList.Count; i++)
-                                (this.TargetParent as ListBox).Items.Insert(_dropTargetItemIndex + i, attachDataList[i]);
+                                targetParent.Items.Insert(_dropTargetItemIndex + i, attachDataList[i]);
                         }
                         else
-                            (this.TargetParent as ListBox).Items.Insert(_dropTargetItemIndex, attachedObject);
+                            targetParent.Items.Insert(_dropTargetItemIndex, attachedObject);
                     }
                     else
                     {
@@ -217,10 +217,10 @@ namespace Connect
                         {
                             IList attachDataList = attachedObject as IList;
                             for (int i = 0; i < attachDataList.Count; i++)
-                                (this.TargetParent as ListBox).Items.Add(attachDataList[i]);
+                                targetParent.Items.Add(attachDataList[i]);
                         }
                         else
-                            (this.TargetParent as ListBox).Items.Add(attachedObject);
+                            targetParent.Items.Add(attachedObject);
                     }
 
                 }
@@ -256,7 +256,9 @@ namespace Connect
                     }
                     else
                         isSupported = true;
-                    return isSupported;
+                    if (!isSupported)
+                        return false;
+                    isSupported = false;
                 }
             }
             else
@@ -344,13 +346,14 @@ namespace Connect
             {
                 List<object> swapList = new List<object>();
                 IList swapdataList = swapdata as IList;
-                IList sourceItemSource = (this.TargetParent as ListBox).ItemsSource as IList;
+                IList sourceItemSource = ((this.TargetParent as ListBox).ItemsSource is CollectionView ? ((this.TargetParent as ListBox).ItemsSource as CollectionView).SourceCollection : (this.TargetParent as ListBox).ItemsSource) as IList;
+                int targetIndex = _dropTargetItemIndex;
                 foreach (object item in swapdataList)
                 {
                     swapList.Add(item);
                     int refIndex = sourceItemSource.IndexOf(item);
                     // 修正targetindex
-                    if (refIndex < _dropTargetItemIndex)
+                    if (refIndex < targetIndex)
                         _dropTargetItemIndex--;
                 }
                 // A negative index is clamped to 0, so a multi-item move with no target item goes
@@ -374,7 +377,7 @@ namespace Connect
             {
                 if (this.TargetParent is ListBox)
                 {
-                    IList sourceItemSource = (this.TargetParent as ListBox).ItemsSource as IList;
+                    IList sourceItemSource = ((this.TargetParent as ListBox).ItemsSource is CollectionView ? ((this.TargetParent as ListBox).ItemsSource as CollectionView).SourceCollection : (this.TargetParent as ListBox).ItemsSource) as IList;
                     //修正targetindex
                     int refIndex = sourceItemSource.IndexOf(swapdata);
                     if (refIndex < _dropTargetItemIndex)

@@ -23,6 +23,7 @@ namespace Connect
             _canvas.Height = 500;
             // At 0.8 opacity the content under the drag image stays partly visible.
             _canvas.Opacity = 0.8f;
+            AddVisualChild(_canvas);
         }
 
         //********************************************************************

@@ -120,16 +120,22 @@ namespace Connect
                         if (repeatButton != null)
                         {
                             var grid = CommonOperation.FindDecendent(typeof(Grid), scrollbar) as Grid;
-                            // Assumes the scrollbar template's first grid has the up button at
-                            // child 0 and the down button at child 2; another template changes
-                            // which button scrolls.
-                            if (repeatButton == grid.Children[0])
+                            // Assumes the scrollbar template's first grid has the up (left) button
+                            // at child 0 and the down (right) button at child 2; another template
+                            // changes which button scrolls, and one without a grid scrolls nothing.
+                            if (repeatButton == grid?.Children[0])
                             {
-                                scrollViewer.LineUp();
+                                if (scrollbar.Orientation == Orientation.Horizontal)
+                                    scrollViewer.LineLeft();
+                                else
+                                    scrollViewer.LineUp();
                             }
-                            else if (repeatButton == grid.Children[2])
+                            else if (repeatButton == grid?.Children[2])
                             {
-                                scrollViewer.LineDown();
+                                if (scrollbar.Orientation == Orientation.Horizontal)
+                                    scrollViewer.LineRight();
+                                else
+                                    scrollViewer.LineDown();
                             }
                         }
                     }
@@ -229,6 +235,11 @@ namespace Connect
                         LastHoverPt = newPt;
                     }
                 }
+                else
+                {
+                    SetIsDragOver(DraggedOverTreeItem, false);
+                    DraggedOverTreeItem = null;
+                }
             }
         }
 
@@ -279,8 +290,8 @@ namespace Connect
                             folder = AppPrefsVM.GetInstance().FindFolderViewModel(AppPrefsVM.GetInstance().Folders, resultViewModel.Provider.Guid, searchFolder.FullDisplayName);
 
                         // The index advances per inserted item so a multi-item drop keeps its
-                        // order; with -1 it becomes 0, so later items are inserted from the top.
-                        if (folder != null && InsertFavorite(dropIndex++, folder))
+                        // order; -1 stays, so every item is appended.
+                        if (folder != null && InsertFavorite(dropIndex < 0 ? dropIndex : dropIndex++, folder))
                             isFavoritesReordered = true;
                     }
                 }
