@@ -43,6 +43,10 @@ namespace Connect
         private const int kResultsViewMinWidth = 200;
         private bool m_isSlow = false;
         /// <summary>
+        /// The controls that have not been disposed; the last one to go clears the Backspace gesture.
+        /// </summary>
+        private static int m_instanceCount = 0;
+        /// <summary>
         /// default constructor
         /// </summary>
         public AssetManagerWindow()
@@ -53,6 +57,7 @@ namespace Connect
             this.Resources.MergedDictionaries.Add(SharedResourceDictionary.ColorDictionary);
             InitializeComponent();
 
+            m_instanceCount++;
             // The gestures of BrowseBack are shared by the whole process, so this replaces them
             // for every user of the command, not just this control.
             try
@@ -110,9 +115,10 @@ namespace Connect
 
             try
             {
-                // This clears the Backspace gesture from the shared command for the whole process,
-                // not just for this control.
-                NavigationCommands.BrowseBack.InputGestures.Clear();
+                // The gestures are shared by the whole process, so they are cleared only when no
+                // other control still uses them.
+                if (--m_instanceCount == 0)
+                    NavigationCommands.BrowseBack.InputGestures.Clear();
             }
             catch (Exception)
             {

@@ -554,6 +554,9 @@ namespace Connect
                     AppPrefs.GetInstance().TrackFeature("UpdateExtension", "event", "button", (string)item.Model.Metadata["ipp_internal_name"]);
 
                     var filename = item.Provider.GetLocalPath(item, true);
+                    // A copy of the installed file is kept until the replacement has arrived.
+                    string oldCopy = Path.GetTempFileName();
+                    File.Copy(filename, oldCopy, true);
                     // Unlike RemoveExtension, this delete is not wrapped in try/catch, so a
                     // failure throws before the download starts. Only error dialogs are shown,
                     // with no confirmation.
@@ -562,9 +565,14 @@ namespace Connect
                         () =>
                             {
                                 // The fresh download runs in the background after the old file is
-                                // in the Recycle Bin; if it fails, IsDownloaded becomes false and
-                                // the old copy stays only in the Recycle Bin.
+                                // in the Recycle Bin; if it fails, the old copy is put back.
                                 item.Model.IsDownloaded = item.Provider.Download(item);
+                                if (!item.Model.IsDownloaded)
+                                {
+                                    File.Copy(oldCopy, filename, true);
+                                    item.Model.IsDownloaded = true;
+                                }
+                                File.Delete(oldCopy);
                             }
                     );
                 },

@@ -44,8 +44,8 @@ namespace Connect
         {
             get
             {
-                // The tree is built once only. Later calls return the cached document, even if it
-                // is empty after a failed load.
+                // The tree is built once and cached until RefreshInterface. A load that fails on
+                // malformed XML is not cached, so the next call asks again.
                 if (m_CategoryTree == null)
                 {
                     m_CategoryTree = new XmlDocument();
@@ -59,12 +59,13 @@ namespace Connect
                         {
                             try
                             {
-                                // Malformed XML leaves an empty document, which is then cached for
-                                // the rest of the instance's life.
                                 m_CategoryTree.LoadXml(strBuilder.ToString());
                             }
                             catch (Exception)
                             {
+                                // Malformed XML gives an empty document this time only.
+                                m_CategoryTree = null;
+                                return new XmlDocument();
                             }
                         }
                     }
@@ -97,9 +98,10 @@ namespace Connect
 
             if (cyrofenProvider != null)
             {
-                // Only clears the provider's cache; the cached CategoryTree in this class is kept.
                 cyrofenProvider.ClearCachedData();
             }
+            // The category tree is read again on its next use.
+            m_CategoryTree = null;
         }
 
         /// <summary>

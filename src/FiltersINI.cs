@@ -229,10 +229,16 @@ namespace Connect
                         strLine = strLine.Trim();
 
                         // After a header line, the next Extensions and FilterCapability1 lines are
-                        // collected. A section missing either one keeps the flag set, so its lone
-                        // value pairs with the other value from a later section.
+                        // collected. A section missing either one drops its lone value at the next
+                        // header.
                         if (foundConnectSection)
                         {
+                            if (strLine.StartsWith("[") && strLine.EndsWith("]"))
+                            {
+                                strExtensions = "";
+                                strFilterCapabilityBit = "";
+                            }
+
                             if (strLine.StartsWith("Extensions"))
                             {
                                 // Skips "Extensions=" (11 characters), so "Extensions=*.cdr;*.cmx"

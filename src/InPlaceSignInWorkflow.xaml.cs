@@ -27,12 +27,21 @@ namespace Connect {
 
         /// <summary>
         /// A non-empty value must be an absolute URI, because new Uri throws otherwise. Each change
-        /// builds a fresh WebBrowser; null or empty disposes the current browser and clears the
-        /// holder.
+        /// disposes the current browser; a non-empty value then builds a fresh WebBrowser, and null
+        /// or empty clears the holder.
         /// </summary>
         private static void OnSourceUriChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             InPlaceSignInWorkflow theControl = (InPlaceSignInWorkflow)obj;
+
+            System.Windows.Controls.WebBrowser oldSource = theControl.browserHolder.Content as System.Windows.Controls.WebBrowser;
+            if (oldSource != null)
+            {
+                // Unhooked before Dispose so that the sign-in controller receives no
+                // navigations after teardown.
+                oldSource.Navigated -= new System.Windows.Navigation.NavigatedEventHandler(theControl.Navigated);
+                oldSource.Dispose();
+            }
 
             if (theControl.SourceUri != null && theControl.SourceUri != "")
             {
@@ -45,14 +54,6 @@ namespace Connect {
             }
             else
             {
-                System.Windows.Controls.WebBrowser theSource = theControl.browserHolder.Content as System.Windows.Controls.WebBrowser;
-                if (theSource != null)
-                {
-                    // Unhooked before Dispose so that the sign-in controller receives no
-                    // navigations after teardown.
-                    theSource.Navigated -= new System.Windows.Navigation.NavigatedEventHandler(theControl.Navigated);
-                    theSource.Dispose();
-                }
                 theControl.browserHolder.Content = null;
             }
         }

@@ -140,12 +140,14 @@ namespace Connect
 
         private void OnBrowseFolder(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog();
-            dlg.Description = Properties.Resources.SelectDefaultTrayLocation;
-            dlg.SelectedPath = DefaultTrayFolder;
-            if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            using (System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog())
             {
-                DefaultTrayFolder = dlg.SelectedPath;
+                dlg.Description = Properties.Resources.SelectDefaultTrayLocation;
+                dlg.SelectedPath = DefaultTrayFolder;
+                if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    DefaultTrayFolder = dlg.SelectedPath;
+                }
             }
         }
 

@@ -51,15 +51,18 @@ namespace Connect
                         Type uxThemeWrapperType = PresentationFrameworkAssembly.GetType("MS.Win32.UxThemeWrapper");
                         if( uxThemeWrapperType != null )
                         {
-                            // These are private fields looked up by name. If the fields are
-                            // missing, GetField returns null and the SetValue calls below throw.
+                            // These are private fields looked up by name. If either is missing,
+                            // the theme is left unchanged.
                             FieldInfo themeColorField = uxThemeWrapperType.GetField("_themeColor", BindingFlags.NonPublic | BindingFlags.Static);
                             FieldInfo themeNameField  = uxThemeWrapperType.GetField("_themeName" , BindingFlags.NonPublic | BindingFlags.Static);
 
                             // Writes the theme name and color that the XP Luna theme uses. Only
                             // windows whose styles are resolved after this call are affected.
-                            themeColorField.SetValue(null, "metallic");
-                            themeNameField .SetValue(null, "luna");
+                            if( themeColorField != null && themeNameField != null )
+                            {
+                                themeColorField.SetValue(null, "metallic");
+                                themeNameField .SetValue(null, "luna");
+                            }
                         }
                     }
                 }

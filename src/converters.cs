@@ -370,13 +370,15 @@ namespace Connect
                 TextBlock textBlock = (TextBlock)values[0];
                 Style linkStyle = (Style)textBlock.FindResource("MouseOverHighlightedHyperLink");
 
+                // Each run replaces the links of the previous one.
+                textBlock.Inlines.Clear();
+
                 // Entries are split on ';'. An empty input yields one empty entry, which still
                 // produces an empty link.
                 List<string> seperatedWords = new List<string>(((string)values[1]).Trim().Split(new char[] { ';' }));
                 foreach (string word in seperatedWords)
                 {
-                    // Separators are added only between links, but inlines already in the block
-                    // also count. Re-running on the same block appends rather than replaces.
+                    // Separators are added only between links.
                     if (textBlock.Inlines.Count > 0)
                         textBlock.Inlines.Add(", ");
 

@@ -119,9 +119,10 @@ namespace Connect.ProgressDialog
                     // For download progress
                     Func<long, long, bool> downloadProgress = delegate (long pos, long size)
                     {
-                        // pos is the bytes received for this item, added to the finished items.
-                        // Returning false asks the downloader to stop.
-                        worker.ReportProgress((nTotalSizes > 0) ? (int)((nSizesDownloaded + pos) * 100 / nTotalSizes) : 50, progressString);
+                        // pos is the bytes received for this item, at most the size it counts in
+                        // the total, added to the finished items. Returning false asks the
+                        // downloader to stop.
+                        worker.ReportProgress((nTotalSizes > 0) ? (int)((nSizesDownloaded + Math.Min(pos, (result.Model.FileSize > 0) ? result.Model.FileSize : 100)) * 100 / nTotalSizes) : 50, progressString);
                         // Check for cancellation at every progress report
                         return !worker.CancellationPending;
                     };
