@@ -13,6 +13,12 @@ namespace Connect
 	/// </summary>
     public partial class CategoriesAndPortal : UserControl, IDisposable
 	{
+        /// <summary>
+        /// The content built by InitializeComponent, kept so a control loaded again after Dispose
+        /// can show it again.
+        /// </summary>
+        private object m_Content;
+
         #region Constructors
         /// <summary>
         /// The argument is ignored; both constructors run the same setup.
@@ -51,6 +57,7 @@ namespace Connect
             // Shared dictionaries are merged before InitializeComponent so resource lookups made
             // while the XAML loads can resolve keys from them.
             InitializeComponent();
+            m_Content = this.Content;
             Logger.Log("CategoriesAndPortal - 4");
 
             // With no WPF Application, as when hosted by another process, the message window is
@@ -64,9 +71,21 @@ namespace Connect
             if(Application.Current == null)
                 MessageWindow.Shutdown();
 
-            // Dispose runs on every Unloaded, so a control that is removed and re-added comes back
-            // without the shared dictionaries or its content.
+            // Dispose runs on every Unloaded; OnLoaded takes back what it released when the
+            // control is added again.
             this.Dispose();
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (this.Content == null)
+            {
+                if (Application.Current == null)
+                    MessageWindow.Startup();
+                this.Resources.MergedDictionaries.Add(SharedResourceDictionary.ColorDictionary);
+                this.Resources.MergedDictionaries.Add(SharedResourceDictionary.SharedDictionary);
+                this.Content = m_Content;
+            }
         }
 
         #region IDisposable IMPLEMENTATION

@@ -22,6 +22,7 @@ namespace Connect
             this.SupportsModal = false;
             this.SupportedInApp = false;
             this.AssetTypes = "";
+            this.XAttributes = new List<System.Xml.XmlAttribute>();
         }
 
         [System.Xml.Serialization.XmlText]
@@ -116,7 +117,7 @@ namespace Connect
         {
             // Looks for an extra attribute whose name contains "label_" plus the app language,
             // e.g. "label_FR". If none matches it tries "label_EN", and otherwise returns an empty
-            // string. The first match wins, and XAttributes must be set before this runs.
+            // string. The first match wins.
             string LocalizeLabel = "label_" + Cyrofen.Utilities.AppBoxInfo.GetInstance().AppLangDir;
 
             if (XAttributes.Exists(x => x.Name.Contains(LocalizeLabel)))

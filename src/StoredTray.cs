@@ -170,14 +170,19 @@ namespace Connect
                             tray.ListenForChanges(false);
                         }
 
-                        // The returned ID is the one used inside the package; it may differ from
-                        // the requested one.
-                        uniqueID = PackageTrayIO.DownloadFileToTray(item.ThumbnailURI, uniqueID, Filename);
-
-                        // Listen again now that the Tray has been auto updated.
-                        if (tray != null)
+                        try
                         {
-                            tray.ListenForChanges(true);
+                            // The returned ID is the one used inside the package; it may differ from
+                            // the requested one.
+                            uniqueID = PackageTrayIO.DownloadFileToTray(item.ThumbnailURI, uniqueID, Filename);
+                        }
+                        finally
+                        {
+                            // Listen again now that the Tray has been auto updated.
+                            if (tray != null)
+                            {
+                                tray.ListenForChanges(true);
+                            }
                         }
                     }
 
@@ -269,9 +274,9 @@ namespace Connect
                 {
                     string localname = (!item.IsComp) ? item.UniqueName : item.UniqueName + ".Watermark.jpg";
                     // Both the asset under "Files/" and the thumbnail stored under the bare unique
-                    // name are kept.
+                    // name (or, without one, the thumbnail URI's file name) are kept.
                     files.Remove("Files/" + localname);
-                    files.Remove(item.UniqueName);
+                    files.Remove(item.UniqueName != null ? item.UniqueName : System.IO.Path.GetFileName(item.ThumbnailURI));
                 }
 
                 foreach (string file in files)

@@ -241,16 +241,22 @@ namespace Connect
                         // typed name.
                         string newPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(m_Path), RenamingName + ".Tray");
 
-                        RenamingName = null;
                         // Watching is paused so the move is not also handled as an external
                         // rename.
                         ListenForChanges(false);
-                        // Throws if the target exists; m_Path and the watcher are then left
-                        // unchanged and paused.
-                        System.IO.File.Move(m_Path, newPath);
-                        m_Path = newPath;
+                        try
+                        {
+                            // Throws if the target exists; m_Path, the typed name and rename mode
+                            // are then left unchanged, so the name can be corrected.
+                            System.IO.File.Move(m_Path, newPath);
+                            m_Path = newPath;
+                        }
+                        finally
+                        {
+                            ListenForChanges(true);
+                        }
 
-                        ListenForChanges(true);
+                        RenamingName = null;
                         NotifyPropertyChanged("Name");
                         // Save new tray order
                         AppPrefs.GetInstance().SaveTrayOrder();

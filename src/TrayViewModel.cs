@@ -189,9 +189,15 @@ namespace Connect
                         // handled as an outside change. They are then set up again on whatever
                         // path the model reports afterwards.
                         ListenForChanges(false);
-                        Model.Rename(RenamingName);
+                        try
+                        {
+                            Model.Rename(RenamingName);
+                        }
+                        finally
+                        {
+                            ListenForChanges(true);
+                        }
                         RenamingName = null;
-                        ListenForChanges(true);
                         NotifyPropertyChanged("Name");                        
                         AppPrefsVM.GetInstance().SaveTrayOrder();
                     }

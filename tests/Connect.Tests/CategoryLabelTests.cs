@@ -88,6 +88,13 @@ namespace Connect.Tests
         }
 
         [Fact]
+        public void CategoryWithoutExtraAttributesHasAnEmptyCaption()
+        {
+            Assert.Equal("", new CategoryLabel().ToString());
+            Assert.Equal("", Load("<Categories><Category AssetTypes=\"Fill\" /></Categories>").Categories[0].CategoryCaption);
+        }
+
+        [Fact]
         public void MissingCategoriesFileGivesNoCategories()
         {
             Assert.Empty(CategoriesPrefs.Load(Path.Combine(Path.GetTempPath(), "no-such-categories.xml")).Categories);

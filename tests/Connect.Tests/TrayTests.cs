@@ -59,6 +59,27 @@ namespace Connect.Tests
         }
 
         [Fact]
+        public void RenameOntoAnExistingTrayKeepsTheTypedNameAndWatching()
+        {
+            string file = Path.Combine(m_root, "a.Tray");
+            File.WriteAllText(file, "");
+            File.WriteAllText(Path.Combine(m_root, "b.Tray"), "");
+            Tray tray = new Tray(file, true);
+
+            tray.IsRenaming = true;
+            tray.RenamingName = "b";
+            Assert.ThrowsAny<IOException>(() => tray.IsRenaming = false);
+            Assert.Equal("b", tray.RenamingName);
+            Assert.True(tray.IsRenaming);
+
+            System.Threading.AutoResetEvent changed = new System.Threading.AutoResetEvent(false);
+            tray.PropertyChanged += (sender, e) => changed.Set();
+            File.AppendAllText(file, "changed");
+            Assert.True(changed.WaitOne(5000));
+            tray.Dispose();
+        }
+
+        [Fact]
         public void LoadedTrayWhoseFileIsDeletedIsDroppedOnReload()
         {
             AppPrefs prefs = AppPrefs.GetInstance();
