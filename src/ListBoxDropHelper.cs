@@ -33,7 +33,7 @@ namespace Connect
             double width = listbox.RenderSize.Width;
             if (listbox == null)
                 throw new Exception("Drop Target should be ListBox");
-            if (listbox.ItemsSource == null || (listbox.ItemsSource as IList).Count == 0)
+            if (listbox.ItemsSource == null || listbox.Items.Count == 0)
                 return true;
             Point pos = e.GetPosition(listbox);
             UIElement direvent = listbox.InputHitTest(pos) as UIElement;
