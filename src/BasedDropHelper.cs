@@ -106,7 +106,7 @@ namespace Connect
                 }
                 if (listbox.ItemsSource != null)
                 {
-                    IList dataList = (listbox.ItemsSource is CollectionView ? (listbox.ItemsSource as CollectionView).SourceCollection : listbox.ItemsSource) as IList;
+                    IList dataList = GetSourceList(listbox);
                     if(item !=null)
                         _dropTargetItemIndex = (dataList ?? listbox.Items).IndexOf(item.Content);
                     else
@@ -280,6 +280,16 @@ namespace Connect
             return true;
         }
 
+        /// <summary>
+        /// The list a bound list box edits: a collection view's source collection, else the items
+        /// source itself; null when that is no IList.
+        /// </summary>
+        private static IList GetSourceList(ListBox listbox)
+        {
+            CollectionView view = listbox.ItemsSource as CollectionView;
+            return ((view != null) ? view.SourceCollection : listbox.ItemsSource) as IList;
+        }
+
         public virtual void ModifySourceData(object data)
         {
         }
@@ -346,7 +356,7 @@ namespace Connect
             {
                 List<object> swapList = new List<object>();
                 IList swapdataList = swapdata as IList;
-                IList sourceItemSource = ((this.TargetParent as ListBox).ItemsSource is CollectionView ? ((this.TargetParent as ListBox).ItemsSource as CollectionView).SourceCollection : (this.TargetParent as ListBox).ItemsSource) as IList;
+                IList sourceItemSource = GetSourceList(this.TargetParent as ListBox);
                 int targetIndex = _dropTargetItemIndex;
                 foreach (object item in swapdataList)
                 {
@@ -377,7 +387,7 @@ namespace Connect
             {
                 if (this.TargetParent is ListBox)
                 {
-                    IList sourceItemSource = ((this.TargetParent as ListBox).ItemsSource is CollectionView ? ((this.TargetParent as ListBox).ItemsSource as CollectionView).SourceCollection : (this.TargetParent as ListBox).ItemsSource) as IList;
+                    IList sourceItemSource = GetSourceList(this.TargetParent as ListBox);
                     //修正targetindex
                     int refIndex = sourceItemSource.IndexOf(swapdata);
                     if (refIndex < _dropTargetItemIndex)

@@ -112,6 +112,8 @@ namespace Connect.ProgressDialog
                     // The content.Download method handles the internet download speed and resets the progress value.
                     // However we have to handle the other downloads speed ourselves.
                     string progressString = String.Format(Connect.Properties.Resources.DownloadingInfo, result.Title);
+                    // The size this item counts in the total.
+                    long nItemSize = (result.Model.FileSize > 0) ? result.Model.FileSize : 100;
                     // Percent of bytes done before this item, e.g. 300 of 1200 gives 25. The
                     // fallback of 50 applies only when the total is zero.
                     worker.ReportProgress((nTotalSizes > 0) ? (int)((nSizesDownloaded) * 100 / nTotalSizes) : 50, progressString);
@@ -122,7 +124,7 @@ namespace Connect.ProgressDialog
                         // pos is the bytes received for this item, at most the size it counts in
                         // the total, added to the finished items. Returning false asks the
                         // downloader to stop.
-                        worker.ReportProgress((nTotalSizes > 0) ? (int)((nSizesDownloaded + Math.Min(pos, (result.Model.FileSize > 0) ? result.Model.FileSize : 100)) * 100 / nTotalSizes) : 50, progressString);
+                        worker.ReportProgress((nTotalSizes > 0) ? (int)((nSizesDownloaded + Math.Min(pos, nItemSize)) * 100 / nTotalSizes) : 50, progressString);
                         // Check for cancellation at every progress report
                         return !worker.CancellationPending;
                     };
@@ -162,7 +164,7 @@ namespace Connect.ProgressDialog
 
                     // This advances by the same size used in the total, so progress reaches 100
                     // only after every item.
-                    nSizesDownloaded += (result.Model.FileSize > 0) ? result.Model.FileSize : 100;
+                    nSizesDownloaded += nItemSize;
 
                     if (worker.CancellationPending)
                         break;
